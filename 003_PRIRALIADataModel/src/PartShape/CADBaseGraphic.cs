@@ -1,0 +1,12 @@
+namespace PRIRALIA.DataModel.PartShape
+{
+    /// <summary>
+    /// Placeholder graphic base type with no members yet.
+    /// </summary>
+    class CADBaseGraphic
+    {
+        public CADBaseGraphic()
+        {
+        }
+    }
+}

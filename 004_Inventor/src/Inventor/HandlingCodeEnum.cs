@@ -1,0 +1,19 @@
+namespace Inventor
+{
+	using System.Runtime.InteropServices;
+
+	// Enumerated type HandlingCodeEnum 
+	[TypeIdentifier("D98A091D-3A0F-4C3E-B36E-61F62068D488", "Inventor.HandlingCodeEnum")]
+	[Guid("70109AAE-63C1-11D2-B78B-0060B0EC020B")]
+	public enum HandlingCodeEnum
+	{
+		/// <summary>
+		/// These values are sent back to the host as is, so they must stay exactly 513, 514 and
+		/// 515.
+		/// </summary>
+		kEventHandled = 513,
+		kEventNotHandled = 514,
+		kEventCanceled = 515
+	}
+
+}
