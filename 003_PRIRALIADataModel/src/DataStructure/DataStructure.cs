@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Xml;
-using PRIRALIA.CommonUtilLib.AppSystem;
 using PRIRALIA.CommonUtilLib.General;
 using PRIRALIA.CommonUtilLib.Win32;
 
