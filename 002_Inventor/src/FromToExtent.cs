@@ -9,16 +9,14 @@ namespace Inventor
 	/// interface, so only the members listed here can be called.
 	/// </summary>
 	[ComImport]
-	[TypeIdentifier]
 	[Guid("ABA7FFC5-E604-498E-B1B1-B829D4E059EC")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface HoleFeature
+	public partial interface HoleFeature
 	{
 		HolePlacementDefinition PlacementDefinition { [DispId(83912216), PreserveSig] [return: MarshalAs(UnmanagedType.Interface)] get; [DispId(83912216), PreserveSig] [param: In] [param: MarshalAs(UnmanagedType.Interface)] set; }
 	}
 
 	[ComImport]
-	[TypeIdentifier]
 	[Guid("95852FC2-F171-47D3-9435-A478AFF2353E")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface FromToExtent

@@ -10,7 +10,6 @@ namespace Inventor
 	/// each id must match the application's exactly.
 	/// </summary>
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("GetLineData")]
 	[Guid("CB69F178-558E-11D3-B793-0060B0F159EF")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
@@ -22,14 +21,11 @@ namespace Inventor
 	}
 
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("GetLineSegmentData")]
 	[Guid("607CC753-5796-4409-85F4-9EA576EAA417")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface LineSegment
+	public partial interface LineSegment
 	{
-		Point StartPoint { [DispId(67129859), PreserveSig] [return: MarshalAs(UnmanagedType.Interface)] get; [DispId(67129859), PreserveSig] [param: In] [param: MarshalAs(UnmanagedType.Interface)] set; }
-
 		/// <summary>
 		/// Declared read-only here, unlike Line.Direction, so no setter call can be made.
 		/// </summary>

@@ -7,11 +7,10 @@ using Inventor;
 namespace Inventor
 {
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("Item")]
 	[Guid("6939FFDD-BA10-11D2-B779-0060B0F159EF")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface ObjectCollection : IEnumerable
+	public partial interface ObjectCollection : IEnumerable
 	{
 		/// <summary>
 		/// The item is marshalled as IDispatch, so it must be a COM object exposing that interface.

@@ -7,7 +7,6 @@ namespace Inventor
     [System.Runtime.InteropServices.ComImport()]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Reflection.DefaultMember("Item")]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface WorkAxes : System.Collections.IEnumerable
     {
 

@@ -5,7 +5,6 @@ namespace Inventor
     /// </summary>
     [System.Runtime.InteropServices.GuidAttribute("46785C3D-7F4A-11D4-8DDB-0010B541CAA8")]
     [System.Runtime.InteropServices.ComImport()]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     public interface WorkPlane
     {

@@ -5,9 +5,7 @@ namespace Inventor
     /// </summary>
     [System.Runtime.InteropServices.GuidAttribute("46785C3B-7F4A-11D4-8DDB-0010B541CAA8")]
     [System.Runtime.InteropServices.ComImport()]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
-    [System.Reflection.DefaultMember("Item")]
     public interface WorkPlanes : System.Collections.IEnumerable
     {
 
@@ -21,5 +19,7 @@ namespace Inventor
         [System.Runtime.InteropServices.DispIdAttribute(83887881)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
         WorkPlane AddFixed([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.Point OriginPoint, [System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.UnitVector XAxis, [System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.UnitVector YAxis, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.DefaultParameterValue((object)(bool)false)] bool Construction);
+
+        WorkPlane this[object Index] { get; }
     }
 }

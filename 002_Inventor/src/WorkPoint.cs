@@ -6,7 +6,6 @@ namespace Inventor
     [System.Runtime.InteropServices.GuidAttribute("28DD48C9-8D70-11D4-8DDE-0010B541CAA8")]
     [System.Runtime.InteropServices.ComImport()]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface WorkPoint
     {
 

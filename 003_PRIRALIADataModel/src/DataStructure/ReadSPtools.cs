@@ -304,8 +304,7 @@ namespace PRIRALIA.DataModel.DataStructure
                         }
                         // The tool name is the file name with the last four characters removed and
                         // any remaining dots turned into underscores, so "a.b.spt" becomes "a_b".
-                        // The split is on backslash only.
-                        ti.Name = strSPtools[i].Split('\\')[strSPtools[i].Split('\\').Length - 1];
+                        ti.Name = strSPtools[i].Split('\\', '/')[strSPtools[i].Split('\\', '/').Length - 1];
                         ti.Name = ti.Name.Substring(0, ti.Name.Length - 4);
                         ti.Name = ti.Name.ToString().Replace(".", "_");
                         ti.SPXml = sp;

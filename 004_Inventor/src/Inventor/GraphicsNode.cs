@@ -8,7 +8,6 @@ namespace Inventor
 	// Dispatch interface GraphicsNode 
 	[Guid("58614F83-BD65-4B95-9C8B-92280B06D2F1")]
 	[ComImport]
-	[TypeIdentifier]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface GraphicsNode : IEnumerable
 	{

@@ -3,7 +3,6 @@ namespace Inventor
 	using System.Runtime.InteropServices;
 
 	// Enumerated type HandlingCodeEnum 
-	[TypeIdentifier("D98A091D-3A0F-4C3E-B36E-61F62068D488", "Inventor.HandlingCodeEnum")]
 	[Guid("70109AAE-63C1-11D2-B78B-0060B0EC020B")]
 	public enum HandlingCodeEnum
 	{

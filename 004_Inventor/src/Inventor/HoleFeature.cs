@@ -5,11 +5,7 @@ namespace Inventor
 	using System.Runtime.InteropServices;
 
 	// Dispatch interface HoleFeature 
-	[Guid("ABA7FFC5-E604-498E-B1B1-B829D4E059EC")]
-	[ComImport]
-	[TypeIdentifier]
-	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface HoleFeature
+	public partial interface HoleFeature
 	{
 		#region Properties
 

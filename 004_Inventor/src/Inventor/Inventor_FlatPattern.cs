@@ -9,7 +9,6 @@ namespace Inventor
 	// Dispatch interface FlatPattern 
 	[Guid("A7E07EA5-369D-11D6-8E02-0010B541CAA8")]
 	[ComImport]
-	[TypeIdentifier]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface FlatPattern
 	{
@@ -108,7 +107,6 @@ namespace Inventor
 	// Dispatch interface FlatPatternFeatures 
 	[Guid("75A1BC5F-78FC-4E62-99C7-623813E36C43")]
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("Item")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface FlatPatternFeatures : IEnumerable
@@ -131,7 +129,6 @@ namespace Inventor
 	// Dispatch interface FlatPunchResult 
 	[Guid("CFC1C004-270D-4C19-BBE5-5D380A2A7D7E")]
 	[ComImport]
-	[TypeIdentifier]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface FlatPunchResult
 	{
@@ -219,7 +216,6 @@ namespace Inventor
 	// Dispatch interface FlatPunchResults 
 	[Guid("22A94C59-66DE-4B31-BA10-BCBB774B4AAF")]
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("Item")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface FlatPunchResults : IEnumerable

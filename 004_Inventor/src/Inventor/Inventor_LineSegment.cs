@@ -6,12 +6,7 @@ namespace Inventor
 	using System.Runtime.InteropServices;
 
 	// Dispatch interface LineSegment 
-	[Guid("607CC753-5796-4409-85F4-9EA576EAA417")]
-	[ComImport]
-	[TypeIdentifier]
-	[DefaultMember("GetLineSegmentData")]
-	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface LineSegment
+	public partial interface LineSegment
 	{
 		#region Properties
 
@@ -53,7 +48,6 @@ namespace Inventor
 	/// </summary>
 	[Guid("CB69F171-558E-11D3-B793-0060B0F159EF")]
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("GetMatrixData")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface Matrix

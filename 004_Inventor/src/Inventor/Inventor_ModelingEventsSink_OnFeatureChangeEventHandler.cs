@@ -3,7 +3,6 @@ namespace Inventor
 	using System.Runtime.InteropServices;
 
 	// Event delegate ModelingEventsSink_OnFeatureChangeEventHandler 
-	[TypeIdentifier("D98A091D-3A0F-4C3E-B36E-61F62068D488", "Inventor.ModelingEventsSink_OnFeatureChangeEventHandler")]
 	public delegate void ModelingEventsSink_OnFeatureChangeEventHandler
 	(
 		[In, MarshalAs(UnmanagedType.Interface)] _Document DocumentObject,

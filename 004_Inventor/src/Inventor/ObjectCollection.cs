@@ -7,12 +7,7 @@ namespace Inventor
 	using System.Runtime.InteropServices;
 
 	// Dispatch interface ObjectCollection 
-	[Guid("6939FFDD-BA10-11D2-B779-0060B0F159EF")]
-	[ComImport]
-	[TypeIdentifier]
-	[DefaultMember("Item")]
-	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	public interface ObjectCollection : IEnumerable
+	public partial interface ObjectCollection : IEnumerable
 	{
 		#region Methods
 

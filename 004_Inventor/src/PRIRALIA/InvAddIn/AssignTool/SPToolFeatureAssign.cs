@@ -18,7 +18,6 @@ using System.Xml;
 using PRIRALIA.DataModel.DataStructure;
 using System.Drawing;
 using System.Diagnostics;
-using PRIRALIA.CommonUtilLib.Geometry;
 using Application = Inventor.Application;
 using Attribute = Inventor.Attribute;
 using Color = Inventor.Color;
@@ -1627,6 +1626,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		private void GetToolBodysfromDoc()
 		{
 			PartDocument document = _document as PartDocument;
+			if (document == null) return;		// a drawing has no tools to show
 			string SPToolShape;
 			foreach (PartFeature feature in document.ComponentDefinition.Features)
 			{

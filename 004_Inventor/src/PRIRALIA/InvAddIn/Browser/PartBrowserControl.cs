@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Inventor;
-using PRIRALIA.InventorUtilLib;
 using PRIRALIA.InvAddIn.Browser;
 
 namespace PRIRALIA.InvAddIn.Browser

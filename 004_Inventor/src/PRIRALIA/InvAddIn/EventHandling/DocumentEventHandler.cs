@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Inventor;
 
-using PRIRALIA.InventorUtilLib;
 
 using PRIRALIA.SpecialControlLib;
 using PRIRALIA.InvAddIn.Browser;

@@ -1,13 +1,12 @@
 using System;
 
 using Inventor;
-using PRIRALIA.InventorUtilLib;
 
 using PRIRALIA.InvAddIn.Browser;
 
 namespace PRIRALIA.InvAddIn.EventHandling
 {
-    public class PartEventHandler : DocumentEventHandler
+    public partial class PartEventHandler : DocumentEventHandler
     {
         private PartDocument _doc;
 
