@@ -73,8 +73,8 @@ namespace InventorStandIn
             else throw new ArgumentException("Unknown document type: " + fileName);
             AppEvents.RaiseOpen(doc, EventTimingEnum.kBefore);
             AddDocument(doc);
-            AppEvents.RaiseOpen(doc, EventTimingEnum.kAfter);
             ActivateDocument(doc);
+            AppEvents.RaiseOpen(doc, EventTimingEnum.kAfter);
             return doc;
         }
 
@@ -92,8 +92,8 @@ namespace InventorStandIn
             else doc = new SAssemblyDocument(this, name);
             AppEvents.RaiseNew(doc, EventTimingEnum.kBefore);
             AddDocument(doc);
-            AppEvents.RaiseNew(doc, EventTimingEnum.kAfter);
             ActivateDocument(doc);
+            AppEvents.RaiseNew(doc, EventTimingEnum.kAfter);
             return doc;
         }
 
