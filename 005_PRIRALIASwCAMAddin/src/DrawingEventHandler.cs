@@ -9,7 +9,7 @@ namespace PRIRALIA.SwCAMAddin
     /// Drawing documents take no selection or tool actions. This handler only detaches events when
     /// the document is destroyed.
     /// </summary>
-    public class DrawingEventHandler : DocumentEventHandler
+    public partial class DrawingEventHandler : DocumentEventHandler
     {
         DrawingDoc doc;
         //----------------------------------------------------------

@@ -9,7 +9,7 @@ using PRIRALIA.CommonUtilLib;
 
 namespace PRIRALIA.SwCAMAddin
 {
-    public class PartEventHandler : DocumentEventHandler
+    public partial class PartEventHandler : DocumentEventHandler
     {
 
         PartDoc doc;

@@ -11,9 +11,7 @@ using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SolidWorks.Interop.swpublished;
 
-using PRIRALIA.DataModel.Data;
 using PRIRALIA.DataModel.DataStructure;
-using TransEntity;
 
 using PRIRALIA.CommonUtilLib;
 
@@ -695,7 +693,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             // the sheet.
             trimedCurve.Clear();
             double startx = 0, starty = 0, endx = 0, endy = 0;
-            toolShape.GetAxisAlignedBox(ref startx, ref starty, ref endx, ref endy);
+            toolShape.GetAxisAlignedBox(out startx, out starty, out endx, out endy);
 
             // cenx takes the midpoint of the y range and ceny the midpoint of the x range. The arc
             // calls below pass them in that order.

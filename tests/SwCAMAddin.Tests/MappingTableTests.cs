@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using SolidWorksStandIn;
+using Xunit;
+
+namespace PRIRALIA.SwCAMAddin.Tests
+{
+    /// <summary>Issue 9: the Mapping Table between design-library forming tools and SP tools.</summary>
+    public class MappingTableTests
+    {
+        /// <summary>A copy of the inventory and its mapping, so saving leaves the test data as it is.</summary>
+        static Host NewHost(out string mappingFile)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "priralia-sw-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(Host.Data, "tools.csv"), Path.Combine(dir, "tools.csv"));
+            mappingFile = Path.Combine(dir, "tools.xml");
+            File.Copy(Path.Combine(Host.Data, "tools.xml"), mappingFile);
+            // SolidWorks' design library: the add-in cuts "lang\english" off and adds "Design Library\forming tools".
+            using (RegistryKey ext = Registry.CurrentUser.CreateSubKey(@"Software\" + SwApp.RegSubKey + @"\ExtReferences"))
+                ext.SetValue("Custom Property Folders", Path.Combine(Host.Data, "library", "lang", "english").Replace('/', '\\'));
+            return new Host(Path.Combine(dir, "tools.csv"));
+        }
+
+        static DataGridView Grid(Form form)
+        {
+            return User.All<DataGridView>(form).SingleOrDefault();
+        }
+
+        static string[] Choices(DataGridView grid, int column)
+        {
+            // The two hidden pickers over the grid: forming tools first, SP tools second.
+            ComboBox box = grid.Controls.OfType<ComboBox>().ElementAt(column);
+            return ((System.Data.DataTable)box.DataSource).Rows.Cast<System.Data.DataRow>()
+                .Select(r => (string)r[0]).Where(s => s != "").ToArray();
+        }
+
+        [Fact]
+        public void MappingTable_ListsNamesAndSavesWhatNewFormingToolsUse()
+        {
+            string mapping;
+            Host host = NewHost(out mapping);
+            string[] features = null, spTools = null;
+
+            using (User user = new User(form =>
+            {
+                DataGridView grid = Grid(form);
+                if (grid == null)
+                    return false;
+                features = Choices(grid, 0);
+                spTools = Choices(grid, 1);
+                grid.Rows.Add("lance", "KEYHOLE");
+                form.Close();
+                return true;
+            }))
+                host.Sw.RunCommand("Mapping Table");
+
+            // Non-hidden forming tools of the library and its sub-folders; .dimple is hidden.
+            Assert.Equal(new[] { "louver", "lance" }, features);
+            Assert.Equal(new[] { "KEYHOLE", "LOUVER" }, spTools);
+            Assert.Contains("<FT>lance</FT>", File.ReadAllText(mapping));
+
+            SwFeature lance = host.Part.UserInsertFormingTool(Path.Combine(Host.Data, "library", "Design Library", "forming tools", "embossed", "lance.sldftp"), 60, 90);
+            Assert.Equal("KEYHOLE", host.AssignedTool(lance.Name));
+        }
+    }
+}
