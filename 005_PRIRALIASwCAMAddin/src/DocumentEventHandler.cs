@@ -167,7 +167,8 @@ namespace PRIRALIA.SwCAMAddin
         /// <summary>
         /// The tool name is stored in both cases. A null shape means the selection was cleared: the
         /// preview body is hidden before its reference is dropped, and the displayed tool name is
-        /// cleared. A non-null shape only stores its tool file.
+        /// cleared. A non-null shape stores its tool file and builds the tool body (in metres, from
+        /// millimetres) that the mouse preview and the assignment copy.
         /// </summary>
         public void _toolInventory_SelectedTool(object sender, string toolInfor, ToolInformation shape)
         {
@@ -191,11 +192,13 @@ namespace PRIRALIA.SwCAMAddin
             else
             {
                 _selectedToolShapeXml = shape.SpToolFile;
+                _selectedToolShape = new TShape(0.001, shape.Shape, shape.X, shape.Y, shape.R, shape.SPXml);
+                _toolBodyOrigin = _selectedToolShape.Shapes.Count > 0 ? AssignTool.CreateToolBody(_selectedToolShape) : null;
             }
         }
 
         /// <summary>
-        /// Behaves the same as the three-argument overload, and tshape is not read.
+        /// Behaves as the three-argument overload but builds no tool body, and tshape is not read.
         /// </summary>
         public void _toolInventory_SelectedTool(object sender, string toolInfor, ToolInformation shape, TShape tshape)
         {

@@ -39,13 +39,13 @@ namespace InvAddIn.Tests
             get { return (BrowserControl)_part.BrowserPanes[BrowserControl.GetProgId(_part)].Control; }
         }
 
-        private void PickTool()
+        private void PickTool(int index = 0)
         {
             // The docked window shows the inventory on screen; the list picks once shown.
             _window.Controls.Add(Inventory);
             _window.Show();
             ListView tools = (ListView)Inventory.Controls.Find("listViewTools", true)[0];
-            tools.Items[0].Selected = true;
+            tools.Items[index].Selected = true;
             System.Windows.Forms.Application.DoEvents();
         }
 
@@ -54,11 +54,26 @@ namespace InvAddIn.Tests
             get { return _part.Definition.Graphics.Count + _part.Definition.Flat.Graphics.Count; }
         }
 
+        /// <summary>The outline loops of every tool body shown, folded and flat.</summary>
+        private int ToolLoops
+        {
+            get
+            {
+                int loops = 0;
+                foreach (SClientGraphicsCollection graphics in new[] { _part.Definition.Graphics, _part.Definition.Flat.Graphics })
+                    foreach (SClientGraphics node in graphics.List)
+                        foreach (SGraphicsNode primitives in node.List)
+                            foreach (SSurfaceGraphics surface in primitives.List)
+                                loops += surface.Body.Loops.Count;
+                return loops;
+            }
+        }
+
         /// <summary>Tool Assign, a picked tool, then a click on the hole's face.</summary>
-        private void AssignToHole()
+        private void AssignToHole(int index = 0)
         {
             _host.App.PressButton("PRIRALIA:ToolAssign");
-            PickTool();
+            PickTool(index);
             _host.App.Select(_hole.FaceList[0]);
         }
 
@@ -183,14 +198,19 @@ namespace InvAddIn.Tests
         [Fact]
         public void DisplayHideHidesTheToolGraphicsAndTurnsTheDisplayBackOn()
         {
-            AssignToHole();
+            AssignToHole(1);
+            int shown = Graphics;
+            int loops = ToolLoops;
 
             _host.App.PressButton("PRIRALIA:DisHideSPTool");
             Assert.False(_handler.IsDisplaySPTool);
             Assert.Equal(0, Graphics);
 
+            // The SP tool is drawn again from the shape stored on the feature.
             _host.App.PressButton("PRIRALIA:DisHideSPTool");
             Assert.True(_handler.IsDisplaySPTool);
+            Assert.Equal(shown, Graphics);
+            Assert.Equal(loops, ToolLoops);
         }
 
         [Fact]

@@ -529,9 +529,91 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 _document.GraphicsRedraw2();
             }
         }
+        // 创建刀具实体
         public Body2 CreateToolBody(TShape toolShape)
         {
-            return null;
+            Modeler swModel = _iSwApp.GetModeler() as Modeler;
+            List<Curve> trimedCurve = new List<Curve>();
+            int loopIndex = 0;
+            for (int k = 0; k < toolShape.Shapes.Count; k++)
+            {
+                TLine line = toolShape.Shapes[k] as TLine;
+                TCircle circle = toolShape.Shapes[k] as TCircle;
+                TArc arc = toolShape.Shapes[k] as TArc;
+                // LoopIndexs holds the shape indices where each loop begins. A null in the curve
+                // list separates the loops for CreateTrimmedSheet4.
+                if (loopIndex < toolShape.LoopIndexs.Count && k == toolShape.LoopIndexs[loopIndex])
+                {//new loop
+                    loopIndex++;
+                    if (k != 0)
+                    {
+                        trimedCurve.Add(null);
+                    }
+                }
+                if (line != null)
+                {
+                    // Lines shorter than 0.00001 (0.01 mm) in both x and y are dropped, because a
+                    // zero-length line cannot be made.
+                    if (Math.Abs(line._startX - line._endX) <= 0.00001
+                                    && Math.Abs(line._startY - line._endY) <= 0.00001)
+                    {//两个点离得太近则繼續
+                        continue;
+                    }
+                    Curve lineCurve = CreatLine(swModel, line._startX, line._startY, line._endX, line._endY);
+                    if (lineCurve == null)
+                    {
+                        break;
+                    }
+                    trimedCurve.Add(lineCurve);//线
+                }
+                if (circle != null)
+                {
+                    // A full circle starts and ends at the same point.
+                    trimedCurve.Add(CreateArc(swModel, circle._centerX + circle._radius, circle._centerY, circle._centerX + circle._radius,
+                        circle._centerY, circle._centerX, circle._centerY, circle._radius, true));
+                }
+                if (arc != null)
+                {
+                    // A negative sweep means clockwise.
+                    Curve arcCurve = CreateArc(swModel, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
+                        arc._centerX, arc._centerY, arc._radius, arc._sweepAngle >= 0);
+                    if (arcCurve == null)
+                    {
+                        return null;
+                    }
+                    trimedCurve.Add(arcCurve);//弧
+                }
+            }
+
+            // A group-circle tool gets a rectangle around its circles, so the sheet has an outer
+            // boundary. The box is scaled by 1.2 about the origin, not about the box centre.
+            if (toolShape.IsMultiplyCircle)//如果是组圆
+            {
+                trimedCurve.Add(null);
+                double minX, minY, maxX, maxY;
+                toolShape.GetAxisAlignedBox(out minX, out minY, out maxX, out maxY);
+                double[] xs = { minX * 1.2, maxX * 1.2, maxX * 1.2, minX * 1.2 };
+                double[] ys = { minY * 1.2, minY * 1.2, maxY * 1.2, maxY * 1.2 };
+                for (int i = 0; i < 4; i++)
+                {
+                    Curve groupCircleLine = CreatLine(swModel, xs[i], ys[i], xs[(i + 1) % 4], ys[(i + 1) % 4]);
+                    if (groupCircleLine == null)
+                    {
+                        return null;
+                    }
+                    trimedCurve.Add(groupCircleLine);
+                }
+            }
+
+            // If the outline gives no sheet, the default box-and-circle tool replaces it, so a body
+            // is still produced. The sheet itself is the tool body.
+            Surface planeSur = swModel.CreatePlanarSurface2((Object)new double[3] { 0, 0, 0 }, (Object)new double[3] { 0, 0, 1 }, (Object)new double[3] { 1, 0, 0 }) as Surface;
+            Body2 tempTool = planeSur.CreateTrimmedSheet4((object)trimedCurve.ToArray(), true) as Body2;
+            if (tempTool == null)
+            {
+                tempTool = CreateDefaultTool(swModel, toolShape, trimedCurve);
+            }
+            return tempTool;
         }
         public void HightlLightSelectTool(string toolName)
         {
@@ -992,7 +1074,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 targetPoints.Add(coord);
 
             }
-            ISketch sketch = null;
+            ISketch sketch = GetHoleAndFormSketch(feature, featType);
             if (sketch == null)
             {
                 return null;

@@ -310,6 +310,7 @@ namespace SolidWorks.Interop.sldworks
         string GetCurrSolidWorksRegSubKey();
         object GetFirstDocument();
         object GetMathUtility();
+        object GetModeler();
         int SendMsgToUser2(string Message, int Icon, int Buttons);
         bool SetAddinCallbackInfo(int ModuleHandle, object AddinCallbacks, int Cookie);
     }

@@ -1,6 +1,6 @@
 // Stands in for the SolidWorks application (SldWorks): documents, events, add-in callbacks, the
-// command manager, attribute definitions and the math utility. SwApp.Running plays the running
-// SolidWorks that outside programs (the Fenvilin translator) attach to.
+// command manager, attribute definitions, the math utility and the modeler. SwApp.Running plays
+// the running SolidWorks that outside programs (the Fenvilin translator) attach to.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +32,7 @@ namespace SolidWorksStandIn
         internal readonly Dictionary<int, SwCommandManager> CommandManagers = new Dictionary<int, SwCommandManager>();
         internal readonly Dictionary<int, int[]> StoredGroupIDs = new Dictionary<int, int[]>();
         private readonly SwMathUtility math = new SwMathUtility();
+        private readonly SwModeler modeler = new SwModeler();
         private SwModelDoc active;
         private int nextCookie = 1;
         internal int NextCommandId = 30000;
@@ -60,6 +61,7 @@ namespace SolidWorksStandIn
         public object ActiveDoc { get { return active; } }
         public object GetFirstDocument() { return Documents.FirstOrDefault(); }
         public object GetMathUtility() { return math; }
+        public object GetModeler() { return modeler; }
         public string GetCurrSolidWorksRegSubKey() { return RegSubKey; }
         public object DefineAttribute(string Name) { return new SwAttributeDef(this, Name); }
 

@@ -21,6 +21,7 @@ namespace SolidWorksStandIn
         public string PathName { get; internal set; }
         internal readonly List<SwFeature> Features = new List<SwFeature>();
         internal readonly List<SwAnnotation> Annotations = new List<SwAnnotation>();
+        internal readonly List<SwBody> Bodies = new List<SwBody>();
         internal readonly SwSelectionMgr Selection = new SwSelectionMgr();
         public SwModelView View { get; private set; }
         public SwModelViewManager ViewManager { get; private set; }
@@ -51,6 +52,8 @@ namespace SolidWorksStandIn
 
         public IList<SwFeature> FeatureList { get { return Features.AsReadOnly(); } }
         public IList<SwAnnotation> AnnotationList { get { return Annotations.AsReadOnly(); } }
+        /// <summary>The temporary bodies displayed in the graphics view.</summary>
+        public IList<SwBody> DisplayedBodies { get { return Bodies.AsReadOnly(); } }
         public SwSelectionMgr SelectionList { get { return Selection; } }
 
         internal IEnumerable<SwFeature> AllFeatures()

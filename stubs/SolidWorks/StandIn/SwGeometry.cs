@@ -1,9 +1,11 @@
 // Stands in for SolidWorks' B-rep of a sheet-metal part: faces, edges, loops, vertices, curves,
-// surfaces and sketches. Geometry is kept plain: planar faces are axis-aligned rectangles,
-// cylindrical faces are vertical hole walls, edges are line segments or horizontal circles.
+// surfaces and sketches, and the modeler's curves and planes that loops of trimmed curves cut into
+// sheets. Geometry is kept plain: planar faces are axis-aligned rectangles, cylindrical faces are
+// vertical hole walls, edges are line segments or horizontal circles.
 // Units are metres, as in the SolidWorks API.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SolidWorks.Interop.sldworks;
 
 namespace SolidWorksStandIn
@@ -87,16 +89,38 @@ namespace SolidWorksStandIn
     public class SwSurface : Surface
     {
         private readonly SwFace face;
+        internal double[] Root, PlaneNormal;   // a plane made by the modeler
         internal SwSurface(SwFace face) { this.face = face; }
+        internal SwSurface(double[] root, double[] normal) { Root = root; PlaneNormal = SwCurve.Unit(normal); }
 
         public object GetClosestPointOn(double X, double Y, double Z)
         {
             return face.ClosestPoint(X, Y, Z, false);
         }
 
+        /// <summary>
+        /// A sheet of this plane inside the loops of trimmed curves (a null between loops). Null
+        /// when there is no loop, a curve is unbounded or off the plane, or a loop is open: every
+        /// curve end must meet another curve end (a full circle meets itself).
+        /// </summary>
         public object CreateTrimmedSheet4(object Curves, bool PreserveAnalyticCurves)
         {
-            throw new NotImplementedException();
+            List<List<SwCurve>> loops = new List<List<SwCurve>> { new List<SwCurve>() };
+            foreach (object c in (Array)Curves)
+            {
+                if (c == null) loops.Add(new List<SwCurve>());
+                else loops[loops.Count - 1].Add((SwCurve)c);
+            }
+            loops.RemoveAll(l => l.Count == 0);
+            if (PlaneNormal == null || loops.Count == 0) return null;
+            foreach (List<SwCurve> loop in loops)
+            {
+                if (loop.Any(c => c.StartPoint == null)) return null;
+                List<double[]> ends = loop.SelectMany(c => new[] { c.StartPoint, c.EndPoint }).ToList();
+                if (ends.Any(p => Math.Abs(SwCurve.Dot(SwCurve.Sub(p, Root), PlaneNormal)) > SwCurve.Tolerance)) return null;
+                if (ends.Any(p => ends.Count(q => SwCurve.Dist(p, q) <= SwCurve.Tolerance) < 2)) return null;
+            }
+            return new SwBody(loops);
         }
     }
 
@@ -157,16 +181,79 @@ namespace SolidWorksStandIn
         public override string ToString() { return Label; }
     }
 
+    /// <summary>
+    /// A line (a point and a unit direction) or a circle (centre, unit axis, radius), unbounded or
+    /// trimmed between two points on it. A trimmed circle runs counter-clockwise about its axis
+    /// from start to end; equal ends make the full circle.
+    /// </summary>
     public class SwCurve : Curve
     {
-        private readonly SwEdge edge;
-        internal SwCurve(SwEdge edge) { this.edge = edge; }
+        /// <summary>Distance (metres) within which two points are the same.</summary>
+        internal const double Tolerance = 1e-5;
+        internal double[] Root, Direction;
+        internal double[] Center, Axis;
+        internal double Radius;
+        public double[] StartPoint { get; private set; }
+        public double[] EndPoint { get; private set; }
 
-        public bool IsLine() { return edge != null && !edge.Circle; }
+        internal SwCurve(SwEdge edge)
+        {
+            if (edge.Circle) { Center = edge.Center; Axis = new double[] { 0, 0, 1 }; Radius = edge.Radius; }
+            else { Root = edge.Start; Direction = Unit(Sub(edge.End, edge.Start)); }
+        }
+
+        internal SwCurve() { }
+
+        public bool IsLine() { return Direction != null; }
 
         public Curve CreateTrimmedCurve2(double X1, double Y1, double Z1, double X2, double Y2, double Z2)
         {
-            throw new NotImplementedException();
+            double[] s = Project(new[] { X1, Y1, Z1 }), e = Project(new[] { X2, Y2, Z2 });
+            if (s == null || e == null) return null;
+            return new SwCurve { Root = Root, Direction = Direction, Center = Center, Axis = Axis, Radius = Radius, StartPoint = s, EndPoint = e };
+        }
+
+        private double[] Project(double[] p)
+        {
+            if (Direction != null)
+                return Add(Root, Scale(Direction, Dot(Sub(p, Root), Direction)));
+            double[] d = Sub(p, Center);
+            double[] radial = Sub(d, Scale(Axis, Dot(d, Axis)));
+            double l = Math.Sqrt(Dot(radial, radial));
+            return l == 0 ? null : Add(Center, Scale(radial, Radius / l));
+        }
+
+        /// <summary>Points along the trimmed curve from start to end.</summary>
+        public List<double[]> Sample()
+        {
+            if (Direction != null) return new List<double[]> { StartPoint, EndPoint };
+            double[] u = Unit(Sub(StartPoint, Center));
+            double[] v = Cross(Axis, u);
+            double[] e = Sub(EndPoint, Center);
+            double sweep = Math.Atan2(Dot(e, v), Dot(e, u));
+            if (sweep <= Tolerance / Radius) sweep += 2 * Math.PI;
+            int n = Math.Max(2, (int)(sweep / (Math.PI / 36)) + 1);
+            List<double[]> points = new List<double[]>();
+            for (int i = 0; i <= n; i++)
+            {
+                double t = sweep * i / n;
+                points.Add(Add(Center, Add(Scale(u, Radius * Math.Cos(t)), Scale(v, Radius * Math.Sin(t)))));
+            }
+            return points;
+        }
+
+        internal static double[] Add(double[] a, double[] b) { return new[] { a[0] + b[0], a[1] + b[1], a[2] + b[2] }; }
+        internal static double[] Sub(double[] a, double[] b) { return new[] { a[0] - b[0], a[1] - b[1], a[2] - b[2] }; }
+        internal static double[] Scale(double[] a, double s) { return new[] { a[0] * s, a[1] * s, a[2] * s }; }
+        internal static double Dot(double[] a, double[] b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
+        internal static double Dist(double[] a, double[] b) { double[] d = Sub(a, b); return Math.Sqrt(Dot(d, d)); }
+        internal static double[] Cross(double[] a, double[] b) { return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] }; }
+
+        /// <summary>The unit vector, or null for a zero or undefined one.</summary>
+        internal static double[] Unit(double[] a)
+        {
+            double l = Math.Sqrt(Dot(a, a));
+            return l > 0 && !double.IsNaN(l) && !double.IsInfinity(l) ? Scale(a, 1 / l) : null;
         }
     }
 

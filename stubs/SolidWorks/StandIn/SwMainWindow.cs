@@ -1,9 +1,11 @@
 // Stands in for the SolidWorks main window, plainly: the documents, the FeatureManager tree
 // (features, sub-features, faces, edges, notes) to pick from, the CommandManager tab and menu
-// with the add-ins' command items, the graphics view and the control tabs add-ins put beside it.
+// with the add-ins' command items, the graphics view (with the temporary bodies add-ins display)
+// and the control tabs add-ins put beside it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -291,6 +293,16 @@ namespace SolidWorksStandIn
                 PointF p = Px(v, f.Faces[0].Max[0], f.Faces[0].Max[1]);
                 g.DrawString(f.Name, Font, Brushes.Gray, p.X + 2, p.Y - 14);
             }
+            // Temporary bodies: their loops in the body's colour (a COLORREF), shaded as transparent as set.
+            foreach (SwBody b in part.DisplayedBodies)
+                using (GraphicsPath path = new GraphicsPath(FillMode.Alternate))
+                {
+                    foreach (List<double[]> loop in b.Outline()) path.AddPolygon(loop.Select(p => Px(v, p[0], p[1])).ToArray());
+                    Color c = Color.FromArgb(b.Color & 0xFF, (b.Color >> 8) & 0xFF, (b.Color >> 16) & 0xFF);
+                    if (!b.WireFrame)
+                        using (Brush fill = new SolidBrush(Color.FromArgb((int)(255 * (1 - Math.Min(Math.Max(b.Transparency, 0), 1))), c))) g.FillPath(fill, path);
+                    using (Pen pen = new Pen(c, 1.5f)) g.DrawPath(pen, path);
+                }
             foreach (SwAnnotation a in part.AnnotationList.Where(a => a.Visible == (int)swAnnotationVisibilityState_e.swAnnotationVisible))
             {
                 PointF p = Px(v, a.Position[0], a.Position[1]);

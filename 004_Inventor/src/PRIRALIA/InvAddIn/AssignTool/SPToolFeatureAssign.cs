@@ -1643,10 +1643,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 							// saved under.
 							_camAttrbute = GetPRIRALIAAttributeName(feature);
 							double radii = 0.1;
-							List<SptoolShapeInfo> listInfo = GetToolInfo(SPToolShape);
-							// The stored shape value is passed to the tool-file reader as a file
-							// path.
-							SurfaceBody sBody = CreateToolBody(new TShape(radii, "SP", 0, 0, 0, listInfo));
+							// The stored shape value is the SP XML of the assigned tool.
+							SurfaceBody sBody = CreateToolBody(new TShape(radii, "SP", 0, 0, 0, SPToolShape));
 							if (sBody != null)
 							{
 								InsertToolatFeature(feature, sBody, 255);
