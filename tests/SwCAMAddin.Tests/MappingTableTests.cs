@@ -66,5 +66,53 @@ namespace PRIRALIA.SwCAMAddin.Tests
             SwFeature lance = host.Part.UserInsertFormingTool(Path.Combine(Host.Data, "library", "Design Library", "forming tools", "embossed", "lance.sldftp"), 60, 90);
             Assert.Equal("KEYHOLE", host.AssignedTool(lance.Name));
         }
+
+        /// <summary>
+        /// The user's Close is posted, not called in the timer's tick: Mono never fires a timer
+        /// again while its tick runs, so a message box shown inside the tick would wait forever.
+        /// </summary>
+        static void PostClose(Form form)
+        {
+            form.BeginInvoke((Action)form.Close);
+        }
+
+        [Fact]
+        public void MappingTable_RefusesANameThatPrefixesAnother()
+        {
+            string mapping;
+            Host host = NewHost(out mapping);
+            string saved = File.ReadAllText(mapping);
+            bool refused = false;
+
+            using (User user = new User(
+                form =>
+                {
+                    DataGridView grid = Grid(form);
+                    if (grid == null)
+                        return false;
+                    // Beside the loaded "louver": feature instances "louver2.." would match both.
+                    grid.Rows.Add("louver2", "KEYHOLE");
+                    PostClose(form);
+                    return true;
+                },
+                User.Press("OK"),
+                form =>
+                {
+                    // The form stayed open and wrote nothing; without the row it saves and closes.
+                    if (!(form is MappingSPTForm))
+                        return false;
+                    refused = File.ReadAllText(mapping) == saved;
+                    Grid(form).Rows.RemoveAt(1);
+                    PostClose(form);
+                    return true;
+                }))
+            {
+                host.Sw.RunCommand("Mapping Table");
+                Assert.True(user.Done);
+            }
+
+            Assert.True(refused);
+            Assert.DoesNotContain("louver2", File.ReadAllText(mapping));
+        }
     }
 }
