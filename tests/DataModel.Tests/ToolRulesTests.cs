@@ -17,13 +17,13 @@ namespace PRIRALIA.DataModel.Tests
         {
             ToolInformation a = Tool("T", "RO", "A", 10);
             ToolInformation f = Tool("T", "RO", "F", 10);
+            const string pcl = @"SOFTWARE\FENVILIN\PCL";
+            Registry.LocalMachine.DeleteSubKeyTree(pcl, false);
             Assert.Equal("A", a.GetSibblingRange());      // other machines: own range
             a.AssignSequence.AdapterEnabled = true;
             Assert.Equal("A", a.GetAdapterRange());
             Assert.Equal("G", a.GetAdapterSibblingRange());
 
-            const string pcl = @"SOFTWARE\FENVILIN\PCL";
-            bool existed = Registry.LocalMachine.OpenSubKey(pcl) != null;
             Registry.LocalMachine.CreateSubKey(pcl).Close();
             try
             {
@@ -38,8 +38,7 @@ namespace PRIRALIA.DataModel.Tests
             }
             finally
             {
-                if (!existed)
-                    Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\FENVILIN");
+                Registry.LocalMachine.DeleteSubKeyTree(pcl, false);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using PRIRALIA.SpecialControlLib;
@@ -89,6 +90,9 @@ namespace PRIRALIA.SwCAMAddin.Tests
             Assert.Equal("LOUVER", host.AssignedTool(louver.Name));
             Assert.NotNull(host.Note("LOUVER(1).auto"));
             Assert.Null(host.AssignedTool(dimple.Name));
+            // The LOUVER body lies on the louver: at (150, 90) mm on the 2 mm sheet.
+            double[] at = (double[])host.Part.DisplayedBodies.Single().Transform.ArrayData;
+            Assert.Equal(new[] { 0.15, 0.09, 0.002 }, at.Skip(9).Take(3).Select(v => Math.Round(v, 9)));
         }
 
         [Fact]

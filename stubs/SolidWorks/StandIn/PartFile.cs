@@ -139,7 +139,10 @@ namespace SolidWorksStandIn
             SwFeature form = new SwFeature(part, name, "FormToolInstance");
             SwSketch sketch = NewSketch(part, form, t, part.TopFace);
             sketch.Points.Add(new SwSketchPoint { Sketch = sketch, Doc = part, X = x, Y = y });
-            sketch.Lines.Add(new[] { 6, x0, y, 0, x1, y, 0 });
+            // The placement sketch's construction lines (type 6): the tool's length and width axes, both
+            // from the insertion point; the add-in takes the start of the second as the punch point.
+            sketch.Lines.Add(new[] { 6, x, y, 0, x1, y, 0 });
+            sketch.Lines.Add(new[] { 6, x, y, 0, x, y1, 0 });
             SwFace top = SwFace.Plane(form, "top", new[] { x0, y0, zt }, new[] { x1, y1, zt }, new double[] { 0, 0, 1 });
             SwFace[] walls = {
                 SwFace.Plane(form, "wall y-", new[] { x0, y0, t }, new[] { x1, y0, zt }, new double[] { 0, -1, 0 }),
