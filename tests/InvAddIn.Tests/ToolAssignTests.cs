@@ -104,6 +104,16 @@ namespace InvAddIn.Tests
         }
 
         [Fact]
+        public void APickedSquareToolBecomesAToolBodyToo()
+        {
+            _host.App.PressButton("PRIRALIA:ToolAssign");
+            PickTool(2);
+
+            Assert.Equal("SQ12", _handler.SelectedTool);
+            Assert.NotNull(_handler._toolBodyOrigin);
+        }
+
+        [Fact]
         public void AnAssignedFeatureKeepsItsToolWhenSelectedAgain()
         {
             AssignToHole();

@@ -20,9 +20,10 @@ namespace PRIRALIA.DataModel.DataStructure {
         private double _centerX;
         private double _centerY;
         /// <summary>
-        /// Start index, in Shapes, of each closed loop found by Sort.
+        /// Start index, in Shapes, of each closed loop: a built-in shape is one loop from index 0;
+        /// Sort finds the loops of the others.
         /// </summary>
-        private List<int> _loopIndex = new List<int>();
+        private List<int> _loopIndex = new List<int>() { 0 };
 
         public List<ShapeElement> Shapes {
             get {
