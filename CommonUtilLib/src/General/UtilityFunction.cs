@@ -58,7 +58,7 @@ namespace PRIRALIA.CommonUtilLib.General
             return ToPositiveAngle(angle);
         }
 
-        public static double ToPositiveAngle(double angle)
+        private static double ToPositiveAngle(double angle)
         {
             angle = angle % 360;
             if (angle < 0)
