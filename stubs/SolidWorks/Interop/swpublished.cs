@@ -13,18 +13,9 @@ namespace SolidWorks.Interop.swpublished
         bool OnStringValueChanged(object pManipulator, int RowID, string Text);
     }
 
+    // The manipulator's handler: SolidWorks calls it back while the user drags the handles;
+    // the stand-in shows no manipulator, so none of its callbacks is declared.
     public interface SwManipulatorHandler2
     {
-        bool OnDelete(object pManipulator);
-        void OnDirectionFlipped(object pManipulator);
-        bool OnDoubleValueChanged(object pManipulator, int handleIndex, ref double Value);
-        void OnEndDrag(object pManipulator, int handleIndex);
-        void OnEndNoDrag(object pManipulator, int handleIndex);
-        void OnHandleRmbSelected(object pManipulator, int handleIndex);
-        void OnHandleSelected(object pManipulator, int handleIndex);
-        void OnItemSetFocus(object pManipulator, int Id);
-        bool OnStringValueChanged(object pManipulator, int Id, ref string Value);
-        void OnUpdateDrag(object pManipulator, int handleIndex, object newPosMathPt);
-        void OnHandleLmbSelected(object pManipulator);
     }
 }
