@@ -14,38 +14,13 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		// 获取压平件上面的轮廓和孔.
 		/// <summary>
-		/// Walks every edge loop of the flat pattern's top face, the outline and the holes, and hands
-		/// each edge to the Fetch* method of its geometry. A null parent node sends the entities to
-		/// the native part writer, otherwise they are appended to the XML under it.
+		/// Hands every edge of the flat pattern's top face, the outline and the holes, to the
+		/// Fetch* method of its geometry. A null parent node sends the entities to the native part
+		/// writer, otherwise they are appended to the XML under it.
 		/// </summary>
 		private void FetchDataFromFlatPattern(XmlElement parentNode)
 		{
-			Face topFace = this.SheetFlatPattern.TopFace;
-			foreach (EdgeLoop edgeLoop in topFace.EdgeLoops)
-			{
-				foreach (Edge edge in edgeLoop.Edges)
-				{
-					switch (edge.GeometryType)
-					{
-						case CurveTypeEnum.kLineCurve:
-						case CurveTypeEnum.kLineSegmentCurve:
-							FetchLineData(edge, parentNode);
-							break;
-						case CurveTypeEnum.kCircleCurve:
-							FetchCircleData(edge, parentNode);
-							break;
-						case CurveTypeEnum.kCircularArcCurve:
-							FetchArcData(edge, parentNode);
-							break;
-						case CurveTypeEnum.kEllipseFullCurve:
-							FetchEllipseData(edge, parentNode);
-							break;
-						case CurveTypeEnum.kBSplineCurve:
-							FetchBSplineData(edge, parentNode);
-							break;
-					}
-				}
-			}
+			GetEdgeOnTopFace(this.SheetFlatPattern.TopFace, parentNode);
 		}
 
 		// 获取圆的数据
