@@ -13,7 +13,8 @@ namespace PRIRALIA.InvAddIn.EventHandling
 
         /// <summary>
         /// Subscribes the feature change handler to the application's modeling events and the
-        /// delete, change, close and activate handlers to this part's document events.
+        /// delete, change, close and activate handlers to this part's document events, and
+        /// connects the model views.
         /// </summary>
         public override bool AttachEventHandlers()
         {
@@ -27,12 +28,13 @@ namespace PRIRALIA.InvAddIn.EventHandling
             _documentEvents.OnClose += new DocumentEventsSink_OnCloseEventHandler(DocumentEvents_OnClose);
             _documentEvents.OnActivate += new DocumentEventsSink_OnActivateEventHandler(DocumentEvents_OnActivate);
 
+            ConnectModelViews();
             return true;
         }
 
         /// <summary>
-        /// Unsubscribes everything AttachEventHandlers subscribed and removes this part from the
-        /// add-in's open documents.
+        /// Unsubscribes everything AttachEventHandlers subscribed, disconnects the model views and
+        /// removes this part from the add-in's open documents.
         /// </summary>
         public override bool DetachEventHandlers()
         {
@@ -51,6 +53,7 @@ namespace PRIRALIA.InvAddIn.EventHandling
                 _documentEvents = null;
             }
 
+            DisconnectModelViews();
             _userAddin.DetachModelEventHandler(_document);
 
             return true;
