@@ -50,17 +50,6 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		[DllImport("OldFWIO.dll", CallingConvention = CallingConvention.StdCall)]
 		public static extern Int64 SaveFwPart(string pFullPath, Int16 vers);
-
-		[DllImport("OldFWIO.dll", CallingConvention = CallingConvention.StdCall)]
-		public static extern int OpenSpecialToolFile([MarshalAs(UnmanagedType.LPStr)]string spFilepath,
-			 ref int OpenSucess, ref float stationSize, ref float toolSize, ref float dimX, ref float dimY,
-			 ref float dimZ, ref int nKeyCount, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5,
-			 ref float a6, ref int nDieCount, ref float d1, ref float d2, ref float d3, ref float d4, ref float d5,
-			 ref float d6, ref float deadZoneX, ref float deadZoneY, string flag);
-
-		[DllImport("OldFWIO.dll", CallingConvention = CallingConvention.StdCall)]
-		public static extern void GetShapeAt(int atIndex, ref int shapeType, ref float originX, ref float originY, ref float parm0, ref float parm1,
-		   ref float parm2, ref float parm3);
 		#endregion
 
 		public event UnSelectToolHandler UnSelectToolEvent;
@@ -1655,67 +1644,6 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			}
 			UpdateDisplayedToolBody("");
 			_iSwApp.ActiveView.Update();
-		}
-
-		/// <summary>
-		/// Reads a special-tool file through the native library. The OpenSucess output is used as
-		/// the number of shapes to read.
-		/// </summary>
-		private List<SptoolShapeInfo> GetToolInfo(string sptoolfilename)
-		{
-			List<SptoolShapeInfo> list = new List<SptoolShapeInfo>();
-			list.Clear();
-
-			int OpenSucess = 0;
-			int nKeyCount = 0;
-			int nDieCount = 0;
-			float StationSize = 0;
-			float ToolSize = 0;
-			float DimensionX = 0, DimensionY = 0, DimensionZ = 0;
-			float a1 = 0, a2 = 0, a3 = 0, a4 = 0, a5 = 0, a6 = 0;
-			float d1 = 0, d2 = 0, d3 = 0, d4 = 0, d5 = 0, d6 = 0;
-			float deadZoneX = 0, deadZoneY = 0;
-			String StrValue = "";
-
-			OpenSpecialToolFile(sptoolfilename, ref OpenSucess, ref StationSize, ref ToolSize,
-							   ref DimensionX, ref DimensionY, ref DimensionZ, ref nKeyCount,
-							   ref a1, ref a2, ref a3, ref a4, ref a5, ref a6, ref nDieCount,
-							   ref d1, ref d2, ref d3, ref d4, ref d5, ref d6, ref deadZoneX,
-							   ref deadZoneY, StrValue);
-
-			for (int shapeIndex = 0; shapeIndex <= OpenSucess - 1; shapeIndex++)
-			{
-				int ShapeType = 0;
-				float originX = 0, originY = 0, parm0 = 0, parm1 = 0, parm2 = 0, parm3 = 0;
-
-				GetShapeAt(shapeIndex, ref ShapeType, ref originX, ref originY, ref parm0, ref parm1, ref parm2, ref parm3);
-
-				CGeometryClass data = new CGeometryClass();
-				CGeometryClass data0 = new CGeometryClass();
-				data.m_cType = data0.m_cType;
-				data.m_fOriginX = data0.m_fOriginX;
-				data.m_fOriginY = data0.m_fOriginY;
-				data[0] = data0[0];
-				data[1] = data0[1];
-				data[2] = data0[2];
-				data[3] = data0[3];
-
-				data0.m_cType = ShapeType;
-				data0.m_fOriginX = originX;
-				data0.m_fOriginY = originY;
-				data0[0] = parm0;
-				data0[1] = parm1;
-				data0[2] = parm2;
-				data0[3] = parm3;
-				SptoolShapeInfo m_SptoolShapeInfo = new SptoolShapeInfo();
-				m_SptoolShapeInfo.GetSptoolShapeInfo(data0);
-
-				// Shapes that yield no outline elements are dropped, so the list can be shorter
-				// than the shape count.
-				if (m_SptoolShapeInfo.list_SptoolShapeInfo.Count > 0)
-					list.Add(m_SptoolShapeInfo);
-			}
-			return list;
 		}
 
 		//从Document中读出FCPF属性字符串（各个属性名）
