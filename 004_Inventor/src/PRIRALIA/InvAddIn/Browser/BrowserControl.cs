@@ -20,12 +20,15 @@ namespace PRIRALIA.InvAddIn.Browser
     {
         #region "Events"
 
-        public class SelectNodeEventArgs : EventArgs
+        /// <summary>
+        /// A feature node's name and the CAM attribute set name of its tool node.
+        /// </summary>
+        public class NodeEventArgs : EventArgs
         {
             private string _nodeName;
             private string _camName;
 
-            public SelectNodeEventArgs(string NodeName, string CAMName)
+            public NodeEventArgs(string NodeName, string CAMName)
             {
                 _nodeName = NodeName;
                 _camName = CAMName;
@@ -42,26 +45,14 @@ namespace PRIRALIA.InvAddIn.Browser
             }
         }
 
-        public class DeleteNodeEventArgs : EventArgs
+        public class SelectNodeEventArgs : NodeEventArgs
         {
-            private string _nodeName;
-            private string _camName;
+            public SelectNodeEventArgs(string NodeName, string CAMName) : base(NodeName, CAMName) { }
+        }
 
-            public DeleteNodeEventArgs(string NodeName, string CAMName)
-            {
-                _nodeName = NodeName;
-                _camName = CAMName;
-            }
-
-            public string NodeName
-            {
-                get { return _nodeName; }
-            }
-
-            public string CAMName
-            {
-                get { return _camName; }
-            }
+        public class DeleteNodeEventArgs : NodeEventArgs
+        {
+            public DeleteNodeEventArgs(string NodeName, string CAMName) : base(NodeName, CAMName) { }
         }
 
         /// <summary>
