@@ -256,6 +256,8 @@ namespace PRIRALIA.SwCAMAddin
             // ReadXml must run before BindData, which fills the grid from m_listMapData. It also
             // computes _sptMappingXml, which WriteXml later saves to.
             ReadXml();
+            dataGridView1.Controls.Add(m_cmbSWF);
+            dataGridView1.Controls.Add(m_cmbSPT);
             BindSWF();
             BindSPT();
             BindData();
@@ -267,8 +269,6 @@ namespace PRIRALIA.SwCAMAddin
             m_cmbSWF.SelectedIndexChanged += new EventHandler(m_cmbSWF_SelectedIndexChanged);
             m_cmbSPT.SelectedIndexChanged += new EventHandler(m_cmbSPT_SelectedIndexChanged);
             dataGridView1.RowPostPaint += new DataGridViewRowPostPaintEventHandler(dataGridView1_RowPostPaint);
-            dataGridView1.Controls.Add(m_cmbSWF);
-            dataGridView1.Controls.Add(m_cmbSPT);
         }
 
         private void dataGridView1_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)

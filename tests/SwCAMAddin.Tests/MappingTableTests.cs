@@ -32,10 +32,22 @@ namespace PRIRALIA.SwCAMAddin.Tests
 
         static string[] Choices(DataGridView grid, int column)
         {
-            // The two hidden pickers over the grid: forming tools first, SP tools second.
-            ComboBox box = grid.Controls.OfType<ComboBox>().ElementAt(column);
-            return ((System.Data.DataTable)box.DataSource).Rows.Cast<System.Data.DataRow>()
-                .Select(r => (string)r[0]).Where(s => s != "").ToArray();
+            // What each picker over the grid shows: forming tools first, SP tools second.
+            ComboBox box = Picker(grid, column);
+            return box.Items.Cast<object>().Select(box.GetItemText).Where(s => s != "").ToArray();
+        }
+
+        static ComboBox Picker(DataGridView grid, int column)
+        {
+            return grid.Controls.OfType<ComboBox>().ElementAt(column);
+        }
+
+        /// <summary>Picks a shown entry for a cell, as the user does in the picker over it.</summary>
+        static void Pick(DataGridView grid, int row, int column, string name)
+        {
+            grid.CurrentCell = grid[column, row];
+            ComboBox box = Picker(grid, column);
+            box.SelectedIndex = box.FindStringExact(name);
         }
 
         [Fact]
@@ -52,7 +64,9 @@ namespace PRIRALIA.SwCAMAddin.Tests
                     return false;
                 features = Choices(grid, 0);
                 spTools = Choices(grid, 1);
-                grid.Rows.Add("lance", "KEYHOLE");
+                int row = grid.Rows.Add();
+                Pick(grid, row, 0, "lance");
+                Pick(grid, row, 1, "KEYHOLE");
                 form.Close();
                 return true;
             }))
