@@ -2622,30 +2622,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 				else
 				{
-					XmlElement tempNode = parentNode.OwnerDocument.CreateElement("obj");
-					parentNode.AppendChild(tempNode);
-					XmlElement node = parentNode.OwnerDocument.CreateElement("id");
-					node.InnerText = ID.ToString();
-					tempNode.AppendChild(node);
-					node = parentNode.OwnerDocument.CreateElement("ytype");
-					node.InnerText = "2";
-					tempNode.AppendChild(node);
-					node = parentNode.OwnerDocument.CreateElement("arc");
-					tempNode.AppendChild(node);
-					CreatPointData(node, pArc.StartPoint.X * _ratio, pArc.StartPoint.Y * _ratio, "sta");
-					CreatPointData(node, pArc.EndPoint.X * _ratio, pArc.EndPoint.Y * _ratio, "end");
-					CreatPointData(node, pArc.Center.X * _ratio, pArc.Center.Y * _ratio, "cen");
-					XmlElement tempElem = parentNode.OwnerDocument.CreateElement("scw");
 					// In the XML, scw is 1 for a downward normal and 0 otherwise.
-					if (pNorm.Z > 0)
-					{
-						tempElem.InnerText = "0";
-					}
-					else
-					{
-						tempElem.InnerText = "1";
-					}
-					node.AppendChild(tempElem);
+					CreatArcData(parentNode, pArc.StartPoint.X, pArc.StartPoint.Y, pArc.EndPoint.X, pArc.EndPoint.Y,
+						pArc.Center.X, pArc.Center.Y, (pNorm.Z > 0) ? "0" : "1");
 				}
 			}
 		}
