@@ -39,7 +39,8 @@ namespace PRIRALIA.SpecialControlLib
             
             m_ToolInfo = t;
             m_ToolAngle = ToolAngle;
-            this.DrawTool(this.CreateGraphics());
+            using (Graphics g = this.CreateGraphics())
+                this.DrawTool(g);
         }
 
         /// <summary>
@@ -52,7 +53,8 @@ namespace PRIRALIA.SpecialControlLib
             
             m_ToolInfo = t;
             m_ToolAngle = ToolAngle;
-            DrawTool(Graphics.FromImage(img));
+            using (Graphics g = Graphics.FromImage(img))
+                DrawTool(g);
             
         }
 
@@ -63,7 +65,8 @@ namespace PRIRALIA.SpecialControlLib
         public void UpdateDrawing()
         {
 
-            this.DrawTool(this.CreateGraphics());
+            using (Graphics g = this.CreateGraphics())
+                this.DrawTool(g);
         }
 
         /// <summary>
@@ -638,12 +641,13 @@ namespace PRIRALIA.SpecialControlLib
             ToolInformation tool = m_ToolInfo;
             // Without a tool, only the black square is painted.
             if (tool == null) return;
-            double cof = GetCof(limit.Width, tool.Range);
             double X = tool.X;
             double Y = tool.Y;
             double R = tool.R;
             double toolAngle = m_ToolAngle;
             ArrayList edge = GetToolEdge(tool.Shape, X, Y, R, tool.SPXml);
+            // After GetToolEdge, so that "NONE" scales by this tool's parsed span.
+            double cof = GetCof(limit.Width, tool.Range);
             // These shapes skip rotation. All others turn about the origin before scaling and the
             // offset.
             if (tool.Shape != "RO" && tool.Shape != "CP" && tool.Shape != "BR" && tool.Shape != "TP" && tool.Shape!="KI")

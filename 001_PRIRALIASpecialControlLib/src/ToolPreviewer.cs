@@ -70,7 +70,8 @@ namespace PRIRALIA.SpecialControlLib
             if (_tshape != null)
             {
                 // The shape is drawn around the centre of the control.
-                _tshape.DrawShape(e.Graphics, new Pen(Color.Yellow), GetScalar(_tshape._inch), this.Height, new Point(this.Width / 2, this.Height / 2));
+                using (Pen pen = new Pen(Color.Yellow))
+                    _tshape.DrawShape(e.Graphics, pen, GetScalar(_tshape._inch), this.Height, new Point(this.Width / 2, this.Height / 2));
             }
         }
 

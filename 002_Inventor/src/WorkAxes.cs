@@ -12,11 +12,8 @@ namespace Inventor
 
         /// <summary>
         /// Adds a work axis through the given point along the given direction and returns the new
-        /// axis. Construction is optional and defaults to false when omitted. PreserveSig means a
-        /// failing HRESULT is not turned into an exception here, so callers should not rely on an
-        /// exception to detect failure.
+        /// axis. Construction is optional and defaults to false when omitted.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         [System.Runtime.InteropServices.DispIdAttribute(83890951)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
         WorkAxis AddFixed([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.Point Point, [System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.UnitVector Axis, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.DefaultParameterValue((object)(bool)false)] bool Construction);

@@ -11,11 +11,8 @@ namespace Inventor
 
         /// <summary>
         /// Adds a plane with its origin at OriginPoint, oriented by XAxis and YAxis, both unit
-        /// vectors. Construction is optional and defaults to false. PreserveSig keeps a failing
-        /// HRESULT from becoming an exception at this boundary, so callers cannot count on an
-        /// exception when creation fails.
+        /// vectors. Construction is optional and defaults to false.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         [System.Runtime.InteropServices.DispIdAttribute(83887881)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
         WorkPlane AddFixed([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.Point OriginPoint, [System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.UnitVector XAxis, [System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.UnitVector YAxis, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.DefaultParameterValue((object)(bool)false)] bool Construction);

@@ -12,10 +12,8 @@ namespace Inventor
 
         /// <summary>
         /// Adds a work point at the given location and returns it. Construction is optional and
-        /// defaults to false when omitted. PreserveSig keeps a failing HRESULT from becoming an
-        /// exception here.
+        /// defaults to false when omitted.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         [System.Runtime.InteropServices.DispIdAttribute(83893254)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
         WorkPoint AddFixed([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Inventor.Point Point, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.DefaultParameterValue((object)(bool)false)] bool Construction);

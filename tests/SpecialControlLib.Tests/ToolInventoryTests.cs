@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -130,6 +131,17 @@ namespace SpecialControlLib.Tests
             shapes.SetItemChecked(shapes.Items.IndexOf("SP"), false);
             Assert.Equal(new[] { "SQ30", "DOT" }, Shown());
             Assert.Equal(new[] { "select SQ30 SQ", "select null null" }, _events);
+        }
+
+        [Fact]
+        public void ToolOfRangeNONEIsPicturedAtItsOwnSpan()
+        {
+            SetDefault(Path.Combine(Data, "NONE.xml"));
+            Inventory.LoadDefaultInventory();
+
+            // A 40-unit box fills the 64-pixel picture less its margin, so its sides are in sight.
+            Bitmap img = (Bitmap)Find<ListView>("listViewTools").LargeImageList.Images["1"];
+            Assert.Contains(Enumerable.Range(0, img.Width), x => img.GetPixel(x, img.Height / 2).R > 0);
         }
 
         [Theory]
