@@ -74,21 +74,23 @@ namespace PRIRALIA.DataModel.Tests
         }
 
         [Fact]
-        public void ImportCsv_ReadsRowsUntilABadNumber()
+        public void ImportCsv_ReadsRowsAndDropsMissingLinks()
         {
             ToolInventoryData inv = NewInventory(Path.Combine(Data, "spt"));
             inv.ImportCsv(Path.Combine(Data, "tools.csv"));
 
-            // Row 2 has no ID and row 3 repeats ID 5: both get fresh IDs. Row 4's X "1.2.3"
-            // ends the import, so row 5 is never read.
-            Assert.Equal(new[] { 5, 6, 7 }, inv.ToolStock.Keys.OrderBy(k => k).ToArray());
+            // Row 2 has no ID and row 3 repeats ID 5: both get fresh IDs.
+            Assert.Equal(new[] { 5, 6, 7, 9 }, inv.ToolStock.Keys.OrderBy(k => k).ToArray());
             Assert.Equal(new[] { "SQ10", "RE 20X5", "DUP" }, new[] { 5, 6, 7 }.Select(k => inv.ToolStock[k].Name));
             ToolInformation sq = inv.ToolStock[5];
             Assert.Equal(10, sq.X);
             Assert.Equal(new object[] { 0.0, 45.0 }, sq.AssignSequence.Angles.ToArray());
             Assert.Equal(new object[] { 0.1 }, sq.AssignSequence.Clearances.ToArray());
             Assert.Equal(7, inv.ToolStock[7].RealID);
-            Assert.Equal(8, inv.MaxID);
+            Assert.Equal(10, inv.MaxID);
+            // Tool 9 links to 99, which is not in the file: the link is dropped with its count.
+            Assert.Equal(1, inv.ToolStock[9].BrotherNum);
+            Assert.Empty(inv.ToolStock[9].BrotherIDs);
         }
 
         [Fact]
@@ -105,8 +107,10 @@ namespace PRIRALIA.DataModel.Tests
             Assert.Equal(12.7, ro.Y, 4);
             Assert.Empty(ro.AssignSequence.Angles);   // round tools take no angle
             Assert.Equal(0.1016, (double)ro.AssignSequence.Clearances[0], 4);
-            // The second tool of the same description gets a numbered name.
-            Assert.Equal("RO 0.5 X 0.5-1", inv.ToolStock[3].Name);
+            // Tools of the same description get numbered names, the first one too.
+            Assert.Equal("RO 0.5 X 0.5-1", ro.Name);
+            Assert.Equal("RO 0.5 X 0.5-2", inv.ToolStock[3].Name);
+            Assert.Equal(new[] { "NOFILE", "PUNCH1" }, inv.GetSptNames().OrderBy(n => n));
 
             ToolInformation re = inv.ToolStock[2];
             Assert.Equal(new[] { "RE", "B" }, new[] { re.Shape, re.Range });
@@ -135,6 +139,12 @@ namespace PRIRALIA.DataModel.Tests
             // NOFILE.spt is missing: the tool keeps its name and range but has no outline.
             ToolInformation missing = inv.ToolStock[7];
             Assert.Equal(new[] { "SP", "NOFILE", "A", "" }, new[] { missing.Shape, missing.Name, missing.Range, missing.SPXml });
+
+            // Refreshing PUNCH1 from a file that is missing keeps its outline.
+            Type read = typeof(ToolInventoryData).Assembly.GetType("PRIRALIA.DataModel.DataStructure.ReadSPtools");
+            read.GetMethod("ReadSPtool", new[] { typeof(double), typeof(Dictionary<int, string>), typeof(ToolInventoryData) })
+                .Invoke(Activator.CreateInstance(read), new object[] { 25.4, new Dictionary<int, string> { { 6, Path.Combine(Data, "none.spt") } }, inv });
+            Assert.Equal(new[] { -0.5, -0.25, 0.5, 0.25 }, Box(sp));
         }
 
         [Fact]
@@ -166,6 +176,11 @@ namespace PRIRALIA.DataModel.Tests
             Assert.Equal(12.7, dot.Size, 4);
             Assert.Equal(new[] { -0.2, -0.2, 0.2, 0.2 }, Box(dot));
             Assert.Equal(new[] { -0.5, -0.25, 0.5, 0.25 }, Box(ByName(inv, "PUNCH1")));
+
+            // Loaded after a file that ends in a grid, DOT.2's circle is not repeated by it.
+            inv = NewInventory(Path.Combine(Data, "spt"));
+            inv.ImportSpt(new[] { Path.Combine(Data, "GRID.spt"), Path.Combine(Data, "spt", "DOT.2.spt") });
+            Assert.Equal(new[] { -0.2, -0.2, 0.2, 0.2 }, Box(ByName(inv, "DOT_2")));
         }
 
         [Fact]
@@ -175,6 +190,7 @@ namespace PRIRALIA.DataModel.Tests
             Exception ex = Assert.Throws<Exception>(() => inv.ImportXml(Path.Combine(Data, "none.xml")));
             Assert.Contains("does not exist", ex.Message);
             Assert.Throws<FileNotFoundException>(() => inv.ImportCsv(Path.Combine(Data, "none.csv")));
+            Assert.Throws<FormatException>(() => inv.ImportCsv(Path.Combine(Data, "bad", "bad.csv")));   // X "1.2.3"
 
             inv.ImportInv(Path.Combine(Data, "none.inv"));
             inv.ImportInv(Path.Combine(Data, "bad", "bad.inv"));     // "abc" for a size: nothing is read

@@ -72,8 +72,8 @@ namespace PRIRALIA.DataModel.DataStructure
         /// </summary>
         public void ReadSPtool(Double dInch,String[] strSPtools, ToolInventoryData toolStock)
         {
-            // This object outlives the file loop, so the first shape of each file still sees the
-            // last shape of the file before it as its predecessor.
+            // This object is renewed for each file, so the first shape of each file sees an empty
+            // predecessor and not the last shape of the file before it.
             CGeometryClass shapObj = new CGeometryClass();
 
             int openSucess = 0;
@@ -107,6 +107,7 @@ namespace PRIRALIA.DataModel.DataStructure
                 // A fresh XML target is created for each file before the native reader is called.
                 WriteSPxml write = new WriteSPxml(1);
                 write.CreatNewXML();
+                shapObj = new CGeometryClass();
                 openSucess = 0;
                 stationSize = 0;
                 toolSize = 0;
@@ -362,6 +363,7 @@ namespace PRIRALIA.DataModel.DataStructure
                 sp = "";
                 WriteSPxml write = new WriteSPxml(1);
                 write.CreatNewXML();
+                shapObj = new CGeometryClass();
                 openSucess = 0;
                 stationSize = 0;
                 toolSize = 0;
@@ -545,14 +547,15 @@ namespace PRIRALIA.DataModel.DataStructure
                                 break;
                         }
                     }
-                    // The name, file path and XML are set and the tool is added again even when
-                    // the file opened with no shapes; in that case sp is empty.
+                    // The name and file path are set and the tool is added again even when the
+                    // file opened with no shapes; its XML is replaced only when shapes were read.
                     ti.Shape = "SP";
                     // Unlike the array overload, the dots in the name are kept here.
                     ti.Name = strSPtools[key].Split('\\')[strSPtools[key].Split('\\').Length - 1];
                     ti.Name = ti.Name.Substring(0, ti.Name.Length - 4);
                     ti.SpToolFile = strSPtools[key];
-                    ti.SPXml = sp;
+                    if (openSucess > 0)
+                        ti.SPXml = sp;
 
                     toolStock.AddTool(ti);
                 }

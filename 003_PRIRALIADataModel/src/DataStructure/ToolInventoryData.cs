@@ -452,8 +452,7 @@ namespace PRIRALIA.DataModel.DataStructure
 
         string strLine = sr.ReadLine();
 
-        // Any parse error on a row ends the import silently. Rows already read stay added, and the
-        // name list and group repair below still run.
+        // Any parse error on a row ends the import and is passed on to the caller.
         try
         {
           while (strLine != null)
@@ -462,7 +461,7 @@ namespace PRIRALIA.DataModel.DataStructure
             ToolInformation info = new ToolInformation();
 
             // Column meaning comes from the header row by position. If a row has more cells than
-            // the header, the index goes out of range and reading stops.
+            // the header, the index goes out of range and the import fails.
             for (int i = 0; i < arrlines.Count; i++)
             {
               // Header names are upper-cased and stripped of single quotes, so 'Name' and NAME
@@ -667,6 +666,7 @@ namespace PRIRALIA.DataModel.DataStructure
         }
         catch
         {
+          throw;
         }
 
         this.GenerateToolNameList();
@@ -1238,8 +1238,8 @@ namespace PRIRALIA.DataModel.DataStructure
           info1 = info.Shape;
         }
 
-        // The first tool with a given description gets no name (the counter starts at 0). Later
-        // ones get -1, -2 and so on, and unnamed tools are left out of the name index.
+        // Tools with the same description get numbered suffixes -1, -2 and so on, as in
+        // ImportInvOld.
         if (nameList.Contains(info1))
         {
           nameList[info1] = (int)nameList[info1] + 1;
@@ -1247,7 +1247,8 @@ namespace PRIRALIA.DataModel.DataStructure
         }
         else
         {
-          nameList.Add(info1, 0);
+          nameList.Add(info1, 1);
+          info.Name = info1 + "-" + "1";
         }
 
         if (info.Shape == "TR")
@@ -1274,6 +1275,9 @@ namespace PRIRALIA.DataModel.DataStructure
         ReadSPtools sptread = new ReadSPtools();
         sptread.ReadSPtool(25.4, spToolList, this);
       }
+
+      // ReadSPtool renames the special tools in place, so the name index is built again.
+      this.GenerateToolNameList();
     }
 
     public void ImportSpt(string spFolder)
@@ -1398,9 +1402,8 @@ namespace PRIRALIA.DataModel.DataStructure
 
         _toolStock[info.ID] = info;
 
-        // The old name is dropped only when the new name is not yet indexed. When the new name
-        // already exists in the index, the old entry stays and may still point at this ID.
-        if (oldName.Trim() != "" && !_toolNameStock.ContainsKey(info.Name))
+        // The old name is dropped when the tool no longer has it.
+        if (oldName.Trim() != "" && oldName != info.Name)
           _toolNameStock.Remove(oldName);
 
         if (info.Name != "" && !_toolNameStock.ContainsKey(info.Name) && info.BrotherNum > -1)
@@ -1458,13 +1461,13 @@ namespace PRIRALIA.DataModel.DataStructure
         }
         else
         {
-          List<int> deletList = new List<int>();
+          List<object> deletList = new List<object>();
           foreach (object ID in ainfo.BrotherIDs)
           {
             if (!this._toolStock.ContainsKey(Convert.ToInt32(ID.ToString())))
             {
               ainfo.BrotherNum--;
-              deletList.Add(Convert.ToInt32(ID));
+              deletList.Add(ID);
             }
             else
             {
@@ -1475,9 +1478,8 @@ namespace PRIRALIA.DataModel.DataStructure
           }
 
           // The removal is done after the loop because the list cannot change while it is being
-          // enumerated. Brother IDs from XML are stored as strings, so removing a boxed int may
-          // leave them in the list.
-          foreach (int ID in deletList)
+          // enumerated. The entries found missing are removed as they are stored.
+          foreach (object ID in deletList)
           {
             object obj = ID;
             ainfo.BrotherIDs.Remove(obj);
