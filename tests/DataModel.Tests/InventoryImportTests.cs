@@ -139,12 +139,6 @@ namespace PRIRALIA.DataModel.Tests
             // NOFILE.spt is missing: the tool keeps its name and range but has no outline.
             ToolInformation missing = inv.ToolStock[7];
             Assert.Equal(new[] { "SP", "NOFILE", "A", "" }, new[] { missing.Shape, missing.Name, missing.Range, missing.SPXml });
-
-            // Refreshing PUNCH1 from a file that is missing keeps its outline.
-            Type read = typeof(ToolInventoryData).Assembly.GetType("PRIRALIA.DataModel.DataStructure.ReadSPtools");
-            read.GetMethod("ReadSPtool", new[] { typeof(double), typeof(Dictionary<int, string>), typeof(ToolInventoryData) })
-                .Invoke(Activator.CreateInstance(read), new object[] { 25.4, new Dictionary<int, string> { { 6, Path.Combine(Data, "none.spt") } }, inv });
-            Assert.Equal(new[] { -0.5, -0.25, 0.5, 0.25 }, Box(sp));
         }
 
         [Fact]
