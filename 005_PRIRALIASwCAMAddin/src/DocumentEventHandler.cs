@@ -129,9 +129,14 @@ namespace PRIRALIA.SwCAMAddin
             set
             {
                 // A non-null value subscribes this handler to the inventory's tool selection and
-                // inventory switch events.
+                // inventory switch events, after unsubscribing from the inventory held before.
                 if (value != null)  //指派新物件
                 {
+                    if (_toolInventory != null)
+                    {
+                        _toolInventory.SelectedTool -= new ToolInventory.SelectedToolHandle(_toolInventory_SelectedTool);
+                        _toolInventory.SwitchToolInventory -= new ToolInventory.SwitchToolInventoryHandle(_toolInventory_SwitchToolInventory);
+                    }
                     _toolInventory = value;
                     _toolInventory.SelectedTool += new ToolInventory.SelectedToolHandle(_toolInventory_SelectedTool);
                     _toolInventory.SwitchToolInventory += new ToolInventory.SwitchToolInventoryHandle(_toolInventory_SwitchToolInventory);
@@ -151,8 +156,9 @@ namespace PRIRALIA.SwCAMAddin
         }
 
         /// <summary>
-        /// Switching inventory drops every part of the selected tool, including the transform. This
-        /// keeps anything from the previous inventory from being shown or placed.
+        /// Switching inventory drops every part of the selected tool, and the stored transform goes
+        /// back to the identity that a fresh copy of a new tool's body has. This keeps anything from
+        /// the previous inventory from being shown or placed.
         /// </summary>
         void _toolInventory_SwitchToolInventory(string befInventory, string curInventory)
         {
@@ -161,7 +167,7 @@ namespace PRIRALIA.SwCAMAddin
             _selectedToolShape = null;
             _toolBody = null;
             _toolBodyOrigin = null;
-            _mathXform = null;
+            _mathXform = AssignTool.GetToolBodyTransform();
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using PRIRALIA.DataModel.DataStructure;
 using SolidWorksStandIn;
 using Xunit;
@@ -38,6 +40,25 @@ namespace PRIRALIA.SwCAMAddin.Tests
             host.Part.UserSelect(host.Part.FindFeature("Hole1").Faces[0]);
             SwBody placed = host.Part.DisplayedBodies.Single(b => b != handler.SelectedToolBody);
             Assert.Equal(new[] { 0.03, 0.03, 0.002 }, ((double[])placed.Transform.ArrayData).Skip(9).Take(3).Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
+        public void AfterSwitchingInventory_PickedToolBodyCanBeMovedBack()
+        {
+            // Two inventories in one folder: the control's list offers both.
+            string dir = Path.Combine(Path.GetTempPath(), "priralia-sw-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(Host.Data, "tools.csv"), Path.Combine(dir, "tools.csv"));
+            File.Copy(Path.Combine(Host.Data, "tools.csv"), Path.Combine(dir, "shop.csv"));
+            Host host = new Host(Path.Combine(dir, "tools.csv"));
+            host.Sw.RunCommand("Assign SP Tool");
+            DocumentEventHandler handler = host.Handler(host.Part);
+            User.All<ComboBox>(handler.ToolInventory).Single(c => c.Items.Contains("shop.csv")).SelectedItem = "shop.csv";
+            host.PickTool("RO10");
+
+            handler.UpdateToolBodyback(handler.AssignTool.GetToolBodyTransform());
+
+            Assert.Same(handler.SelectedToolBody, host.Part.DisplayedBodies.Single());
         }
 
         [Fact]
