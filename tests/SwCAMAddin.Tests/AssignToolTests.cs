@@ -112,5 +112,81 @@ namespace PRIRALIA.SwCAMAddin.Tests
             Assert.Null(host.AssignedTool("Hole1"));
             Assert.NotNull(host.Part.FindFeature("Hole1"));
         }
+
+        /// <summary>KEYHOLE assigned to Hole1 and Hole2: notes and attributes KEYHOLE(1) and KEYHOLE(2).</summary>
+        static Host TwoKeyholes()
+        {
+            Host host = new Host();
+            host.Sw.RunCommand("Assign SP Tool");
+            host.PickTool("KEYHOLE");
+            host.Part.UserSelect(host.Part.FindFeature("Hole1").Faces[0]);
+            host.Part.UserSelect(host.Part.FindFeature("Hole2").Faces[0]);
+            return host;
+        }
+
+        [Theory]
+        [InlineData("Hole1", "Hole2")]
+        [InlineData("KEYHOLE(1)", "KEYHOLE(2)")]
+        public void DeletingTwoSelectedAssignments_DeletesBothNotes(string first, string second)
+        {
+            Host host = TwoKeyholes();
+            // The user selects both holes' faces, or both attributes, and presses Delete.
+            Func<string, object> pick = name => name.StartsWith("Hole") ? (object)host.Part.FindFeature(name).Faces[0] : host.Part.FindFeature(name);
+            host.Part.UserSelect(pick(first));
+            host.Part.UserSelect(pick(second), true);
+            host.Part.UserDeleteSelection();
+
+            Assert.Empty(host.Part.AnnotationList);
+        }
+
+        [Fact]
+        public void DeleteSpecificNoteAndAttr_DeletesTheMarkedNoteWithItsAttribute()
+        {
+            Host host = TwoKeyholes();
+            AssignTool.SPToolFeatureAssign assign = host.Handler(host.Part).AssignTool;
+            host.Part.UserSelect(host.Part.FindFeature("KEYHOLE(1)"));
+            assign.MarkDeleteNoteAndAttr();
+
+            assign.DeleteSpecificNoteAndAttr();
+
+            Assert.Null(host.Note("KEYHOLE(1)"));
+            Assert.Null(host.AssignedTool("Hole1"));
+        }
+
+        [Fact]
+        public void DelAllSpecificNode_DeletesEveryToolNote()
+        {
+            Host host = TwoKeyholes();
+
+            host.Handler(host.Part).AssignTool.delAllSpecificNode();
+
+            Assert.Empty(host.Part.AnnotationList);
+        }
+
+        [Fact]
+        public void UnfoldingThePart_GivesFormingNoteItsTwinPastAHoleNote()
+        {
+            Host host = TwoKeyholes();
+            host.Part.UserInsertFormingTool(Path.Combine(Host.Samples, "Design Library", "forming tools", "louver.sldftp"), 150, 90);
+
+            host.Part.UserSuppressFeature("Flat-Pattern1", false);
+
+            // Hole1 comes first in the tree; the louver's automatic note still gets its twin.
+            Assert.NotNull(host.Note("LOUVER(1).tmp"));
+        }
+
+        [Fact]
+        public void AssignSPTool2_NamesTheNoteAsItsAttributeStores()
+        {
+            Host host = new Host();
+            host.Part.UserSelect(host.Part.FindFeature("Hole1").Faces[0]);
+
+            host.Handler(host.Part).AssignTool.AssignSPTool2("KEYHOLE", "");
+
+            SolidWorks.Interop.sldworks.Attribute attr = (SolidWorks.Interop.sldworks.Attribute)host.Part.FindFeature("KEYHOLE(1)").GetSpecificFeature2();
+            string note = ((SolidWorks.Interop.sldworks.Parameter)attr.GetParameter("SPToolNote")).GetStringValue();
+            Assert.Equal("KEYHOLE(1)", note);
+            Assert.Equal("KEYHOLE", host.Note(note).Note.Text);
+        }
     }
 }

@@ -230,8 +230,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                             }
                         case swSelectType_e.swSelFACES:
                             {
-                                // Always reads selection index 1, not i.
-                                Face2 selFace = selMgr.GetSelectedObject6(1, -1) as Face2;
+                                Face2 selFace = selMgr.GetSelectedObject6(i, -1) as Face2;
                                 selfeat = (Feature)selFace.GetFeature();
                                 camName = GetPRIRALIAAttributeName(selfeat);
                                 if (camName != null)
@@ -258,9 +257,9 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 foreach (Annotation swanno in _deleteAnns)
                 {
                     anno = (Annotation)swanno;
-                    // Notes replace the selection (append false); the features below are appended,
-                    // so both end up selected together.
-                    anno.Select3(false, null);
+                    // Notes and the features below are appended, so they end up selected together
+                    // with what the user selected.
+                    anno.Select3(true, null);
 
                 }
                 foreach (SolidWorks.Interop.sldworks.Feature swatt in _deleteAtts)
@@ -414,6 +413,9 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                 if (swNote != null)
                                 {
                                     Feature selfeat = ((PartDoc)_document).FeatureByName(swNote.GetName()) as Feature;
+                                    // The note of an automatic tool has ".auto" or ".tmp" after the feature's name.
+                                    if (selfeat == null)
+                                        selfeat = ((PartDoc)_document).FeatureByName(System.IO.Path.GetFileNameWithoutExtension(swNote.GetName())) as Feature;
                                     if (selfeat != null)
                                     {
                                         _stopSelectEvent = true;
@@ -453,6 +455,9 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                 if (swNote != null)
                                 {
                                     Feature selfeat = ((PartDoc)_document).FeatureByName(swNote.GetName()) as Feature;
+                                    // The note of an automatic tool has ".auto" or ".tmp" after the feature's name.
+                                    if (selfeat == null)
+                                        selfeat = ((PartDoc)_document).FeatureByName(System.IO.Path.GetFileNameWithoutExtension(swNote.GetName())) as Feature;
                                     if (selfeat != null)
                                     {
                                         _stopSelectEvent = true;
@@ -1510,10 +1515,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             _document.ClearSelection2(true);
             _document.WindowRedraw();
             GetAllSpecificNote();
-            SolidWorks.Interop.sldworks.Annotation anno;
+            SolidWorks.Interop.sldworks.Annotation anno, next;
             for (anno = (SolidWorks.Interop.sldworks.Annotation)_document.GetFirstAnnotation2();
-                     anno != null; anno = (SolidWorks.Interop.sldworks.Annotation)anno.GetNext3())
+                     anno != null; anno = next)
             {
+                // The next note is taken before this one may be deleted.
+                next = (SolidWorks.Interop.sldworks.Annotation)anno.GetNext3();
                 bool flag = false;
                 string annoName = anno.GetName();
                 int annoType = anno.GetType();
@@ -1590,9 +1597,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 type = myFeature.GetTypeName2();
                 if (type != "FormToolInstance")
                 {
-                    // Stops the whole pass, not just this entry, at the first feature that is not
-                    // a forming tool.
-                    return;
+                    // Only forming tools have these notes; other features are skipped.
+                    continue;
                 }
 
                 selFace = GetLocatedFace(myFeature);
@@ -1902,11 +1908,11 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 else
                     swNote.ReadOnly = false;
             }
-            bool isOriReaNme = false;
+            bool isOriReaNme = swNote.SetName(nameIn);
             int counter = 0;
             string reName = nameIn;
-            // Tries "name(1)", "name(2)" and so on until SetName accepts the name; '@' is replaced
-            // by '_'.
+            // Keeps nameIn, the name the attribute stores, when SetName takes it. Otherwise tries
+            // "name(1)", "name(2)" and so on until SetName accepts the name; '@' is replaced by '_'.
             while (!isOriReaNme)
             {
                 ++counter;
@@ -2255,8 +2261,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                 {
                                     if (AllwaysDisplay) return trans_list;
                                     selfeat = selMgr.GetSelectedObject6(1, -1) as Feature;
-                                    ifind = GetFacesFromFeature(selFace, ref faces);
                                     selFace = GetLocatedFace(selfeat);
+                                    ifind = GetFacesFromFeature(selFace, ref faces);
 
                                     foreach (Face2 fac in faces)
                                     {
@@ -2855,13 +2861,13 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         anno.Select3(false, null);
                         // Removes one item and leaves the loop at once, which avoids changing the
                         // list while iterating. Only the first marked note and feature are
-                        // selected per call.
+                        // selected per call; the feature is appended to the note.
                         _deleteAnns.Remove(anno);
                         break;
                     }
                     foreach (SolidWorks.Interop.sldworks.Feature feat in _deleteAtts)
                     {
-                        feat.Select2(false, -1);
+                        feat.Select2(true, -1);
                         _deleteAtts.Remove(feat);
                         break;
                     }
