@@ -324,6 +324,7 @@ namespace PRIRALIA.SwCAMAddin
                     // that row current, which is the row Delete removes.
                     if (rowOrder >= 0 && colunmOrder == -1)
                     {
+                        dataGridView1.CurrentCell = dataGridView1[0, rowOrder];
                         if (deleteToolStripMenuItem.Enabled == false)
                             deleteToolStripMenuItem.Enabled = true;
                         contextMenuStrip1.Show(dataGridView1, e.Location);
@@ -729,6 +730,7 @@ namespace PRIRALIA.SwCAMAddin
                 // The length test requires more than one character before the existence check.
                 if (strFile != null && strFile.Length > 1 && File.Exists(strFile))
                     SetSptMappingXml(strFile);
+                oleReg.Close();
             }
         }
 

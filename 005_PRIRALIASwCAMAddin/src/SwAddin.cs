@@ -668,8 +668,8 @@ namespace PRIRALIA.SwCAMAddin
 
                 ModelDoc2 swModel = iSwApp.ActiveDoc as ModelDoc2;
                 ModelViewManager swModelVM = swModel.ModelViewManager as ModelViewManager;
-                // This opens the inventory the same way AssignSPTool does, but it leaves
-                // IsAssignToolOn false and sets IsToolInventorOn instead.
+                // This opens the inventory the same way AssignSPTool does and, like it, sets
+                // IsAssignToolOn, so the tab is not added again while it is open.
                 if (!docEventHandler.IsAssignToolOn)
                 {
                     //Set ToolInventory and build inventory Tab List on button enable
@@ -688,6 +688,7 @@ namespace PRIRALIA.SwCAMAddin
                     docEventHandler.ToolInventory = toolInventory;
                     IsToolInventorOn = true;
 
+                    docEventHandler.IsAssignToolOn = true;
                     docEventHandler.IsAssignTool = true;
                 }
 
@@ -714,6 +715,7 @@ namespace PRIRALIA.SwCAMAddin
             catch (Exception exception)
             {
                 string sExceptionMsg = exception.Message;
+                MessageBox.Show(sExceptionMsg);
             }
         }
 
@@ -838,11 +840,10 @@ namespace PRIRALIA.SwCAMAddin
             PartInfoWriter.WriteElementString("part_comment", "");
             PartInfoWriter.WriteElementString("plan_no", "0");
             PartInfoWriter.WriteElementString("material_name", "");
-            // ToString uses the current culture, so 1.5 is written as "1,5" where the decimal
-            // separator is a comma.
-            PartInfoWriter.WriteElementString("thickness", thickness.ToString());
-            PartInfoWriter.WriteElementString("dev_X", x.ToString());
-            PartInfoWriter.WriteElementString("dev_Y", y.ToString());
+            // The invariant culture writes 1.5 as "1.5" whatever the decimal separator of the system.
+            PartInfoWriter.WriteElementString("thickness", thickness.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            PartInfoWriter.WriteElementString("dev_X", x.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            PartInfoWriter.WriteElementString("dev_Y", y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PartInfoWriter.WriteElementString("ap_Drive", "0");
             PartInfoWriter.WriteElementString("ap_Group", "");
             PartInfoWriter.WriteElementString("rotation", "0");
@@ -865,7 +866,7 @@ namespace PRIRALIA.SwCAMAddin
  
         public void SavePartToSDDJ()
         {
-            
+            string currentDir = Directory.GetCurrentDirectory();
             try
             {
                 ModelDoc2 swModelDoc;
@@ -920,17 +921,15 @@ namespace PRIRALIA.SwCAMAddin
                 //get addin folder path and move ole folder
                 string addinfolderpath = GetAddinPath();
                 tempAddinPath = addinfolderpath + "\\";
-                // The tool is looked up first under the add-in folder, then under a folder derived
-                // from it, and finally under the folder from GetFabriWinFolder.
+                // The tool is looked up first under the add-in folder, then under its parent
+                // folder, and finally under the folder from GetFabriWinFolder.
                 string olepath = tempAddinPath + @"OLEAddin\SavePartToSDDJ\SaveOlePart.exe";
                 if (!File.Exists(olepath))
                 {
-                    tempAddinPath = Path.GetDirectoryName(addinfolderpath + "\\..") + "\\";
+                    tempAddinPath = Path.GetDirectoryName(addinfolderpath) + "\\";
                     olepath = tempAddinPath + @"OLEAddin\SavePartToSDDJ\SaveOlePart.exe";
                     if (!File.Exists(olepath)) tempAddinPath = WindowsAPI.GetFabriWinFolder("MSF_DEFAULT_APP_PATH");
                 }
-                string currentDir = Directory.GetCurrentDirectory();
-
                 // THE CURRENT WORK DIRECTORY IS THE WORKING FOLDER OF THE CURRENT SW.
                 // IF THIS ADDIN IS OPEN IN ANOTHER SW, SavePartToSDDJ.exe CAN BE UNABLE TO RUN
                 // BECAUSE THE WORK DIRECTORY IS SET ON THE FIRST SW'S OPENING.
@@ -951,8 +950,10 @@ namespace PRIRALIA.SwCAMAddin
                
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Directory.SetCurrentDirectory(currentDir);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -1002,6 +1003,7 @@ namespace PRIRALIA.SwCAMAddin
             sddjRootKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strKeyPath);
             if (sddjRootKey != null)
             {
+                sddjRootKey.Close();
                 return true;
             }
             else

@@ -113,5 +113,30 @@ namespace PRIRALIA.SwCAMAddin.Tests
                 Directory.GetFiles(Host.PartFolder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
             Assert.False(Directory.Exists(Path.Combine(temp, "SDDJTempFile")));
         }
+
+        [Fact]
+        public void SavePartToSDDJ_WithoutTheSaveTool_SaysWhy()
+        {
+            Host host = new Host();
+            // Neither beside the add-in, nor in its parent folder, nor in WIN.INI's application folder.
+            string tool = Path.Combine(Host.BaseDir, "OLEAddin"), away = tool + "-away";
+            string workDir = Directory.GetCurrentDirectory();
+            Directory.Move(tool, away);
+            Registry.LocalMachine.CreateSubKey(PclKey).Close();
+            try
+            {
+                using (User user = new User(User.Press("OK")))
+                {
+                    host.Sw.RunCommand("Save Part To SDDJ");
+                    Assert.True(user.Done);
+                }
+            }
+            finally
+            {
+                Directory.Move(away, tool);
+                Registry.LocalMachine.DeleteSubKeyTree(PclKey, false);
+            }
+            Assert.Equal(workDir, Directory.GetCurrentDirectory());
+        }
     }
 }

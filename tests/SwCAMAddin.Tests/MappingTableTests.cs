@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using SolidWorksStandIn;
@@ -79,6 +81,53 @@ namespace PRIRALIA.SwCAMAddin.Tests
 
             SwFeature lance = host.Part.UserInsertFormingTool(Path.Combine(Host.Data, "library", "Design Library", "forming tools", "embossed", "lance.sldftp"), 60, 90);
             Assert.Equal("KEYHOLE", host.AssignedTool(lance.Name));
+        }
+
+        [Fact]
+        public void MappingTable_RunTwice_AddsOneToolInventoryTab()
+        {
+            string mapping;
+            Host host = NewHost(out mapping);
+
+            for (int run = 0; run < 2; run++)
+                using (User user = new User(form =>
+                {
+                    if (Grid(form) == null)
+                        return false;
+                    form.Close();
+                    return true;
+                }))
+                    host.Sw.RunCommand("Mapping Table");
+
+            Assert.Single(host.Part.ViewManager.Tabs, t => t.Key == "Tool Inventory");
+        }
+
+        [Fact]
+        public void MappingTable_DeleteOnARowHeader_DeletesThatRow()
+        {
+            string mapping;
+            Host host = NewHost(out mapping);
+            string[] left = null;
+
+            using (User user = new User(form =>
+            {
+                DataGridView grid = Grid(form);
+                if (grid == null)
+                    return false;
+                // Row 0 is the loaded "louver", current; the user right-clicks row 1's header and picks Delete.
+                grid.Rows.Add("lance", "KEYHOLE");
+                grid.CurrentCell = grid[0, 0];
+                Rectangle header = grid.GetCellDisplayRectangle(-1, 1, false);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, header.X + 5, header.Y + 5, 0) });
+                ((ToolStripMenuItem)form.GetType().GetField("deleteToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+                left = grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray();
+                form.Close();
+                return true;
+            }))
+                host.Sw.RunCommand("Mapping Table");
+
+            Assert.Equal(new[] { "louver" }, left);
         }
 
         /// <summary>
