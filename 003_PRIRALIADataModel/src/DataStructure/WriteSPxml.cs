@@ -115,6 +115,7 @@ namespace PRIRALIA.DataModel.DataStructure
             catch
             {
                 xdoc = null;
+                throw;
             }
         }
 
@@ -338,10 +339,8 @@ namespace PRIRALIA.DataModel.DataStructure
                             elem_LineEnd1.SetAttribute("Y", y2.ToString("F14"));
                             elem_Line1.AppendChild(elem_LineEnd1);
 
-                            // The four closing edges are added as separate EveryEdge elements
-                            // after the first Line edge, so the first side appears twice in the
-                            // Shape.
-                            CreateLine(ShapeNode, x1, y1, x2, y2);
+                            // The other three sides are added as separate EveryEdge elements
+                            // after the first Line edge.
                             CreateLine(ShapeNode, x2, y2, x3, y3);
                             CreateLine(ShapeNode, x3, y3, x4, y4);
                             CreateLine(ShapeNode, x4, y4, x1, y1);
@@ -420,7 +419,9 @@ namespace PRIRALIA.DataModel.DataStructure
                             // The arc covers the circle except the part cut off by the chord. Its
                             // sweep is PI + 2*ta15. For example, ta15 = PI/6 gives a sweep of
                             // 4PI/3.
-                            CreateArc(ShapeNode, this.CGeometry.m_fOriginX * this.dInch, this.CGeometry.m_fOriginY * this.dInch, MajorAsix15, -ta15 + Rotation15, Math.PI + Rotation15 + ta15, Math.PI + 2 * ta15);
+                            double cx15 = this.CGeometry.m_fOriginX * this.dInch;
+                            double cy15 = this.CGeometry.m_fOriginY * this.dInch;
+                            CreateArc(ShapeNode, cx15 * Math.Cos((Rotation15)) - (cy15) * Math.Sin((Rotation15)), cx15 * Math.Sin((Rotation15)) + (cy15) * Math.Cos((Rotation15)), MajorAsix15, -ta15 + Rotation15, Math.PI + Rotation15 + ta15, Math.PI + 2 * ta15);
 
                             break;
                         case 16:
@@ -463,15 +464,18 @@ namespace PRIRALIA.DataModel.DataStructure
                             double angle2D = 3 * Math.PI / 2 - ta16 + Rotation16;
                             double angle3D = Math.PI - ta16 * 2;
 
-                            // These arc centres use m_fOriginX and m_fOriginY without the dInch
-                            // factor and without rotation, unlike the flats above.
-                            CreateArc(ShapeNode, CGeometry.m_fOriginX, CGeometry.m_fOriginY, MajorAsix16, angle1D, angle2D, angle3D);
+                            // The arc centre is scaled and rotated like the flats above.
+                            double cx16 = this.CGeometry.m_fOriginX * this.dInch;
+                            double cy16 = this.CGeometry.m_fOriginY * this.dInch;
+                            double X16 = cx16 * Math.Cos((Rotation16)) - (cy16) * Math.Sin((Rotation16));
+                            double Y16 = cx16 * Math.Sin((Rotation16)) + (cy16) * Math.Cos((Rotation16));
+                            CreateArc(ShapeNode, X16, Y16, MajorAsix16, angle1D, angle2D, angle3D);
 
                             angle1D = Math.PI * 3 / 2 + ta16 + Rotation16;
-                            angle2D = -Math.PI / 2 + ta16 + Rotation16;
+                            angle2D = Math.PI / 2 - ta16 + Rotation16;
                             angle3D = Math.PI - ta16 * 2;
 
-                            CreateArc(ShapeNode, CGeometry.m_fOriginX, CGeometry.m_fOriginY, MajorAsix16, angle1D, angle2D, angle3D);
+                            CreateArc(ShapeNode, X16, Y16, MajorAsix16, angle1D, angle2D, angle3D);
                             break;
                         case 25:
                             double MajorRadius = this.CGeometry[0] * this.dinch;
@@ -497,10 +501,11 @@ namespace PRIRALIA.DataModel.DataStructure
                             double x3s;
                             double y3s;
                             double angle = 0.0;
-                            // Each pass writes two segments, from the previous midpoint to
-                            // angle+tt and then back to angle+tt/2. The loop runs while angle <
-                            // 2PI, and the floating-point sum decides whether a 61st pass happens.
-                            while (angle < 2 * Math.PI)
+                            // Each pass writes two segments, from the previous point to angle+tt
+                            // and on to angle+3tt/2, so the 60 passes end where the first began.
+                            // The loop stops half a step short of 2PI, so the floating-point sum
+                            // adds no 61st pass.
+                            while (angle < 2 * Math.PI - tt / 2.0)
                             {
                                 x2s = centX + MajorRadius / 2.0 * Math.Cos(angle + tt);
                                 y2s = centY + MinorRadius / 2.0 * Math.Sin(angle + tt);
@@ -509,13 +514,13 @@ namespace PRIRALIA.DataModel.DataStructure
                                 x2s = x2r;
                                 CreateLine(ShapeNode, x1s, y1s, x2s, y2s);
 
-                                x3s = centX + MajorRadius / 2.0 * Math.Cos(angle + tt / 2.0);
-                                y3s = centY + MinorRadius / 2.0 * Math.Sin(angle + tt / 2.0);
+                                x3s = centX + MajorRadius / 2.0 * Math.Cos(angle + tt * 1.5);
+                                y3s = centY + MinorRadius / 2.0 * Math.Sin(angle + tt * 1.5);
                                 double x3r = x3s * Math.Cos(Rotation2) - y3s * Math.Sin(Rotation2);
                                 y3s = x3s * Math.Sin(Rotation2) + y3s * Math.Cos(Rotation2);
                                 x3s = x3r;
 
-                                // The next segment starts at this pass's midpoint.
+                                // The next segment starts at this pass's last point.
                                 x1s = x3s;
                                 y1s = y3s;
                                 CreateLine(ShapeNode, x2s, y2s, x3s, y3s);
@@ -607,24 +612,24 @@ namespace PRIRALIA.DataModel.DataStructure
                             double x2222A3 = (this.CGeometry.m_fOriginX) * this.dInch + (SLOTLEN / 2.0 - SLOTR);
                             double y2222A3 = (this.CGeometry.m_fOriginY) * this.dInch + (SLOTWIDTH / 2.0 - SLOTR);
 
-                            // The corner arc centres are not rotated, although Rotation20 is added
-                            // to their angles. The result is only consistent when Rotation20 is 0.
-                            CreateArc(ShapeNode, x2222A3, y2222A3, SLOTR, Rotation20, Math.PI / 2 + Rotation20, Math.PI / 2);
+                            // The corner arc centres are rotated like the sides, and Rotation20 is
+                            // added to their angles.
+                            CreateArc(ShapeNode, x2222A3 * Math.Cos((Rotation20)) - (y2222A3) * Math.Sin((Rotation20)), x2222A3 * Math.Sin((Rotation20)) + (y2222A3) * Math.Cos((Rotation20)), SLOTR, Rotation20, Math.PI / 2 + Rotation20, Math.PI / 2);
 
                             double x1111A3 = (this.CGeometry.m_fOriginX) * this.dInch - (SLOTLEN / 2.0 - SLOTR);
                             double y1111A3 = (this.CGeometry.m_fOriginY) * this.dInch + (SLOTWIDTH / 2.0 - SLOTR);
 
-                            CreateArc(ShapeNode, x1111A3, y1111A3, SLOTR, Math.PI / 2 + Rotation20, Math.PI + Rotation20, Math.PI / 2);
+                            CreateArc(ShapeNode, x1111A3 * Math.Cos((Rotation20)) - (y1111A3) * Math.Sin((Rotation20)), x1111A3 * Math.Sin((Rotation20)) + (y1111A3) * Math.Cos((Rotation20)), SLOTR, Math.PI / 2 + Rotation20, Math.PI + Rotation20, Math.PI / 2);
 
                             double x3333A3 = (this.CGeometry.m_fOriginX) * this.dInch - (SLOTLEN / 2.0 - SLOTR);
                             double y3333A3 = (this.CGeometry.m_fOriginY) * this.dInch - (SLOTWIDTH / 2.0 - SLOTR);
 
-                            CreateArc(ShapeNode, x3333A3, y3333A3, SLOTR, Math.PI + Rotation20, Math.PI * 3 / 2 + Rotation20, Math.PI / 2);
+                            CreateArc(ShapeNode, x3333A3 * Math.Cos((Rotation20)) - (y3333A3) * Math.Sin((Rotation20)), x3333A3 * Math.Sin((Rotation20)) + (y3333A3) * Math.Cos((Rotation20)), SLOTR, Math.PI + Rotation20, Math.PI * 3 / 2 + Rotation20, Math.PI / 2);
 
                             double x4444A3 = (this.CGeometry.m_fOriginX) * this.dInch + (SLOTLEN / 2.0 - SLOTR);
                             double y4444A3 = (this.CGeometry.m_fOriginY) * this.dInch - (SLOTWIDTH / 2.0 - SLOTR);
 
-                            CreateArc(ShapeNode, x4444A3, y4444A3, SLOTR, Math.PI * 3 / 2 + Rotation20, 2 * Math.PI + Rotation20, Math.PI / 2);
+                            CreateArc(ShapeNode, x4444A3 * Math.Cos((Rotation20)) - (y4444A3) * Math.Sin((Rotation20)), x4444A3 * Math.Sin((Rotation20)) + (y4444A3) * Math.Cos((Rotation20)), SLOTR, Math.PI * 3 / 2 + Rotation20, 2 * Math.PI + Rotation20, Math.PI / 2);
 
                             break;
                         case 2:
@@ -645,7 +650,7 @@ namespace PRIRALIA.DataModel.DataStructure
                             // The round end caps are centred on the slot's centre line at the
                             // start angle and at the end angle (start + sweep), each with radius
                             // SLOTR2/2.
-                            CreateArc(ShapeNode, centX2, centY2, SLOTR2 / 2.0, Math.PI + StartAngle, Math.PI * 2 + StartAngle + Endangle, Math.PI);
+                            CreateArc(ShapeNode, centX2, centY2, SLOTR2 / 2.0, Math.PI + StartAngle, Math.PI * 2 + StartAngle, Math.PI);
 
                             centX2 = this.CGeometry.m_fOriginX * this.dInch + RADIUS * Math.Cos(StartAngle + Endangle);
                             centY2 = this.CGeometry.m_fOriginY * this.dInch + RADIUS * Math.Sin(StartAngle + Endangle);
@@ -873,6 +878,8 @@ namespace PRIRALIA.DataModel.DataStructure
                     return "Line";
                 case 5:
                     return "ARC";
+                case 17:
+                    return "Point";
                 case 6:
                     return "OBROUND";
                 case 15:
