@@ -522,10 +522,11 @@ namespace PRIRALIA.SpecialControlLib
                         // current culture. The span is kept for the "NONE" range.
                         m_MaxMinDis = Convert.ToDouble(doc.FirstChild.Attributes["MaxX"].Value) - Convert.ToDouble(doc.FirstChild.Attributes["MinX"].Value);
                         // Each child wraps one element whose name, in any case, picks Line, Arc or
-                        // Circle; other names are skipped. A missing Start, End, Center or
-                        // attribute throws.
+                        // Circle; other names and empty children are skipped. A missing Start, End,
+                        // Center or attribute throws.
                         foreach (XmlNode node in doc.FirstChild.ChildNodes)
                         {
+                            if (node.FirstChild == null) continue;
                             switch (node.FirstChild.Name.ToUpper())
                             {
                                 case "LINE":

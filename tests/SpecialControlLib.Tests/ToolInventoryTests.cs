@@ -134,13 +134,17 @@ namespace SpecialControlLib.Tests
         }
 
         [Fact]
-        public void ToolOfRangeNONEIsPicturedAtItsOwnSpan()
+        public void SPToolsArePicturedAtTheirRangesSpan()
         {
             SetDefault(Path.Combine(Data, "NONE.xml"));
             Inventory.LoadDefaultInventory();
 
-            // A 40-unit box fills the 64-pixel picture less its margin, so its sides are in sight.
+            // BOX, of range NONE, is 40 units wide and fills the 64-pixel picture less its margin,
+            // so its sides are in sight. OB's outline follows an empty edge, as an obround's does.
+            Assert.Equal(new[] { "BOX", "OB" }, Shown());
             Bitmap img = (Bitmap)Find<ListView>("listViewTools").LargeImageList.Images["1"];
+            Assert.Contains(Enumerable.Range(0, img.Width), x => img.GetPixel(x, img.Height / 2).R > 0);
+            img = (Bitmap)Find<ListView>("listViewTools").LargeImageList.Images["2"];
             Assert.Contains(Enumerable.Range(0, img.Width), x => img.GetPixel(x, img.Height / 2).R > 0);
         }
 
