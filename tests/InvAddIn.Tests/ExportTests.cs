@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -127,6 +128,23 @@ namespace InvAddIn.Tests
             foreach (string name in new[] { "plate.prt", "plate.iga", "plate.bmf", "plate_PartInfo.xml" })
                 Assert.True(File.Exists(Path.Combine(parts, name)), name);
             Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "SDDJTempFile")));
+        }
+
+        /// <summary>Issue 20: the IGA carries the punch hits, and numbers keep their point under a comma locale.</summary>
+        [Fact]
+        public void SavePartToSDDJWritesPunchHitsAndPointDecimalsUnderACommaLocale()
+        {
+            AssignToolToPunch();
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { _host.App.PressButton("PRIRALIA:SavePartToSDDJ"); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+
+            string parts = Path.Combine(_folder, "parts");
+            string[] iga = File.ReadAllLines(Path.Combine(parts, "plate.iga"));
+            Assert.Single(Array.FindAll(iga, l => l.StartsWith("HIT ") && l.EndsWith(" RO10")));
+            Assert.DoesNotContain(iga, l => l.Contains(","));
+            Assert.DoesNotContain(",", File.ReadAllText(Path.Combine(parts, "plate_PartInfo.xml")));
         }
     }
 }

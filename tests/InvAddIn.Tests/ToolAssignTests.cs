@@ -250,5 +250,69 @@ namespace InvAddIn.Tests
             Assert.Null(_host.App.Commands.Running);
             Assert.Equal(1, _part.Panes.Count);
         }
+
+        // Issue 20: names, deletes and windows that go astray.
+
+        [Fact]
+        public void AFlatAssignmentNamesItsSetByTheStrippedIdOfItsGraphics()
+        {
+            _handler.AssignTool.AllwaysDisplay = false;
+
+            _handler.AssignTool.AssignSPToolInFlat("RO 10", "", _hole);
+
+            Assert.Equal("fcpCAMAttribute-RO10-1", _hole.AttributeSets[1].Name);
+        }
+
+        [Fact]
+        public void DeletingAFeatureNodeDeletesEachOfItsTools()
+        {
+            AssignToHole();
+            _hole.AttributeSets.Add("fcpCAMAttribute-SQ12-1").Add("SPToolName", ValueTypeEnum.kStringType, "SQ12");
+            Browser.RefreshTreeView();
+            int deleted = 0;
+            Browser.DeleteNodeEvent += delegate { deleted++; };
+
+            Browser.TreeView.SetSelected(Browser.TreeView.Nodes[0].Nodes["Hole1"], true, false);
+            Browser.TreeView.ContextMenuStrip.Items[0].PerformClick();
+
+            Assert.Equal(2, deleted);
+            Assert.Equal(0, _hole.AttributeSets.Count);
+        }
+
+        [Fact]
+        public void AnAbortedFeatureDeleteLeavesNothingForTheNextDelete()
+        {
+            AssignToHole();
+            int shown = Graphics;
+            object sketch = _part.Definition.SketchList[1];
+
+            _part.Events.RaiseDelete(_hole, EventTimingEnum.kBefore);
+            _part.Events.RaiseDelete(sketch, EventTimingEnum.kBefore);
+            _part.Events.RaiseDelete(sketch, EventTimingEnum.kAfter);
+
+            Assert.Equal(shown, Graphics);
+        }
+
+        [Fact]
+        public void ToolAssignTurnsOffAndOnAfterAnotherPartClosed()
+        {
+            _host.App.PressButton("PRIRALIA:ToolAssign");
+            Document other = _host.App.NewDocument(DocumentTypeEnum.kPartDocumentObject, "other.ipt");
+            _host.App.ActivateDocument(_part);
+            _host.App.CloseDocument(other);
+
+            _host.App.PressButton("PRIRALIA:ToolAssign");
+            Assert.Null(_handler.DockWindow);
+            _host.App.PressButton("PRIRALIA:ToolAssign");
+            Assert.True(_handler.DockWindow.Visible);
+        }
+
+        [Fact]
+        public void TheToolIsPlacedOnAHoleWhoseSketchHasOnePoint()
+        {
+            SMatrix place = (SMatrix)_handler.AssignTool.DynamicGetToolBodyTransform(_host.App.TransientGeometry.CreatePoint(0, 0, 0), _hole.FaceList[0]);
+
+            Assert.Equal(new[] { 2.0, 2.0 }, new[] { System.Math.Round(place.M[0, 3], 6), System.Math.Round(place.M[1, 3], 6) });
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 using System.IO;
 using System.Windows.Forms;
@@ -495,7 +496,7 @@ namespace PRIRALIA.InvAddIn
         private void DisplayInventory(DocumentEventHandler docHandler)
         {
             // Hides the window currently shown before another document's window is displayed.
-            if (docHandler.DockWindow != null)
+            if (_oWindow != null)
                 _oWindow.Visible = false;
 
             UserInterfaceManager uiManager = _inventorApplication.UserInterfaceManager;
@@ -515,11 +516,13 @@ namespace PRIRALIA.InvAddIn
         }
 
         /// <summary>
-        /// Does nothing when no window is current; otherwise disposes the hosted control before
-        /// deleting the Inventor window.
+        /// Takes the document's own window as the current one and, when there is one, disposes the
+        /// hosted control before deleting the Inventor window.
         /// </summary>
         private void DistroyInventory(DocumentEventHandler docHandler)
         {
+            // The document's own window, also when the shared field was cleared or names another.
+            _oWindow = docHandler.DockWindow;
             if (_oWindow != null)
             {
                 _oWindow.Visible = false;
@@ -620,11 +623,10 @@ namespace PRIRALIA.InvAddIn
             writer.WriteElementString("part_comment", "");
             writer.WriteElementString("plan_no", "0");
             writer.WriteElementString("material_name", "");
-            // ToString uses the current culture, so on a locale that writes commas as decimal
-            // separators, 1.5 is written as "1,5".
-            writer.WriteElementString("thickness", thickness.ToString());
-            writer.WriteElementString("dev_X", x.ToString());
-            writer.WriteElementString("dev_Y", y.ToString());
+            // Numbers are written with a decimal point whatever the locale.
+            writer.WriteElementString("thickness", thickness.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("dev_X", x.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("dev_Y", y.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("ap_Drive", "0");
             writer.WriteElementString("ap_Group", "");
             writer.WriteElementString("rotation", "0");

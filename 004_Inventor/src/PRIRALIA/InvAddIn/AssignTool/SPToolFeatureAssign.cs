@@ -18,6 +18,7 @@ using System.Xml;
 using PRIRALIA.DataModel.DataStructure;
 using System.Drawing;
 using System.Diagnostics;
+using System.Globalization;
 using Application = Inventor.Application;
 using Attribute = Inventor.Attribute;
 using Color = Inventor.Color;
@@ -374,7 +375,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			string path3D = Path.GetDirectoryName(fileName) + "\\B3D" + partName + ".bmp";
 			// Arguments are '*'-separated and start and end with '*'. The fixed numeric fields
 			// after the file name are passed unchanged on every call.
-			string paramters = "*" + igaFile + "*" + thic.ToString() + "*" + path2D + "*" + path3D + "*" + fileName
+			string paramters = "*" + igaFile + "*" + thic.ToString(CultureInfo.InvariantCulture) + "*" + path2D + "*" + path3D + "*" + fileName
 					+ "*0*0*0*178*171*191*178*171*191*300*300*1*";
 			int unit = _isSDDJInch ? 1 : 0;
 			string ver = "3.2";
@@ -1274,16 +1275,18 @@ namespace PRIRALIA.InvAddIn.AssignTool
 							// 保存指派特征到Attribute
 							AttributeSets pAttrColl = feature.AttributeSets;
 							string attrName = "fcpCAMAttribute-" + toolName;
-							CAMAttributeID = attrName.Replace(" ", "").Replace("#", "");
-							// The set is created under the stripped name without a suffix, while
-							// CAMAttributeID keeps the suffixed form. Graphics ids and the
-							// attribute set name can therefore differ.
-							AttributeSet pAttrSet = pAttrColl.Add(attrName, true);
+							// Stripped as in AssignSPTool; the set, its node and the graphics all
+							// carry the suffixed id.
+							CAMAttributeID = attrName.Replace(" ", "").Replace("#", "")
+									.Replace("@", "").Replace("&", "").Replace("$", "").Replace("!", "")
+									.Replace("%", "").Replace("^", "")
+									.Replace("+", "").Replace("=", "").Replace("(", "").Replace(")", "");
+							AttributeSet pAttrSet = pAttrColl.Add(CAMAttributeID, true);
 							toolAttr = pAttrSet.Add("SPToolName", ValueTypeEnum.kStringType, toolName);
 							pAttrSet.Add("SPToolShape", ValueTypeEnum.kStringType, toolShape);
 							if (AllwaysDisplay && _BrowserControl != null)
 							{
-								_BrowserControl.AddCAMAttributeNode(attrName, toolName, feature);
+								_BrowserControl.AddCAMAttributeNode(CAMAttributeID, toolName, feature);
 							}
 						}
 					}
@@ -2263,9 +2266,10 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				SketchPoints sketchPoints = sketch.SketchPoints;
 				if (sketchPoints.Count > 0)
 				{
-					// Sketch point collections are 1-based, so index 2 is the sketch's second
-					// point.
-					point = swModel.CreatePoint(sketchPoints[2].Geometry.X, sketchPoints[2].Geometry.Y, 0);
+					// Sketch point collections are 1-based: the sketch's second point is taken, or its
+					// only point.
+					int index = Math.Min(2, sketchPoints.Count);
+					point = swModel.CreatePoint(sketchPoints[index].Geometry.X, sketchPoints[index].Geometry.Y, 0);
 				}
 			}
 			else
@@ -2695,10 +2699,10 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			XmlElement noded = parentNode.OwnerDocument.CreateElement(name);
 			parentNode.AppendChild(noded);
 			XmlElement node = parentNode.OwnerDocument.CreateElement("x");
-			node.InnerText = x.ToString();
+			node.InnerText = x.ToString(CultureInfo.InvariantCulture);
 			noded.AppendChild(node);
 			node = parentNode.OwnerDocument.CreateElement("y");
-			node.InnerText = y.ToString();
+			node.InnerText = y.ToString(CultureInfo.InvariantCulture);
 			noded.AppendChild(node);
 		}
 		//给节点中增加一个x，y，w
@@ -2709,13 +2713,13 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			XmlElement mode = parentNode.OwnerDocument.CreateElement("wpos");
 			noded.AppendChild(mode);
 			XmlElement node = parentNode.OwnerDocument.CreateElement("x");
-			node.InnerText = x.ToString();
+			node.InnerText = x.ToString(CultureInfo.InvariantCulture);
 			mode.AppendChild(node);
 			node = parentNode.OwnerDocument.CreateElement("y");
-			node.InnerText = y.ToString();
+			node.InnerText = y.ToString(CultureInfo.InvariantCulture);
 			mode.AppendChild(node);
 			node = parentNode.OwnerDocument.CreateElement("w");
-			node.InnerText = w.ToString();
+			node.InnerText = w.ToString(CultureInfo.InvariantCulture);
 			mode.AppendChild(node);
 		}
 		//获取边界线的数据
@@ -2804,7 +2808,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				XmlUtil.AppendNode(parentNode.OwnerDocument, node, "pnum", "0");
 				for (int i = 0; i < Knots.Length; i++)
 				{
-					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "knot", Knots[i].ToString());
+					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "knot", Knots[i].ToString(CultureInfo.InvariantCulture));
 				}
 				foreach (Point onePole in poleList)
 				{
@@ -2971,9 +2975,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "btype", "12");
 						CreatPointData(tempNode, lineBend.StartPoint.X * _ratio, lineBend.StartPoint.Y * _ratio, "sta");
 						CreatPointData(tempNode, lineBend.EndPoint.X * _ratio, lineBend.EndPoint.Y * _ratio, "end");
-						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ext", por.ToString());
-						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ir", (irz).ToString());
-						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ang", angle.ToString());
+						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ext", por.ToString(CultureInfo.InvariantCulture));
+						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ir", (irz).ToString(CultureInfo.InvariantCulture));
+						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "ang", angle.ToString(CultureInfo.InvariantCulture));
 						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "rtype", "1");
 						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "rcnt", count.ToString());
 						XmlUtil.AppendNode(parentNode.OwnerDocument, tempNode, "mdir", dir.ToString());
@@ -3022,7 +3026,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					XmlElement node = parentNode.OwnerDocument.CreateElement("tkse");
 					tempNode.AppendChild(node);
 					CreatPointData(node, wPoint.X * _ratio, wPoint.Y * _ratio, "pos");
-					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "ang", angle.ToString());
+					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "ang", angle.ToString(CultureInfo.InvariantCulture));
 					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "name", toolName.Value.ToString());
 					XmlUtil.AppendNode(parentNode.OwnerDocument, node, "kubun", "21");
 				}
@@ -3149,6 +3153,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			//填充数据
 			FetchDataFromFlatPattern(rootElement);
 			GetInfoOfBendLine(rootElement);
+			GetInfoOfPunch(rootElement);
 			_ratio = radio;
 
 			return xmlDoc;

@@ -115,7 +115,10 @@ namespace PRIRALIA.InvAddIn.Browser
                 }
                 else
                 {
-                    foreach (TreeNode childTreeNode in treeNode.Nodes)
+                    // A copy is walked, because removing a child shifts the live collection.
+                    TreeNode[] childTreeNodes = new TreeNode[treeNode.Nodes.Count];
+                    treeNode.Nodes.CopyTo(childTreeNodes, 0);
+                    foreach (TreeNode childTreeNode in childTreeNodes)
                     {
                         this.OnDelete(childTreeNode, new DeleteNodeEventArgs(treeNode.Name, childTreeNode.Name));
                         childTreeNode.Remove();

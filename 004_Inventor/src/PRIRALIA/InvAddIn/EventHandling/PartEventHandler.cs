@@ -43,19 +43,22 @@ namespace PRIRALIA.InvAddIn.EventHandling
         }
 
         /// <summary>
-        /// Shared by the change and delete handlers. It holds a name only between a kBefore event
-        /// and its kAfter.
+        /// Shared by the change and delete handlers. It holds a name from a kBefore event to its
+        /// kAfter; a name left by an aborted event is replaced or cleared by the next delete or
+        /// tracked change.
         /// </summary>
         private String _camName;
         /// <summary>
         /// The name is read before deletion, while the feature still exists, and the CAM info is
-        /// removed by that name afterwards. Entities that are not features set nothing.
+        /// removed by that name afterwards. Entities that are not features clear it, so a name left
+        /// by an aborted event is not applied to them.
         /// </summary>
         private void DocumentEvents_OnDelete(Object Entity, EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode)
         {
             HandlingCode = HandlingCodeEnum.kEventNotHandled;    
             if (BeforeOrAfter == EventTimingEnum.kBefore)
             {
+                this._camName = null;
                 if (Entity is PartFeature)
                 {
                     PartFeature feature = (PartFeature)Entity;
