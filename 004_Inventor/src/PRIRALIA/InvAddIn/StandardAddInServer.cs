@@ -168,9 +168,9 @@ namespace PRIRALIA.InvAddIn
             }
             catch (Exception except)
             {
-                // Errors are shown to the user, and the path is still returned even when saving
-                // failed.
+                // Errors are shown to the user, and an empty string is returned as for no part.
                 MessageBox.Show(except.Message);
+                prtName = "";
             }
 
             return prtName;
@@ -704,7 +704,7 @@ namespace PRIRALIA.InvAddIn
             string filePath = tempPath + "OLEAddin\\SavePartToSDDJ\\SaveOlePart.exe";
             if (!System.IO.File.Exists(filePath))
             {
-                tempPath = Path.GetDirectoryName(addinPath + "\\..") + "\\";
+                tempPath = Path.GetDirectoryName(addinPath) + "\\";
                 filePath = tempPath + "OLEAddin\\SavePartToSDDJ\\SaveOlePart.exe";
                 if (!System.IO.File.Exists(filePath))
                 {
@@ -760,6 +760,7 @@ namespace PRIRALIA.InvAddIn
             {
                 return false;
             }
+            rKey.Close();
 
             return true;
         }
@@ -790,6 +791,7 @@ namespace PRIRALIA.InvAddIn
                 if (rKey != null)
                 {
                     string str = (String) rKey.GetValue("MeasureUnit");
+                    rKey.Close();
                     if (string.Compare(str, "metric", true) == 0)
                     {
                         return false;

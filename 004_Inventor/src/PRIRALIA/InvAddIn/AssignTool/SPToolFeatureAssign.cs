@@ -422,7 +422,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			string filePath = dir + @"IgaToBmf\BendView\dt_IgatoBmf.exe";
 			if (!File.Exists(filePath))
 			{
-				dir = Path.GetDirectoryName(addInPath + @"\..") + @"\";
+				dir = Path.GetDirectoryName(addInPath) + @"\";
 				filePath = dir + @"IgaToBmf\BendView\dt_IgatoBmf.exe";
 				if (!File.Exists(filePath))
 				{

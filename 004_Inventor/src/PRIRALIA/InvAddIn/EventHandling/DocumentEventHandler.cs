@@ -472,7 +472,7 @@ namespace PRIRALIA.InvAddIn.EventHandling
             float m_fDeadZoneY = 0;
             String flag = "";
             OpenSpecialToolFile(sptoolfilename, ref nSprocCount, ref m_ftotlWidth, ref m_ftotlHeight
-                , ref m_fPtrhole, ref m_fDimX, ref m_fDimY, ref nKeyCount, ref m_fA1
+                , ref m_fDimX, ref m_fDimY, ref m_fDimZ, ref nKeyCount, ref m_fA1
                 , ref m_fA2, ref m_fA3, ref m_fA4, ref m_fA5, ref m_fA6, ref nDieCount
                 , ref m_fD1, ref m_fD2, ref m_fD3, ref m_fD4, ref m_fD5, ref m_fD6
                 , ref m_fDeadZoneX, ref m_fDeadZoneY, flag);
