@@ -57,6 +57,19 @@ namespace PRIRALIA.DataModel.Tests
         }
 
         [Fact]
+        public void BeSameTool_TakesAnEmptySubcodeAsNormalAndTellsOthersApart()
+        {
+            ToolInformation normal = Tool("R1", "RO", "A", 10);
+            normal.SubCode = "Normal";
+            ToolInformation nesting = Tool("R1", "RO", "A", 10);
+            nesting.SubCode = "Nesting";
+            Assert.True(Tool("R1", "RO", "A", 10).BeSameTool(normal));
+            Assert.True(Tool("R2", "RO", "A", 10).BeSameTool2(normal));
+            Assert.False(nesting.BeSameTool(normal));
+            Assert.False(nesting.BeSameTool2(normal));
+        }
+
+        [Fact]
         public void Clearances_AddFindAndList()
         {
             ToolInformation t = Tool("T", "RO", "A", 10);

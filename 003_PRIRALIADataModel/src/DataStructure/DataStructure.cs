@@ -1290,7 +1290,8 @@ namespace PRIRALIA.DataModel.DataStructure
         }
 
         /// <summary>
-        /// The box is built from the start, end and mid-sweep points only.
+        /// The box is built from the start, end and mid-sweep points and from each axis extreme
+        /// that lies within the sweep.
         /// </summary>
         public void GetLimitPoint(out double minX, out double minY, out double maxX, out double maxY)
         {
@@ -1338,6 +1339,19 @@ namespace PRIRALIA.DataModel.DataStructure
 
             if (maxY < midY)
                 maxY = midY;
+
+            // An axis extreme (0, π/2, π, 3π/2) inside the sweep bounds the arc as well. Example:
+            // start π/4, sweep π passes π/2 and π, so maxY and minX reach the radius.
+            double from = _sweepAngle < 0 ? _startAngle + _sweepAngle : _startAngle;
+            for (int k = 0; k < 4; k++)
+            {
+                if (NormalizeRadian(k * Math.PI / 2 - from) > Math.Abs(_sweepAngle))
+                    continue;
+                minX = Math.Min(minX, _centerX + _radius * Math.Cos(k * Math.PI / 2));
+                maxX = Math.Max(maxX, _centerX + _radius * Math.Cos(k * Math.PI / 2));
+                minY = Math.Min(minY, _centerY + _radius * Math.Sin(k * Math.PI / 2));
+                maxY = Math.Max(maxY, _centerY + _radius * Math.Sin(k * Math.PI / 2));
+            }
         }
 
         /// <summary>

@@ -149,6 +149,8 @@ namespace PRIRALIA.DataModel.DataStructure
                     return "RCRECT";
                 case 25:
                     return "ELLIPSE";
+                case 17: //FORM_TOOL_PIN
+                    return "PIN";
                 case 2:
                     return "RADSLOT"; //徑向槽
                 case 3:
@@ -197,8 +199,7 @@ namespace PRIRALIA.DataModel.DataStructure
             CGeometryClass pSptoolInfo = pSI;
             OneSptoolShapeInfo info = new OneSptoolShapeInfo();//成员
             int nShapeType = pSptoolInfo.m_cType;
-            // Code 17 is not mapped by GetEdgeType, so pins return here and the case 17 branch is
-            // never reached.
+            // Codes that GetEdgeType does not map are skipped here.
             if (GetEdgeType(nShapeType).Trim()=="")
             {
                 return true;

@@ -188,8 +188,9 @@ namespace PRIRALIA.DataModel.DataStructure {
                     break;
                 case "CP":
                     // The cross markers use a fixed size of ±5 and ignore X, so they do not scale
-                    // with _inch. Y == 1 draws a diagonal cross. Any other Y draws an upright one.
-                    if (Y == 1) {
+                    // with _inch. Y == 1, before the scaling above, draws a diagonal cross. Any
+                    // other Y draws an upright one.
+                    if (Y / _inch == 1) {
                         _shapeList.Add(new TLine(-5, -5, 5, 5));
                         _shapeList.Add(new TLine(-5, 5, 5, -5));
                     }
@@ -527,10 +528,11 @@ namespace PRIRALIA.DataModel.DataStructure {
         }
 
         /// <summary>
-        /// Removes an element whose start and end both match those of the next element, wrapping
-        /// from the last to the first. It also removes any non-circle element whose start equals
-        /// its end, which has zero length. The comparison runs over a snapshot, so removals do not
-        /// shift the indices being tested. With fewer than two elements the list is left unchanged.
+        /// Removes an element whose start and end both match those of the next element still in
+        /// the list, wrapping from the last to the first, so one of a set of copies stays. It also
+        /// removes any non-circle element whose start equals its end, which has zero length. The
+        /// comparison runs over a snapshot, so removals do not shift the indices being tested. With
+        /// fewer than two elements the list is left unchanged.
         /// </summary>
         private void DeleteRepeat() {
             int count = _shapeList.Count;
@@ -542,7 +544,8 @@ namespace PRIRALIA.DataModel.DataStructure {
             int neighborIndex = 0;
             for (int i = 0; i < count; i++) {
                 neighborIndex = (i + 1) % count;
-                if (Math.Abs(list[i].StartX - list[neighborIndex].StartX) <= DETECT_ERROR &&
+                if (_shapeList.Contains(list[neighborIndex]) &&
+                    Math.Abs(list[i].StartX - list[neighborIndex].StartX) <= DETECT_ERROR &&
                     Math.Abs(list[i].StartY - list[neighborIndex].StartY) <= DETECT_ERROR &&
                     Math.Abs(list[i].EndX - list[neighborIndex].EndX) <= DETECT_ERROR &&
                     Math.Abs(list[i].EndY - list[neighborIndex].EndY) <= DETECT_ERROR) {
@@ -665,7 +668,7 @@ namespace PRIRALIA.DataModel.DataStructure {
                     }
                     break;
                 case "CP":
-                    if (Y == 1)
+                    if (Y / _inch == 1)
                     {
                         _shapeList.Add(new TLine(-5, -5, 5, 5));
                         _shapeList.Add(new TLine(-5, 5, 5, -5));

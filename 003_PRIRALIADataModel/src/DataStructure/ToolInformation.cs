@@ -868,7 +868,7 @@ namespace PRIRALIA.DataModel.DataStructure
                 return false;
             }
             // Shape and subcode must agree, with an empty value and "Normal" counting as the same.
-            if (SubCodeCompare(tInfo.Shape, source.Shape) == true && tInfo.SubCode == source.SubCode) //34399
+            if (tInfo.Shape == source.Shape && SubCodeCompare(tInfo.SubCode, source.SubCode) == true) //34399
             {
                 // Also matches when tInfo sits in the station paired with this tool's range.
                 if ((tInfo.Range == source.Range) || (tInfo.GetSibblingRange() == source.Range))
@@ -945,9 +945,9 @@ namespace PRIRALIA.DataModel.DataStructure
                     return true;
                 }
             }
-            // Shapes must be exactly equal here, so the empty-versus-"Normal" rule never applies.
+            // Shape and subcode must agree, with an empty subcode and "Normal" counting as the same.
             if ((tInfo.Shape == source.Shape) &&
-                (SubCodeCompare(tInfo.Shape, source.Shape) == true))//34399
+                (SubCodeCompare(tInfo.SubCode, source.SubCode) == true))//34399
             {
                 if ((tInfo.Range == source.Range) || (tInfo.GetSibblingRange() == source.Range))
                 {
