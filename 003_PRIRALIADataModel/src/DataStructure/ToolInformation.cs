@@ -645,9 +645,11 @@ namespace PRIRALIA.DataModel.DataStructure
                             doc.LoadXml(SPXml);
                             per = 0;
                             // Sums every child of the root element, reading only the first child
-                            // of each one.
+                            // of each one; an empty child, as the SP XML writer leaves before a
+                            // composite shape's edges, adds nothing.
                             foreach (XmlNode node in doc.FirstChild.ChildNodes)
                             {
+                                if (node.ChildNodes.Count == 0) continue;
                                 XmlNode childNode = node.ChildNodes[0];
                                 switch (childNode.Name.ToUpper())
                                 {
