@@ -5,8 +5,8 @@ using Inventor;
 namespace Inventor
 {
 	/// <summary>
-	/// Embedded interop type: the Guid with TypeIdentifier ties it to the application's own
-	/// interface, so only the members listed here can be called.
+	/// The Guid ties it to the application's own interface; the rest of its members are declared
+	/// in HoleFeature.cs.
 	/// </summary>
 	[ComImport]
 	[Guid("ABA7FFC5-E604-498E-B1B1-B829D4E059EC")]
