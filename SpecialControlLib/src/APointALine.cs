@@ -26,10 +26,9 @@ namespace PRIRALIA.SpecialControlLib
             }
             double w = Math.Atan2(Y, X);
             double W = w + Angle;
-            double x = (double)(r * Math.Cos(W));
-            double y = (double)(r * Math.Sin(W));
-            APoint p = new APoint(x, y);
-            return p;
+            double x = r * Math.Cos(W);
+            double y = r * Math.Sin(W);
+            return new APoint(x, y);
         }
 
         public APoint Offset(double dX, double dY)
@@ -160,8 +159,7 @@ namespace PRIRALIA.SpecialControlLib
             {
                 double dx=this.EndPoint.X-this.StartPoint.X;
                 double dy=this.EndPoint.Y-this.StartPoint.Y;
-                double d=Math.Sqrt(dx*dx+dy*dy);
-                return d;
+                return Math.Sqrt(dx*dx+dy*dy);
             }
         }
 
