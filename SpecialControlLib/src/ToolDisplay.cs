@@ -289,7 +289,7 @@ namespace PRIRALIA.SpecialControlLib
                         ACircle ce = new ACircle();
                         ce.Center.X = 0.0;
                         ce.Center.Y = 0.0;
-                        ce.Radius = (double)(X * 0.5);
+                        ce.Radius = X * 0.5;
                         preEdges.Add(ce);
                         ALine l7 = new ALine();
                         l7.StartPoint = new APoint(0, X * 0.5);
@@ -308,12 +308,12 @@ namespace PRIRALIA.SpecialControlLib
                     ACircle cir1 = new ACircle();
                     cir1.Center.X = 0.0;
                     cir1.Center.Y = 0.0;
-                    cir1.Radius = (double)(X * 0.5);
+                    cir1.Radius = X * 0.5;
                     preEdges.Add(cir1);
                     ACircle cir2 = new ACircle();
                     cir2.Center.X = 0.0;
                     cir2.Center.Y = 0.0;
-                    cir2.Radius = (double)(X * 0.4);
+                    cir2.Radius = X * 0.4;
                     preEdges.Add(cir2);
 
                     double br = 0.38;
@@ -642,17 +642,13 @@ namespace PRIRALIA.SpecialControlLib
             ToolInformation tool = m_ToolInfo;
             // Without a tool, only the black square is painted.
             if (tool == null) return;
-            double X = tool.X;
-            double Y = tool.Y;
-            double R = tool.R;
-            double toolAngle = m_ToolAngle;
-            ArrayList edge = GetToolEdge(tool.Shape, X, Y, R, tool.SPXml);
+            ArrayList edge = GetToolEdge(tool.Shape, tool.X, tool.Y, tool.R, tool.SPXml);
             // After GetToolEdge, so that "NONE" scales by this tool's parsed span.
             double cof = GetCof(limit.Width, tool.Range);
             // These shapes skip rotation. All others turn about the origin before scaling and the
             // offset.
             if (tool.Shape != "RO" && tool.Shape != "CP" && tool.Shape != "BR" && tool.Shape != "TP" && tool.Shape!="KI")
-                Rotate(edge, toolAngle);
+                Rotate(edge, m_ToolAngle);
             // CP and KI are defined in pixel units and stay unscaled.
             if (tool.Shape != "CP" && tool.Shape!="KI")
                 this.Scale(edge, cof);
