@@ -262,22 +262,22 @@ namespace PRIRALIA.SpecialControlLib
                 case "CP":
                     if (Y == 1)
                     {
-                        ALine l12 = new ALine(); ;
+                        ALine l12 = new ALine();
                         l12.StartPoint = new APoint(-5, -5);
                         l12.EndPoint = new APoint(5, 5);
                         preEdges.Add(l12);
-                        ALine l22 = new ALine(); ;
+                        ALine l22 = new ALine();
                         l22.StartPoint = new APoint(-5, 5);
                         l22.EndPoint = new APoint(5, -5);
                         preEdges.Add(l22);
                     }
                     else
                     {
-                        ALine l5 = new ALine(); ;
+                        ALine l5 = new ALine();
                         l5.StartPoint = new APoint(0, -5);
                         l5.EndPoint = new APoint(0, 5);
                         preEdges.Add(l5);
-                        ALine l6 = new ALine(); ;
+                        ALine l6 = new ALine();
                         l6.StartPoint = new APoint(-5, 0);
                         l6.EndPoint = new APoint(5, 0);
                         preEdges.Add(l6);

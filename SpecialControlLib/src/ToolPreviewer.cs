@@ -159,7 +159,7 @@ namespace PRIRALIA.SpecialControlLib
 
                 GetShapeAt(idx, ref shapeType, ref originX, ref originY, ref parm0, ref parm1, ref parm2, ref parm3);
                 CGeometryClass GeoData = new CGeometryClass();
-                CGeometryClass OldData = new CGeometryClass(); ;
+                CGeometryClass OldData = new CGeometryClass();
 
                 GeoData.m_cType = OldData.m_cType;
                 GeoData.m_fOriginX = OldData.m_fOriginX;
