@@ -101,13 +101,13 @@ namespace PRIRALIA.SpecialControlLib
          /// <returns></returns>
          public Element Clone()
          {
-             ACircle arc = new ACircle();
+             ACircle circle = new ACircle();
 
              // The clone copies only centre and radius; Selected stays false and ID stays -1.
-             arc.Center = this.Center;    
-             arc.Radius = this.Radius;
+             circle.Center = this.Center;    
+             circle.Radius = this.Radius;
 
-             return arc;
+             return circle;
          }
 
          /// <summary>
