@@ -123,7 +123,7 @@ namespace PRIRALIA.SpecialControlLib
             double dInRadius = ((dRadius - 2) > 0) ? (dRadius - 2) : 1;
 
             double dEndAngle = this.StartAngle + this.SweepAngle;
-            using (GraphicsPath g1 = new GraphicsPath())
+            using (GraphicsPath path = new GraphicsPath())
             {
                 RectangleF rect = new RectangleF((float)ptCenter.X, (float)(rv.Height - ptCenter.Y), 0, 0);
                 rect.Inflate((float)dOutRadius, (float)dOutRadius);
@@ -131,14 +131,14 @@ namespace PRIRALIA.SpecialControlLib
                 // The hit region is a closed band: the outer arc runs forward, then the inner arc
                 // runs back from the end angle, and the path joins them into a ring segment about
                 // 2 pixels each side of the line.
-                g1.AddArc(rect, -1f * (float)(StartAngle * 180 / Math.PI), -1f * (float)(SweepAngle * 180 / Math.PI));
+                path.AddArc(rect, -1f * (float)(StartAngle * 180 / Math.PI), -1f * (float)(SweepAngle * 180 / Math.PI));
 
                 rect = new RectangleF((float)ptCenter.X, (float)(rv.Height - ptCenter.Y), 0, 0);
                 rect.Inflate((float)dInRadius, (float)dInRadius);
                 
-                g1.AddArc(rect, -1f * (float)(dEndAngle * 180 / Math.PI), (float)(SweepAngle * 180 / Math.PI));
+                path.AddArc(rect, -1f * (float)(dEndAngle * 180 / Math.PI), (float)(SweepAngle * 180 / Math.PI));
 
-                return g1.IsVisible(ptTest);
+                return path.IsVisible(ptTest);
             }
         }
 
