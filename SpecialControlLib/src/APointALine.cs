@@ -25,9 +25,9 @@ namespace PRIRALIA.SpecialControlLib
                 return this;
             }
             double w = Math.Atan2(Y, X);
-            double W = w + Angle;
-            double x = r * Math.Cos(W);
-            double y = r * Math.Sin(W);
+            double newAngle = w + Angle;
+            double x = r * Math.Cos(newAngle);
+            double y = r * Math.Sin(newAngle);
             return new APoint(x, y);
         }
 
