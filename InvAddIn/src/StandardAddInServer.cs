@@ -141,12 +141,12 @@ namespace PRIRALIA.InvAddIn
 
                 // Looks the document up by display name instead of by object, because the
                 // ActiveDocument wrapper may not match the stored dictionary key.
-                Document matchin = GetMactchDocument(_inventorApplication.ActiveDocument);
+                Document matchingDoc = GetMatchingDocument(_inventorApplication.ActiveDocument);
 
                 DocumentEventHandler docHandler = null;
-                if (matchin != null)
+                if (matchingDoc != null)
                 {
-                    docHandler = _openDocs[matchin];
+                    docHandler = _openDocs[matchingDoc];
                 }
 
                 if (docHandler == null) return "";
@@ -182,12 +182,12 @@ namespace PRIRALIA.InvAddIn
             AttachModelDocEventHandler(_inventorApplication.ActiveDocument);
 
 
-            Document matchin = GetMactchDocument(_inventorApplication.ActiveDocument);
+            Document matchingDoc = GetMatchingDocument(_inventorApplication.ActiveDocument);
 
             DocumentEventHandler docHandler = null;
-            if (matchin != null)
+            if (matchingDoc != null)
             {
-                docHandler = _openDocs[matchin];
+                docHandler = _openDocs[matchingDoc];
             }
 
             if (docHandler == null) return;
@@ -205,7 +205,7 @@ namespace PRIRALIA.InvAddIn
         /// Returns the first tracked document whose display name matches, or null; two open
         /// documents with the same display name resolve to the first one found.
         /// </summary>
-        private Document GetMactchDocument(Document active)
+        private Document GetMatchingDocument(Document active)
         {
             foreach (Document doc in _openDocs.Keys)
             {
