@@ -405,7 +405,7 @@ namespace PRIRALIA.InvAddIn
 
             // Throws KeyNotFoundException when the active document was never registered, for
             // example an assembly.
-            DocumentEventHandler docHandler = (DocumentEventHandler)_openDocs[(Document)_inventorApplication.ActiveDocument];
+            DocumentEventHandler docHandler = _openDocs[_inventorApplication.ActiveDocument];
             docHandler.IsAssignTool = !docHandler.IsAssignTool;
 
             try
@@ -452,7 +452,7 @@ namespace PRIRALIA.InvAddIn
                 try
                 {
                     AttachModelDocEventHandler(_inventorApplication.ActiveDocument);
-                    DocumentEventHandler docHandler = _openDocs[(Document)_inventorApplication.ActiveDocument];
+                    DocumentEventHandler docHandler = _openDocs[_inventorApplication.ActiveDocument];
                     if (docHandler == null) return;
 
                     // FilterIndex is 1-based and follows the order of the Filter string; if that
@@ -489,7 +489,7 @@ namespace PRIRALIA.InvAddIn
 
         private void DisHideSPTool(NameValueMap Context)
         {
-            DocumentEventHandler docHandler = (DocumentEventHandler)_openDocs[(Document)_inventorApplication.ActiveDocument];
+            DocumentEventHandler docHandler = _openDocs[_inventorApplication.ActiveDocument];
             docHandler.IsDisplaySPTool = !docHandler.IsDisplaySPTool;
         }
 
@@ -658,7 +658,7 @@ namespace PRIRALIA.InvAddIn
         public void SavePartToSDDJ(NameValueMap Context)
         {
             AttachModelDocEventHandler(_inventorApplication.ActiveDocument);
-            DocumentEventHandler docHandler = _openDocs[(Document)_inventorApplication.ActiveDocument];
+            DocumentEventHandler docHandler = _openDocs[_inventorApplication.ActiveDocument];
             if (docHandler == null) return;
             
             string activeName = _inventorApplication.ActiveDocument.DisplayName;

@@ -3203,14 +3203,14 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					const string fullOfSPToolPath = "MSF_DEFAULT_SPECIAL_TOOL_PATH";
 					// Profile sections are tried in order until one gives a path. The path is then
 					// used as a prefix, so it needs a trailing separator.
-					WindowsAPI.GetProfileString("FabriCAM64bit", fullOfSPToolPath, "", (System.Text.StringBuilder)sPath, 255);
+					WindowsAPI.GetProfileString("FabriCAM64bit", fullOfSPToolPath, "", sPath, 255);
 					if (sPath.ToString() == "")
 					{
-						WindowsAPI.GetProfileString("FabriCAM", fullOfSPToolPath, "", (System.Text.StringBuilder)sPath, 255);
+						WindowsAPI.GetProfileString("FabriCAM", fullOfSPToolPath, "", sPath, 255);
 					}
 					if (sPath.ToString() == "")
 					{
-						WindowsAPI.GetProfileString("AP100USCAD", fullOfSPToolPath, "", (System.Text.StringBuilder)sPath, 255);
+						WindowsAPI.GetProfileString("AP100USCAD", fullOfSPToolPath, "", sPath, 255);
 					}
 					registserPath = sPath + sptName + ".spt";
 				}

@@ -132,7 +132,7 @@ namespace PRIRALIA.InvAddIn.Browser
         {
             if (disposing && (components != null))
             {
-                ((IDisposable)(components)).Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }
