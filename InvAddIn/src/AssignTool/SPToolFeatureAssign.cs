@@ -161,26 +161,26 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			{
 				string pValue = value + "-" + "1";
 				_camAttrbute = pValue;
-				bool seven = true;
+				bool idInUse = true;
 				int x = 0;
 				// The collection is read again on every pass, so graphics added elsewhere are
 				// taken into account. The loop ends only after a full pass finds no match.
-				while (seven)
+				while (idInUse)
 				{
 					if (BothClientGraphicsCollection.Count == 0)
 					{
-						seven = false;
+						idInUse = false;
 					}
 					foreach (ClientGraphics cg in BothClientGraphicsCollection)
 					{
 						if (cg.ClientId == _camAttrbute)
 						{
-							seven = true;
+							idInUse = true;
 							x++;
 							_camAttrbute = value + "-" + x.ToString();
 							break;
 						}
-						seven = false;
+						idInUse = false;
 					}
 				}
 			}
@@ -361,7 +361,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		private void SaveAsBmf(string fileName, string igaFile)
 		{
-			float radio = _ratio;
+			float savedRatio = _ratio;
 			_ratio = _isSDDJInch ? _ratio : _ratio * 25.4f;
 			double thic = GetThicknessOfSheetMetal() * _ratio;
 			string partName = Path.GetFileNameWithoutExtension(fileName);
@@ -394,7 +394,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			p.Close();
 
 			SetASISNetworkUnitAndBMFVer(ref ver, ref unit);
-			_ratio = radio;
+			_ratio = savedRatio;
 		}
 
 		public bool IsSDDJInch
@@ -461,32 +461,32 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			string verKey = "BMFVer";
 
 			//unit
-			RegistryKey unitKey2 = Registry.LocalMachine;
+			RegistryKey regKey = Registry.LocalMachine;
 			try
 			{
-				unitKey2 = unitKey2.OpenSubKey(unitPath, true);
-				if (unitKey2 == null)
+				regKey = regKey.OpenSubKey(unitPath, true);
+				if (regKey == null)
 				{
 					return;
 				}
-				int value = Convert.ToInt32(unitKey2.GetValue(unitKey));
+				int oldUnit = Convert.ToInt32(regKey.GetValue(unitKey));
 				// The unit is stored as a DWORD and the version as a string. The old values are
 				// read first so they can be handed back.
-				unitKey2.SetValue(unitKey, unit, RegistryValueKind.DWord);
-				unitKey2.Close();
+				regKey.SetValue(unitKey, unit, RegistryValueKind.DWord);
+				regKey.Close();
 
 				//version
-				unitKey2 = Registry.LocalMachine.OpenSubKey(verPath, true);
-				if (unitKey2 == null)
+				regKey = Registry.LocalMachine.OpenSubKey(verPath, true);
+				if (regKey == null)
 				{
 					return;
 				}
-				string value2 = (string)unitKey2.GetValue(verKey);
-				unitKey2.SetValue(verKey, version, RegistryValueKind.String);
-				unitKey2.Close();
+				string oldVersion = (string)regKey.GetValue(verKey);
+				regKey.SetValue(verKey, version, RegistryValueKind.String);
+				regKey.Close();
 
-				version = value2;
-				unit = value;
+				version = oldVersion;
+				unit = oldUnit;
 			}
 			catch
 			{
@@ -3044,26 +3044,26 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				Face face1 = face;
 				foreach (Edge edge in face1.Edges)
 				{
-					bool fla = IsOnFace(edge, this.SheetFlatPattern.TopFace);
-					if (fla && _edgetMap.ContainsKey(edge))
+					bool onTopFace = IsOnFace(edge, this.SheetFlatPattern.TopFace);
+					if (onTopFace && _edgetMap.ContainsKey(edge))
 					{
 						Edge foldEdge = _edgetMap[edge];
-						PartFeature temp1 = foldEdge.Faces[1].CreatedByFeature;
-						PartFeature temp2 = foldEdge.Faces[2].CreatedByFeature;
-						if (temp1 != null && temp1.Type == ObjectTypeEnum.kPunchToolFeatureObject)
+						PartFeature feature1 = foldEdge.Faces[1].CreatedByFeature;
+						PartFeature feature2 = foldEdge.Faces[2].CreatedByFeature;
+						if (feature1 != null && feature1.Type == ObjectTypeEnum.kPunchToolFeatureObject)
 						{
-							Attribute toolName = GetFCPFCAMAttributeSPName(temp1, "SPToolName");
+							Attribute toolName = GetFCPFCAMAttributeSPName(feature1, "SPToolName");
 							if (toolName != null)
 							{
-								return temp1;
+								return feature1;
 							}
 						}
-						if (temp2 != null && temp2.Type == ObjectTypeEnum.kPunchToolFeatureObject)
+						if (feature2 != null && feature2.Type == ObjectTypeEnum.kPunchToolFeatureObject)
 						{
-							Attribute toolName = GetFCPFCAMAttributeSPName(temp2, "SPToolName");
+							Attribute toolName = GetFCPFCAMAttributeSPName(feature2, "SPToolName");
 							if (toolName != null)
 							{
-								return temp2;
+								return feature2;
 							}
 						}
 					}
@@ -3078,8 +3078,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			Face topFace = this.SheetFlatPattern.TopFace;
 			foreach (Edge edge in punchFace.Edges)
 			{
-				bool fla = IsOnFace(edge, topFace);
-				if (fla)
+				bool onTopFace = IsOnFace(edge, topFace);
+				if (onTopFace)
 				{
 					switch (edge.CurveType)
 					{
@@ -3136,7 +3136,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			// The id counter is reset, so object ids in each exported file start at 1.
 			_id = 0;
-			float radio = _ratio;
+			float savedRatio = _ratio;
 
 			// _ratio is switched to millimetres only for the duration of the XML build, and
 			// restored before returning.
@@ -3154,7 +3154,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			FetchDataFromFlatPattern(rootElement);
 			GetInfoOfBendLine(rootElement);
 			GetInfoOfPunch(rootElement);
-			_ratio = radio;
+			_ratio = savedRatio;
 
 			return xmlDoc;
 		}
