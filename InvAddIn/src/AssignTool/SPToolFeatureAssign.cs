@@ -70,7 +70,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// Keys are flat-pattern edges and values are the folded-model edges they came from.
 		/// BuildMapOfFeatures fills this map, and the export and flat-selection lookups read it.
 		/// </summary>
-		Dictionary<Edge, Edge> _edgetMap = new Dictionary<Edge, Edge>();
+		Dictionary<Edge, Edge> _edgeMap = new Dictionary<Edge, Edge>();
 		/// <summary>
 		/// Keys are flat-pattern faces and values are the folded faces they came from. Only the
 		/// first folded face seen for a flat face is kept.
@@ -498,7 +498,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			// The maps are rebuilt from scratch on every call, so entities from an earlier flat
 			// pattern never remain as keys.
-			_edgetMap.Clear();
+			_edgeMap.Clear();
 			_faceMap.Clear();
 			SheetMetalComponentDefinition sheetMetalComponentDef =
 					((PartDocument)_document).ComponentDefinition as SheetMetalComponentDefinition;
@@ -554,8 +554,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 							continue;
 
 						Edge flatEdge = flat.GetFlatPatternEntity(foldEdge) as Edge;
-						if (flatEdge != null && !_edgetMap.ContainsKey(flatEdge))
-							_edgetMap.Add(flatEdge, foldEdge);
+						if (flatEdge != null && !_edgeMap.ContainsKey(flatEdge))
+							_edgeMap.Add(flatEdge, foldEdge);
 					}
 				}
 			}
@@ -576,7 +576,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			foreach (Edge edge1 in face.Edges)
 			{
-				if (_edgetMap.ContainsKey(edge1) == true && edge1 == edge)
+				if (_edgeMap.ContainsKey(edge1) == true && edge1 == edge)
 				{
 					return (edge);
 				}
@@ -590,7 +590,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		private Edge GetEdgeInMap(Edge edge)
 		{
-			foreach (Edge edge1 in _edgetMap.Keys)
+			foreach (Edge edge1 in _edgeMap.Keys)
 			{
 				if (edge1.PointOnEdge.IsEqualTo(edge.PointOnEdge, 0.0001))
 				{
@@ -613,9 +613,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			//判断该边是否属于孔特征或者冲切特征
 			if (flatEdge == null)
 				return null;
-			if (_edgetMap.ContainsKey(flatEdge) == true)
+			if (_edgeMap.ContainsKey(flatEdge) == true)
 			{
-				Edge foldEdge = _edgetMap[flatEdge];
+				Edge foldEdge = _edgeMap[flatEdge];
 				// Edge.Faces is a 1-based COM collection. Both faces next to the folded edge are
 				// checked, and the first one that was created by a hole or punch wins.
 				PartFeature per1 = foldEdge.Faces[1].CreatedByFeature;
@@ -2030,10 +2030,10 @@ namespace PRIRALIA.InvAddIn.AssignTool
 						pointList.Add(point);
 						continue;
 					}
-					WorkPoint worPoint = entity as WorkPoint;
-					if (worPoint != null)
+					WorkPoint workPoint = entity as WorkPoint;
+					if (workPoint != null)
 					{
-						pointList.Add(worPoint.Point);
+						pointList.Add(workPoint.Point);
 						continue;
 					}
 					return null;
@@ -2045,7 +2045,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					Point oPoint =
 						swModel.CreatePoint(centerPoint.Geometry.X, centerPoint.Geometry.Y, 0);
 					oPoint.TransformBy(newMatrix);
-					oPoint = ConvterToFlatPattern(parentSketch, oPoint);
+					oPoint = ConvertToFlatPattern(parentSketch, oPoint);
 					pointList.Add(oPoint);
 				}
 			}
@@ -2285,11 +2285,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 			}
 			point.TransformBy(newMatrix);
-			point = ConvterToFlatPattern(sketch, point);
+			point = ConvertToFlatPattern(sketch, point);
 			return (point);
 		}
 
-		private Point ConvterToFlatPattern(PlanarSketch sketch, Point oriPoint)
+		private Point ConvertToFlatPattern(PlanarSketch sketch, Point oriPoint)
 		{
 			return oriPoint;
 		}
@@ -3045,9 +3045,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				foreach (Edge edge in face1.Edges)
 				{
 					bool onTopFace = IsOnFace(edge, this.SheetFlatPattern.TopFace);
-					if (onTopFace && _edgetMap.ContainsKey(edge))
+					if (onTopFace && _edgeMap.ContainsKey(edge))
 					{
-						Edge foldEdge = _edgetMap[edge];
+						Edge foldEdge = _edgeMap[edge];
 						PartFeature feature1 = foldEdge.Faces[1].CreatedByFeature;
 						PartFeature feature2 = foldEdge.Faces[2].CreatedByFeature;
 						if (feature1 != null && feature1.Type == ObjectTypeEnum.kPunchToolFeatureObject)
@@ -3165,39 +3165,39 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			string registserPath = "";
 			try
 			{
-				bool isLocalInvertorOk = true;
+				bool isLocalInventoryOk = true;
 				RegistryKey pReg = Microsoft.Win32.Registry.CurrentUser.
 					 OpenSubKey("Software\\Fenvilin Software\\cadcam\\OLEInventory");
 				if (pReg != null)
 				{
 					registserPath = pReg.GetValue("FileName") as string;
 					if (registserPath.Length < 1)
-						isLocalInvertorOk = false;
+						isLocalInventoryOk = false;
 					else if (File.Exists(registserPath))
 					{
-						string livertorInfectPath;
+						string inventoryFolder;
 						string mInvertName = "TOOLINV";
-						livertorInfectPath = Path.GetDirectoryName(registserPath);
+						inventoryFolder = Path.GetDirectoryName(registserPath);
 						// If the folder path contains TOOLINV, that many characters are cut from
 						// its end, and the file is looked for under SPECTOOL beside it.
-						int intLength = livertorInfectPath.IndexOf(mInvertName);
+						int intLength = inventoryFolder.IndexOf(mInvertName);
 						if (intLength > 0)
 						{
-							livertorInfectPath = livertorInfectPath.Substring(0, livertorInfectPath.Length - mInvertName.Length);
+							inventoryFolder = inventoryFolder.Substring(0, inventoryFolder.Length - mInvertName.Length);
 						}
-						registserPath = livertorInfectPath + @"SPECTOOL\" + sptName + ".spt";
+						registserPath = inventoryFolder + @"SPECTOOL\" + sptName + ".spt";
 					}
 					else
 					{
-						isLocalInvertorOk = false;
+						isLocalInventoryOk = false;
 					}
 					pReg.Close();
 				}
 				else
 				{
-					isLocalInvertorOk = false;
+					isLocalInventoryOk = false;
 				}
-				if (!isLocalInvertorOk)
+				if (!isLocalInventoryOk)
 				{
 					StringBuilder sPath = new StringBuilder(255);
 					const string fullOfSPToolPath = "MSF_DEFAULT_SPECIAL_TOOL_PATH";
