@@ -1129,8 +1129,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		public Matrix GetToolBodyTransform()
 		{
 			TransientGeometry swModel = _iSwApp.TransientGeometry;
-			Matrix newMatrix = swModel.CreateMatrix();
-			return newMatrix;
+			return swModel.CreateMatrix();
 		}
 
 		public Matrix GetToolBodyTransform(Point wPoint)
@@ -1532,11 +1531,10 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			 PlanarSketch oSketch, double startX, double startY, double endX,
 			 double endY, double centerX, double centerY, double radius, bool ccw)
 		{
-			SketchArc sketchArc = oSketch.SketchArcs.AddByCenterStartEndPoint(
+			return oSketch.SketchArcs.AddByCenterStartEndPoint(
 						swModel.CreatePoint2d(centerX, centerY),
 						 swModel.CreatePoint2d(startX, startY),
 						swModel.CreatePoint2d(endX, endY), ccw);
-			return sketchArc;
 		}
 
 		/// <summary>
@@ -2919,8 +2917,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			TransientGeometry swModel = _iSwApp.TransientGeometry;
 			Vector vAngle = swModel.CreateVector(1, 0, 0);
-			double degree = vector.AngleTo(vAngle);
-			return degree;
+			return vector.AngleTo(vAngle);
 		}
 
 		//获取弯曲线
@@ -3041,8 +3038,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			foreach (Face face in punch.Faces)
 			{
-				Face face1 = face;
-				foreach (Edge edge in face1.Edges)
+				foreach (Edge edge in face.Edges)
 				{
 					bool onTopFace = IsOnFace(edge, this.SheetFlatPattern.TopFace);
 					if (onTopFace && _edgeMap.ContainsKey(edge))
