@@ -641,7 +641,7 @@ namespace PRIRALIA.InvAddIn.EventHandling
             Point ModelPosition, Point2d ViewPosition, View View)
         {
             // 1. 将选中的刀具指派到对应的3D模型或展开模型
-            int num = this._inventorApplication.ActiveDocument.SelectSet.Count;
+            int selectedCount = this._inventorApplication.ActiveDocument.SelectSet.Count;
             Object entity = null;
             // Inventor collections are 1-based, so [1] is the first entity just selected.
             if (JustSelectedEntities.Count > 0)
