@@ -133,7 +133,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					}
 					// A copy is kept, since the caller moves the point down by the thickness.
 					if (!found)
-						pointList.Add(_iSwApp.TransientGeometry.CreatePoint(center.X, center.Y, center.Z));
+						pointList.Add(_inventorApplication.TransientGeometry.CreatePoint(center.X, center.Y, center.Z));
 				}
 			}
 			return pointList;

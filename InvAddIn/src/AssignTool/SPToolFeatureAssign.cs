@@ -78,7 +78,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		Dictionary<Face, Face> _faceMap = new Dictionary<Face, Face>();
 
 		private Document _document;
-		private Application _iSwApp;
+		private Application _inventorApplication;
 		protected BrowserControl _BrowserControl = null;
 		private bool _stopSelectEvent = false;
 
@@ -102,11 +102,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		private bool _isSDDJInch = false;
 
 
-		public SPToolFeatureAssign(Document document, Application iSwApp)
+		public SPToolFeatureAssign(Document document, Application inventorApplication)
 		{
 			_document = document;
-			_iSwApp = iSwApp;
-			_leftDown = _iSwApp.TransientGeometry.CreatePoint(0, 0, 0);
+			_inventorApplication = inventorApplication;
+			_leftDown = _inventorApplication.TransientGeometry.CreatePoint(0, 0, 0);
 			// Rebuilds the tool graphics for every feature that already carries a tool attribute,
 			// so a reopened document shows its assignments.
 			GetToolBodysfromDoc();
@@ -269,7 +269,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					// because HideSPTool deleted the graphics themselves.
 					GetToolBodysfromDoc();
 				}
-				_iSwApp.ActiveView.Update();
+				_inventorApplication.ActiveView.Update();
 			}
 		}
 
@@ -744,7 +744,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 			if (sg != null)
 			{
-				Color newColor = _iSwApp.TransientObjects.CreateColor(255, 0, 0, 0.5);
+				Color newColor = _inventorApplication.TransientObjects.CreateColor(255, 0, 0, 0.5);
 				// Checking the colour first avoids setting it again when nothing changed.
 				if (!IsEqual(sg.Color, newColor))		//颜色没变的话不刷新图形
 				{
@@ -819,11 +819,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				{
 					// Colour rule used here: graphics of the named tool are red, and all others
 					// are green, at 50% opacity.
-					color = _iSwApp.TransientObjects.CreateColor(255, 0, 0, 0.5);
+					color = _inventorApplication.TransientObjects.CreateColor(255, 0, 0, 0.5);
 				}
 				else
 				{
-					color = _iSwApp.TransientObjects.CreateColor(0, 255, 0, 0.5);
+					color = _inventorApplication.TransientObjects.CreateColor(0, 255, 0, 0.5);
 				}
 				if (!IsEqual(sf.Color, color))		//颜色没变的话不刷新图形
 				{
@@ -862,11 +862,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 						// Graphics whose id contains the CAM name turn blue, and the rest green.
 						// This is a substring match, so an id that merely contains the name also
 						// matches.
-						color = _iSwApp.TransientObjects.CreateColor(0, 0, 255, 0.5);
+						color = _inventorApplication.TransientObjects.CreateColor(0, 0, 255, 0.5);
 					}
 					else
 					{
-						color = _iSwApp.TransientObjects.CreateColor(0, 255, 0, 0.5);
+						color = _inventorApplication.TransientObjects.CreateColor(0, 255, 0, 0.5);
 					}
 					if (!IsEqual(sf.Color, color))		//颜色没变的话不刷新图形
 					{
@@ -883,11 +883,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					Color color;
 					if (camName == sptName)
 					{
-						color = _iSwApp.TransientObjects.CreateColor(255, 0, 0, 0.5);
+						color = _inventorApplication.TransientObjects.CreateColor(255, 0, 0, 0.5);
 					}
 					else
 					{
-						color = _iSwApp.TransientObjects.CreateColor(0, 255, 0, 0.5);
+						color = _inventorApplication.TransientObjects.CreateColor(0, 255, 0, 0.5);
 					}
 					if (!IsEqual(sf.Color, color))		//颜色没变的话不刷新图形
 					{
@@ -918,7 +918,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			PartDocument document = _document as PartDocument;
 			double thickness = GetThicknessOfSheetMetal();
 
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			PartComponentDefinition partDef = document.ComponentDefinition;
 			PlanarSketch oSketch = partDef.Sketches.Add(partDef.WorkPlanes[3], false);
 			SketchPoint startPoint = null, prePoint = null;
@@ -1113,8 +1113,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 				// The body is copied to a transient body before the feature is deleted. The
 				// deletion would otherwise also remove the body handed back.
-				tempTool = _iSwApp.TransientBRep.Copy(tempTool);
-				_iSwApp.TransientBRep.Transform(tempTool, GetToolBodyTransform());
+				tempTool = _inventorApplication.TransientBRep.Copy(tempTool);
+				_inventorApplication.TransientBRep.Transform(tempTool, GetToolBodyTransform());
 				exFeature.Delete(false, false, false);
 				return tempTool;
 			}
@@ -1128,13 +1128,13 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		// 求刀具实体到点的转换矩阵
 		public Matrix GetToolBodyTransform()
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			return swModel.CreateMatrix();
 		}
 
 		public Matrix GetToolBodyTransform(Point wPoint)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Matrix newMatrix = swModel.CreateMatrix();
 			newMatrix.SetTranslation(swModel.CreateVector(wPoint.X, wPoint.Y, wPoint.Z), false);
 			return newMatrix;
@@ -1410,7 +1410,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			DeleteSPToolAtClientGraphicsCollection(camName, gc);
 			DeleteSPToolAtClientGraphicsCollection(camName, partDef.ClientGraphicsCollection);
 
-			_iSwApp.ActiveView.Update();
+			_inventorApplication.ActiveView.Update();
 		}
 
 		// 控制树被调用，处理树上面的事件.
@@ -1420,7 +1420,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			if (pfeat != null)
 			{
 				UpdateDisplayedToolBody(pfeat, e.CAMName);
-				_iSwApp.ActiveView.Update();
+				_inventorApplication.ActiveView.Update();
 				return;
 			}
 			// An empty node name means the selection was cleared. This raises UnSelectToolEvent
@@ -1433,7 +1433,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			// A node that is not a feature resets every tool to green, because no tool name is
 			// equal to "".
 			UpdateDisplayedToolBody("");
-			_iSwApp.ActiveView.Update();
+			_inventorApplication.ActiveView.Update();
 		}
 
 		private void OnUnSelect()
@@ -1644,7 +1644,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 			}
 			UpdateDisplayedToolBody("");
-			_iSwApp.ActiveView.Update();
+			_inventorApplication.ActiveView.Update();
 		}
 
 		//从Document中读出FCPF属性字符串（各个属性名）
@@ -1758,10 +1758,10 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		public void SaveToolBody(SurfaceBody toolBody, Matrix MathXform, bool atFlat)
 		{
 			// Each placement transforms its own copy, so the shared tool body is never moved.
-			SurfaceBody tempTool = _iSwApp.TransientBRep.Copy(toolBody);
+			SurfaceBody tempTool = _inventorApplication.TransientBRep.Copy(toolBody);
 			//手动垃圾回收，直接在unmanaget内存中修改
 			System.GC.Collect();
-			_iSwApp.TransientBRep.Transform(tempTool, MathXform);
+			_inventorApplication.TransientBRep.Transform(tempTool, MathXform);
 
 			DisplayToolBody(tempTool, CAMAttributeID, atFlat);
 		}
@@ -1993,7 +1993,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		private List<Point> GetPunchPoints(PartFeature feature, out double angle, string featType, bool atFlat)
 		{
 			angle = 0;
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			List<Point> pointList = new List<Point>();
 			ObjectCollection pCollection = null;
 			ObjectTypeEnum type = feature.Type;
@@ -2122,7 +2122,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		//获取旋转矩阵
 		private Matrix GetRotateTrans(double[] norm)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Point basePoint = swModel.CreatePoint(0, 0, 0);
 			Matrix pXform = null;
 			Matrix pXform1 = null;
@@ -2162,7 +2162,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetRotateTrans(double[] norm, bool atFlat)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Matrix xMatrix = swModel.CreateMatrix();
 			// Folded placements are always flipped and oriented to the normal. Flat placements are
 			// only flipped, and only for an upward punch.
@@ -2214,7 +2214,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		private Matrix FlipTool()
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Point basePoint = swModel.CreatePoint(0, 0, 0);
 			Matrix pXform = null;
 			pXform = GetTransformFromPoint(swModel.CreatePoint(0, 0, -GetThicknessOfSheetMetal()));
@@ -2227,7 +2227,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetRotateTrans(double angle, double[] norm)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Point basePoint = swModel.CreatePoint(0, 0, 0);
 			Matrix xMatrix = swModel.CreateMatrix();
 			xMatrix.SetToRotation(angle, swModel.CreateVector(norm[0], norm[1], norm[2]), basePoint);
@@ -2237,7 +2237,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		//欧拉角
 		private Matrix GetRotateTrans(SCoordinate loc)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Matrix xMatrix = swModel.CreateMatrix();
 			Point orgKCS = swModel.CreatePoint(0, 0, 0);
 			Vector xkcs = swModel.CreateVector(loc.xAxis[0], loc.xAxis[1], loc.xAxis[2]);
@@ -2250,7 +2250,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		// 获取冲切工具的矩阵
 		private Point GetPunchPoint(PlanarSketch sketch, out double[] pos)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Matrix newMatrix = sketch.SketchToModelTransform;
 			Point point = swModel.CreatePoint(0, 0, 0);
 			pos = new double[3];
@@ -2335,7 +2335,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetTransformFromPoint(Point wPoint)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Matrix newMatrix = swModel.CreateMatrix();
 			Vector vector = swModel.CreateVector(wPoint.X, wPoint.Y, wPoint.Z);
 			newMatrix.SetTranslation(vector, false);
@@ -2855,7 +2855,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 				else
 				{
-					TransientGeometry swModel = _iSwApp.TransientGeometry;
+					TransientGeometry swModel = _inventorApplication.TransientGeometry;
 					Vector orgVector = swModel.CreateVector(pLine.Center.X, pLine.Center.Y, pLine.Center.Z);
 					Vector minVector = swModel.CreateVector(-pLine.MajorAxisVector.Y * pLine.MinorMajorRatio,
 						pLine.MajorAxisVector.X * pLine.MinorMajorRatio, pLine.MajorAxisVector.Z * pLine.MinorMajorRatio);
@@ -2915,7 +2915,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		//得到角度
 		public double GetAngle(Vector vector)
 		{
-			TransientGeometry swModel = _iSwApp.TransientGeometry;
+			TransientGeometry swModel = _inventorApplication.TransientGeometry;
 			Vector vAngle = swModel.CreateVector(1, 0, 0);
 			return vector.AngleTo(vAngle);
 		}
