@@ -1773,9 +1773,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		private double GetLengUnitsRatio()
 		{
-			UnitsTypeEnum inventorLengthMethod = _document.UnitsOfMeasure.LengthUnits;
+			UnitsTypeEnum lengthUnits = _document.UnitsOfMeasure.LengthUnits;
 			double ratio = 0.03937007874015748;
-			switch (inventorLengthMethod)
+			switch (lengthUnits)
 			{
 				case UnitsTypeEnum.kCentimeterLengthUnits:
 					ratio = 0.1;
@@ -2584,11 +2584,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				if (edgeLoop.IsOuterEdgeLoop)
 				{
 					Box rangeBox = edgeLoop.RangeBox;
-					double minX = rangeBox.MaxPoint.X - rangeBox.MinPoint.X;
-					double minY = rangeBox.MaxPoint.Y - rangeBox.MinPoint.Y;
+					double width = rangeBox.MaxPoint.X - rangeBox.MinPoint.X;
+					double height = rangeBox.MaxPoint.Y - rangeBox.MinPoint.Y;
 					_leftDown = rangeBox.MinPoint;
-					sizeOfPart[0] = minX * _ratio;
-					sizeOfPart[1] = minY * _ratio;
+					sizeOfPart[0] = width * _ratio;
+					sizeOfPart[1] = height * _ratio;
 					break;
 				}
 			}
@@ -2840,32 +2840,32 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			if (pEdge.GeometryType == CurveTypeEnum.kEllipseFullCurve)
 			{
-				EllipseFull pLine = pEdge.Geometry as EllipseFull;
+				EllipseFull pEllipse = pEdge.Geometry as EllipseFull;
 				if (parentNode == null)
 				{
 					float[] parm = new float[9];
 					// The major axis vector is a half length, so it is doubled. The minor length
 					// is the major length times the ratio.
-					parm[0] = (float)pLine.MajorAxisVector.Length * _ratio * 2;
-					parm[1] = (float)(parm[0] * pLine.MinorMajorRatio);
-					parm[2] = (float)GetAngle(pLine.MajorAxisVector);
+					parm[0] = (float)pEllipse.MajorAxisVector.Length * _ratio * 2;
+					parm[1] = (float)(parm[0] * pEllipse.MinorMajorRatio);
+					parm[2] = (float)GetAngle(pEllipse.MajorAxisVector);
 					parm[3] = 60;
-					AddPatternToFwPart((float)(pLine.Center.X - _leftDown.X) * _ratio, (float)(pLine.Center.Y - _leftDown.Y) * _ratio,
+					AddPatternToFwPart((float)(pEllipse.Center.X - _leftDown.X) * _ratio, (float)(pEllipse.Center.Y - _leftDown.Y) * _ratio,
 							   (byte)25, 0, parm, 0, 0, 0, 0, 0, 0, null, 0, 0, 0, 0);
 				}
 				else
 				{
 					TransientGeometry swModel = _inventorApplication.TransientGeometry;
-					Vector orgVector = swModel.CreateVector(pLine.Center.X, pLine.Center.Y, pLine.Center.Z);
-					Vector minVector = swModel.CreateVector(-pLine.MajorAxisVector.Y * pLine.MinorMajorRatio,
-						pLine.MajorAxisVector.X * pLine.MinorMajorRatio, pLine.MajorAxisVector.Z * pLine.MinorMajorRatio);
-					Vector smajorVector = swModel.CreateVector(orgVector.X + pLine.MajorAxisVector.X, orgVector.Y + pLine.MajorAxisVector.Y, orgVector.Z + pLine.MajorAxisVector.Z);
+					Vector orgVector = swModel.CreateVector(pEllipse.Center.X, pEllipse.Center.Y, pEllipse.Center.Z);
+					Vector minVector = swModel.CreateVector(-pEllipse.MajorAxisVector.Y * pEllipse.MinorMajorRatio,
+						pEllipse.MajorAxisVector.X * pEllipse.MinorMajorRatio, pEllipse.MajorAxisVector.Z * pEllipse.MinorMajorRatio);
+					Vector smajorVector = swModel.CreateVector(orgVector.X + pEllipse.MajorAxisVector.X, orgVector.Y + pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
 					Vector sminVector = swModel.CreateVector(smajorVector.X + minVector.X, smajorVector.Y + minVector.Y, smajorVector.Z + minVector.Z);
 					Vector mminVector = swModel.CreateVector(orgVector.X + minVector.X, orgVector.Y + minVector.Y, orgVector.Z + minVector.Z);
-					Vector mnminVector = swModel.CreateVector(mminVector.X - pLine.MajorAxisVector.X, mminVector.Y - pLine.MajorAxisVector.Y, mminVector.Z + pLine.MajorAxisVector.Z);
-					Vector mntVector = swModel.CreateVector(orgVector.X - pLine.MajorAxisVector.X, orgVector.Y - pLine.MajorAxisVector.Y, orgVector.Z + pLine.MajorAxisVector.Z);
+					Vector mnminVector = swModel.CreateVector(mminVector.X - pEllipse.MajorAxisVector.X, mminVector.Y - pEllipse.MajorAxisVector.Y, mminVector.Z + pEllipse.MajorAxisVector.Z);
+					Vector mntVector = swModel.CreateVector(orgVector.X - pEllipse.MajorAxisVector.X, orgVector.Y - pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
 					Vector tminVector = swModel.CreateVector(mntVector.X - minVector.X, mntVector.Y - minVector.Y, mntVector.Z - minVector.Z);
-					Vector tsminVector = swModel.CreateVector(tminVector.X + pLine.MajorAxisVector.X, tminVector.Y + pLine.MajorAxisVector.Y, tminVector.Z + pLine.MajorAxisVector.Z);
+					Vector tsminVector = swModel.CreateVector(tminVector.X + pEllipse.MajorAxisVector.X, tminVector.Y + pEllipse.MajorAxisVector.Y, tminVector.Z + pEllipse.MajorAxisVector.Z);
 					Vector smnminVector = swModel.CreateVector(smajorVector.X - minVector.X, smajorVector.Y - minVector.Y, smajorVector.Z + minVector.Z);
 					// The ellipse is written as four quadratic pieces, each starting where the
 					// previous one ends.
