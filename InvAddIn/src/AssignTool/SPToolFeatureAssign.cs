@@ -1494,10 +1494,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		{
 			double minX, minY, maxX, maxY;
 			toolShape.GetAxisAlignedBox(out minX, out minY, out maxX, out maxY);
-			// The names are swapped. middleX holds the y midpoint and middleY the x midpoint,
-			// which is why the circle below is centred at (middleY, middleX).
-			double middleX = (maxY + minY) / 2;
-			double middleY = (minX + maxX) / 2;
+			double middleY = (maxY + minY) / 2;
+			double middleX = (minX + maxX) / 2;
 			double radius = 1.2 * Math.Sqrt((maxX - minX) * (maxX - minX) + (maxY - minY) * (maxY - minY)) / 2;
 			SketchPoint startPoint = null;
 			SketchPoint prePoint = null;
@@ -1523,7 +1521,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				return;
 			}
 			oSketch.SketchCircles.
-				 AddByCenterRadius(swModel.CreatePoint2d(middleY, middleX), radius);
+				 AddByCenterRadius(swModel.CreatePoint2d(middleX, middleY), radius);
 		}
 
 		//创建圆弧,可能会创建失败
@@ -3158,7 +3156,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		private bool CheckSpToolFilePath(string sptName)
 		{
 			bool isFind = false;
-			string registserPath = "";
+			string filePath = "";
 			try
 			{
 				bool isLocalInventoryOk = true;
@@ -3166,22 +3164,22 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					 OpenSubKey("Software\\Fenvilin Software\\cadcam\\OLEInventory");
 				if (pReg != null)
 				{
-					registserPath = pReg.GetValue("FileName") as string;
-					if (registserPath.Length < 1)
+					filePath = pReg.GetValue("FileName") as string;
+					if (filePath.Length < 1)
 						isLocalInventoryOk = false;
-					else if (File.Exists(registserPath))
+					else if (File.Exists(filePath))
 					{
 						string inventoryFolder;
-						string mInvertName = "TOOLINV";
-						inventoryFolder = Path.GetDirectoryName(registserPath);
+						string inventoryFolderName = "TOOLINV";
+						inventoryFolder = Path.GetDirectoryName(filePath);
 						// If the folder path contains TOOLINV, that many characters are cut from
 						// its end, and the file is looked for under SPECTOOL beside it.
-						int intLength = inventoryFolder.IndexOf(mInvertName);
+						int intLength = inventoryFolder.IndexOf(inventoryFolderName);
 						if (intLength > 0)
 						{
-							inventoryFolder = inventoryFolder.Substring(0, inventoryFolder.Length - mInvertName.Length);
+							inventoryFolder = inventoryFolder.Substring(0, inventoryFolder.Length - inventoryFolderName.Length);
 						}
-						registserPath = inventoryFolder + @"SPECTOOL\" + sptName + ".spt";
+						filePath = inventoryFolder + @"SPECTOOL\" + sptName + ".spt";
 					}
 					else
 					{
@@ -3208,7 +3206,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					{
 						WindowsAPI.GetProfileString("AP100USCAD", fullOfSPToolPath, "", sPath, 255);
 					}
-					registserPath = sPath + sptName + ".spt";
+					filePath = sPath + sptName + ".spt";
 				}
 			}
 			catch (Exception pEx)
@@ -3216,7 +3214,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				isFind = false;
 			}
 
-			if (File.Exists(registserPath))
+			if (File.Exists(filePath))
 			{
 				isFind = true;
 			}
