@@ -39,7 +39,7 @@ namespace PRIRALIA.SwCAMAddin
         {
             userAddin = addin;
             mView = (ModelView)mv;
-            iSwApp = (ISldWorks)userAddin.SwApp;
+            iSwApp = userAddin.SwApp;
             parent = doc;
             _mouse = mView.GetMouse();
             _whd = (System.IntPtr)mView.GetViewHWnd();

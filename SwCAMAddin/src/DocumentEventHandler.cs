@@ -53,7 +53,7 @@ namespace PRIRALIA.SwCAMAddin
         {
             document = modDoc;
             userAddin = addin;
-            iSwApp = (ISldWorks)userAddin.SwApp;
+            iSwApp = userAddin.SwApp;
             openModelViews = new Hashtable();
             // AssignTool is created first because the next two lines read the starting tool-body
             // transform and the display setting from it.

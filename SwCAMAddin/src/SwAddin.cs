@@ -460,7 +460,7 @@ namespace PRIRALIA.SwCAMAddin
                     docEventHandler.ToolInventory = null;
                     if (docEventHandler.SelectedToolBody != null)
                     {
-                        (docEventHandler.SelectedToolBody as IBody2).DisableDisplay = true;
+                        docEventHandler.SelectedToolBody.DisableDisplay = true;
 
                         docEventHandler.SelectedToolBody = null;
                         docEventHandler._toolBodyOrigin = null;

@@ -142,7 +142,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             Annotation swAnno;
             int annoType;
             for (swAnno = (SolidWorks.Interop.sldworks.Annotation)_document.GetFirstAnnotation2();
-                    swAnno != null; swAnno = (SolidWorks.Interop.sldworks.Annotation)swAnno.GetNext3())
+                    swAnno != null; swAnno = swAnno.GetNext3())
             {
                 string camAttrname = swAnno.GetName();
                 // Strips the "(n)" suffix added when the note was named. Every annotation name is
@@ -180,7 +180,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             {
                 // Starts from empty pending lists, so only the current selection is marked.
                 ReInit();
-                SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                SelectionMgr selMgr = _document.ISelectionManager;
                 Feature selfeat = null;
                 Attribute swAtt;
                 int selObjCount = selMgr.GetSelectedObjectCount2(-1);
@@ -204,7 +204,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                             {
                                 selfeat = selMgr.GetSelectedObject6(i, -1) as Feature;
                                 attNameshz = selfeat.GetSpecificFeature2() as Attribute;
-                                feat = (Feature)selfeat;
+                                feat = selfeat;
                                 if (selfeat != null)
                                 {
                                     camName = selfeat.Name;
@@ -289,7 +289,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         //高亮度选择FCPF批注
         public void DynamicHighlightPRIRALIANote()
         {
-            SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+            SelectionMgr selMgr = _document.ISelectionManager;
             int selType = selMgr.GetSelectedObjectType3(-1, -1);
             _hightLight = false;
             Annotation specNote;
@@ -308,7 +308,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         }
         public void GetDynamicHighlightInfo()
         {
-            SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+            SelectionMgr selMgr = _document.ISelectionManager;
             int selType = selMgr.GetSelectedObjectType3(-1, -1);
             Feature selfeat;
 
@@ -368,7 +368,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         //高亮度选择FCPF批注
         public void SelectPRIRALIANote()
         {
-            SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+            SelectionMgr selMgr = _document.ISelectionManager;
             int selType = selMgr.GetSelectedObjectType3(-1, -1);
             Feature selfeat;
             Annotation specNote;
@@ -400,7 +400,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             if (!_stopSelectEvent)
             {
-                SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                SelectionMgr selMgr = _document.ISelectionManager;
                 int selObjCount = selMgr.GetSelectedObjectCount2(-1);
                 for (int i = 1; i <= selObjCount; i++)
                 {
@@ -442,7 +442,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             if (!_stopSelectEvent)
             {
-                SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                SelectionMgr selMgr = _document.ISelectionManager;
                 int selObjCount = selMgr.GetSelectedObjectCount2(-1);
                 for (int i = 1; i <= selObjCount; i++)
                 {
@@ -744,7 +744,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             if (_deleteAnns.Count > 0)
             {
                 Annotation anno = _document.GetFirstAnnotation2() as Annotation;
-                for (; anno != null; anno = (Annotation)anno.GetNext3())
+                for (; anno != null; anno = anno.GetNext3())
                 {
                     string annoName = anno.GetName();
                     int annoType = anno.GetType();
@@ -1520,7 +1520,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                      anno != null; anno = next)
             {
                 // The next note is taken before this one may be deleted.
-                next = (SolidWorks.Interop.sldworks.Annotation)anno.GetNext3();
+                next = anno.GetNext3();
                 bool flag = false;
                 string annoName = anno.GetName();
                 int annoType = anno.GetType();
@@ -1602,7 +1602,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 }
 
                 selFace = GetLocatedFace(myFeature);
-                selMgr = (SelectionMgr)_document.ISelectionManager;
+                selMgr = _document.ISelectionManager;
                 // The feature is selected first so the selection point set next has an entry at
                 // index 1.
                 _document.Extension.SelectByID2(camName, "BODYFEATURE", 0, 0, 0, false, 0, null, 0);
@@ -1644,7 +1644,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             if (_displayToolName == (int)swAnnotationVisibilityState_e.swAnnotationVisible)
             {
                 for (SolidWorks.Interop.sldworks.Annotation anno = (SolidWorks.Interop.sldworks.Annotation)_document.GetFirstAnnotation2();
-                         anno != null; anno = (SolidWorks.Interop.sldworks.Annotation)anno.GetNext3())
+                         anno != null; anno = anno.GetNext3())
                 {
                     bool flag = false;
                     string annoName = anno.GetName();
@@ -1680,7 +1680,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             Annotation anno;
             int noteCount = 0;
             for (anno = (Annotation)_document.GetFirstAnnotation2();
-                     anno != null; anno = (Annotation)anno.GetNext3())
+                     anno != null; anno = anno.GetNext3())
             {
                 string annoName = anno.GetName();
                 int annoType = anno.GetType();
@@ -1703,7 +1703,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             Annotation anno;
             for (anno = (Annotation)_document.GetFirstAnnotation2();
-                     anno != null; anno = (Annotation)anno.GetNext3())
+                     anno != null; anno = anno.GetNext3())
             {
                 string annoName = anno.GetName();
                 int annoType = anno.GetType();
@@ -2101,7 +2101,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             if (type == "FormToolInstance")
             {
                 selFace = GetLocatedFace(myFeature);
-                selMgr = (SelectionMgr)_document.ISelectionManager;
+                selMgr = _document.ISelectionManager;
                 // Selecting the feature makes index 1 available for the selection point set next.
                 _document.Extension.SelectByID2(featName, "BODYFEATURE", 0, 0, 0, false, 0, null, 0);
                 double[] pos = this.GetAutoAssignPoint(selMgr, myFeature);
@@ -2125,7 +2125,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             {
                 try
                 {
-                    SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                    SelectionMgr selMgr = _document.ISelectionManager;
                     Feature selfeat = null;
                     Face2 selFace = null;
                     List<Face2> faces = new List<Face2>();
@@ -2214,7 +2214,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             {
                 try
                 {
-                    SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                    SelectionMgr selMgr = _document.ISelectionManager;
                     Feature selfeat = null;
                     Face2 selFace = null;
                     List<Face2> faces = new List<Face2>();
@@ -2244,7 +2244,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                     ifind = GetFacesFromFeature(selFace, ref faces);
                                     foreach (Face2 fac in faces)
                                     {
-                                        Face2 face = (Face2)fac;
+                                        Face2 face = fac;
                                         if (this.FindAttribute(face) != null)
                                         {
                                             bfind = true;
@@ -2387,7 +2387,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
             try
             {
-                SelectionMgr selMgr = (SelectionMgr)_document.ISelectionManager;
+                SelectionMgr selMgr = _document.ISelectionManager;
                 if (selMgr.GetSelectedObjectCount2(-1) == 1)
                 {
                     int selType = selMgr.GetSelectedObjectType3(1, -1);
@@ -2525,7 +2525,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                 ++counter2;
                                 camattrName = toolName + "(" + counter2.ToString() + ")";
                                 camattrName = camattrName.Replace('@', '_');
-                                thisAttr = (Attribute)attrDef.CreateInstance5(_document, selfeat, camattrName, 
+                                thisAttr = attrDef.CreateInstance5(_document, selfeat, camattrName, 
                                     0, (int)swInConfigurationOpts_e.swAllConfiguration);
                             }
                             // Remembered so SaveToolBody stores the body under this same name.
@@ -2787,7 +2787,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 ++counter2;
                 camattrName = toolName + "(" + counter2.ToString() + ")";
                 camattrName = camattrName.Replace('@', '_');
-                thisAttr = (Attribute)attrDef.CreateInstance5(_document, selfeat, camattrName, 0, (int)swInConfigurationOpts_e.swAllConfiguration);
+                thisAttr = attrDef.CreateInstance5(_document, selfeat, camattrName, 0, (int)swInConfigurationOpts_e.swAllConfiguration);
             }
             _camAttrbute = camattrName;
             attr_SPToolName = thisAttr.GetParameter("SPToolName") as Parameter;
@@ -2943,7 +2943,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         // current unfold state, so the hidden twin stays hidden.
                         if (swNote.ReadOnly != IsSolidUnfold())
                         {
-                            anno = (Annotation)anno.GetNext3();
+                            anno = anno.GetNext3();
                             continue;
                         }
                     }
@@ -2971,7 +2971,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         anno.Visible = _displayToolName;
                     }
                 }
-                anno = (Annotation)anno.GetNext3();
+                anno = anno.GetNext3();
             }
         }
     }
