@@ -123,9 +123,8 @@ namespace PRIRALIA.SwCAMAddin
                     MathUtility mu = iSwApp.GetMathUtility() as MathUtility;
                     MathPoint pt = mu.CreatePoint(new double[] { X, Y, 0 }) as MathPoint;
                     MathPoint pre_pt = mu.CreatePoint(new double[] { _prePoint.X, _prePoint.Y, 0 }) as MathPoint;
-                    MathTransform mathXform = null;
                     pt = ScreenToWord(pt);
-                    mathXform = parent.AssignTool.DynamicGetToolBodyTransform(pt);
+                    MathTransform mathXform = parent.AssignTool.DynamicGetToolBodyTransform(pt);
                     parent.UpdateToolBody(mathXform, false);
                     _prePoint = new Point(X, Y);
                     _befDyFace = parent.AssignTool.DymSelFace;
@@ -142,9 +141,7 @@ namespace PRIRALIA.SwCAMAddin
         private MathPoint GetViewChangeTrans(double[] wArray, double[] preArray, double[] tArray, double[] pretArray)
         {
             MathUtility mu = iSwApp.GetMathUtility() as MathUtility;
-            MathPoint pt_f = null;
-            pt_f = mu.CreatePoint(new double[] { 0, 0, 0 }) as MathPoint;
-            return pt_f;
+            return mu.CreatePoint(new double[] { 0, 0, 0 }) as MathPoint;
         }
 
         /// <summary>
@@ -155,9 +152,7 @@ namespace PRIRALIA.SwCAMAddin
         {
             MathTransform vt = mView.Transform as MathTransform;
             vt = vt.Inverse() as MathTransform;
-            MathPoint wordPoint = scrPoint.MultiplyTransform(vt) as MathPoint;
-
-            return wordPoint;
+            return scrPoint.MultiplyTransform(vt) as MathPoint;
         }
 
         /// <summary>

@@ -403,9 +403,8 @@ namespace PRIRALIA.SwCAMAddin
                 if (dataGridView1.Rows != null)
                     dataGridView1.Rows.Remove(dgwrow);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string error = ex.Message;
                 MessageBox.Show("Row cannot be null.");
             }
         }
@@ -769,9 +768,8 @@ namespace PRIRALIA.SwCAMAddin
                 }
                 return strSptName;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string strEx = ex.Message;
                 return strSptName;
             }
         }

@@ -91,8 +91,7 @@ namespace PRIRALIA.SwCAMAddin
         {
             if (AssignTool.IsFormingToolFeature(itemName))
             {
-                string tName = null;
-                tName = MappingSptCommonUtil.GetSptNameByFeatName(itemName);
+                string tName = MappingSptCommonUtil.GetSptNameByFeatName(itemName);
                 if (tName != null)
                 {
                     _toolInventory_SelectedTool(null, tName, this._toolInventory.GetToolInfoByName(tName));

@@ -311,9 +311,8 @@ namespace PRIRALIA.SwCAMAddin
 
             bool bResult;
 
-            foreach (int type in docTypes)
+            foreach (int docType in docTypes)
             {
-                int docType = type;
 
                 #region Add Command Tab
 
@@ -574,9 +573,8 @@ namespace PRIRALIA.SwCAMAddin
                                 // "C:\out\A.PRT" keeps its extension and gives "A.PRT.prt".
                                 if (fileExt == ".iga" || fileExt == ".prt" || fileExt == ".bmf")
                                 {
-                                    int  f=0;
-                                    f= selectName.LastIndexOf(".");
-                                    selectName= selectName.Substring(0, f);
+                                    int dotIndex = selectName.LastIndexOf(".");
+                                    selectName= selectName.Substring(0, dotIndex);
                                 }
                                 settingOutlinePath = selectName + ".prt";
                                 tran4.SaveAsPRT_CALLBACK(settingOutlinePath);
@@ -714,8 +712,7 @@ namespace PRIRALIA.SwCAMAddin
             } 
             catch (Exception exception)
             {
-                string sExceptionMsg = exception.Message;
-                MessageBox.Show(sExceptionMsg);
+                MessageBox.Show(exception.Message);
             }
         }
 
@@ -860,8 +857,7 @@ namespace PRIRALIA.SwCAMAddin
         private string GetAddinPath()
         {
             System.Reflection.Assembly thisAssembly = System.Reflection.Assembly.GetAssembly(this.GetType());
-            string CRfilepath = thisAssembly.Location;
-            return Path.GetDirectoryName(CRfilepath);
+            return Path.GetDirectoryName(thisAssembly.Location);
         }
  
         public void SavePartToSDDJ()

@@ -253,10 +253,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         _deleteAtts.Add(feat);
                     }
                 }
-                Annotation anno;
-                foreach (Annotation swanno in _deleteAnns)
+                foreach (Annotation anno in _deleteAnns)
                 {
-                    anno = (Annotation)swanno;
                     // Notes and the features below are appended, so they end up selected together
                     // with what the user selected.
                     anno.Select3(true, null);
@@ -641,8 +639,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             MathVector zAxis = mathUtility.CreateVector(new double[3] { 0, 0, 1 }) as MathVector;
             MathVector point = mathUtility.CreateVector(new double[3] { 0, 0, 0 }) as MathVector;
             // Identity axes at the origin with scale 1.
-            MathTransform transform = mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1) as MathTransform;
-            return transform;
+            return mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1);
         }
         public MathTransform GetToolBodyTransform(MathPoint wPoint)
         {
@@ -652,8 +649,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             MathVector zAxis = mathUtility.CreateVector(new double[3] { 0, 0, 1 }) as MathVector;
             // Translation only; the tool keeps world orientation.
             MathVector point = wPoint.ConvertToVector() as MathVector;
-            MathTransform transform = mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1) as MathTransform;
-            return transform;
+            return mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1);
         }
         public MathTransform DynamicGetToolBodyTransform(MathPoint wPoint)
         {
@@ -808,8 +804,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             trimedCurve.Add(null);
             trimedCurve.Add(arcCurve);
 
-            Body2 body = planeSur.CreateTrimmedSheet4((object)trimedCurve.ToArray(), true) as Body2;
-            return body;
+            return planeSur.CreateTrimmedSheet4((object)trimedCurve.ToArray(), true) as Body2;
         }
 
         private Curve CreateArc(Modeler swModel, double startX, double startY, double endX, double endY, double centerX, double centerY,
@@ -914,8 +909,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     type = feat.GetTypeName2();
                     if ((type == "FormToolInstance") || (type == "HoleWzd"))
                     {
-                        IFeature aFeat = feat;
-                        for (Feature swSubFeat = aFeat.GetFirstSubFeature() as Feature;
+                        for (Feature swSubFeat = feat.GetFirstSubFeature() as Feature;
                              swSubFeat != null;
                              swSubFeat = swSubFeat.GetNextSubFeature() as Feature)
                         {
@@ -1315,8 +1309,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             MathVector yAxis = mathUtility.CreateVector(loc.yAxis) as MathVector;
             MathVector zAxis = mathUtility.CreateVector(loc.zAxis) as MathVector;
             MathVector point = mathUtility.CreateVector(new double[3] { 0, 0, 0 }) as MathVector;
-            MathTransform transform = mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1) as MathTransform;
-            return transform;
+            return mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1);
         }
         //获取成形特征上打刀的点
         private MathPoint GetPunchPoint(ISketch sketch, out double[] pos)
@@ -1440,8 +1433,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             MathVector yAxis = mathUtility.CreateVector(new double[3] { 0, 1, 0 }) as MathVector;
             MathVector zAxis = mathUtility.CreateVector(new double[3] { 0, 0, 1 }) as MathVector;
             MathVector point = wPoint.ConvertToVector() as MathVector;
-            MathTransform transform = mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1) as MathTransform;
-            return transform;
+            return mathUtility.ComposeTransform(xAxis, yAxis, zAxis, point, 1);
         }
         //根据特征的面，获取变换矩阵
         private MathTransform MatchToolToFace(Face2 selFace, MathPoint selPoint)
@@ -1500,8 +1492,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     string subFeatName = subFeat.GetTypeName2();
                     if (subFeatName == "Attribute")
                     {
-                        Attribute attr = subFeat.GetSpecificFeature2() as Attribute;
-                        return attr;
+                        return subFeat.GetSpecificFeature2() as Attribute;
                     }
                 }
             }
@@ -1874,9 +1865,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 leadVal = swAnn.SetLeader3((int)swLeaderStyle_e.swBENT, 0, true, true, false, false);
                 swAnn.Visible = _displayToolName;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
 
         }
@@ -2092,7 +2082,6 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         /// </summary>
         public MathTransform AutoAssignSPTool(string toolName, string toolShape, string featName)
         {
-            MathTransform trans = null;
             Face2 selFace = null;
             SelectionMgr selMgr = null;
             PartDoc doc = (PartDoc)_document;
@@ -2110,8 +2099,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             // The ".auto" suffix marks the assignment as automatic, and CreateSPToolInstance
             // strips it again.
             toolName += ".auto";
-            trans = CreateSPToolInstance(myFeature, selFace, selMgr, toolName, toolShape);
-            return trans;
+            return CreateSPToolInstance(myFeature, selFace, selMgr, toolName, toolShape);
         }
         #endregion
 
@@ -2596,12 +2584,11 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
             if (thisAttr != null)
             {
-                IAttribute sss = thisAttr as IAttribute;
                 // Only an attribute whose face is present, unsuppressed, visible and valid counts.
-                if (!sss.GetEntityState((int)swAttributeEntityState_e.swIsEntityDeleted) &&
-                    !sss.GetEntityState((int)swAttributeEntityState_e.swIsEntitySuppressed) &&
-                    !sss.GetEntityState((int)swAttributeEntityState_e.swIsEntityHidden) &&
-                    !sss.GetEntityState((int)swAttributeEntityState_e.swIsEntityInvalid)
+                if (!thisAttr.GetEntityState((int)swAttributeEntityState_e.swIsEntityDeleted) &&
+                    !thisAttr.GetEntityState((int)swAttributeEntityState_e.swIsEntitySuppressed) &&
+                    !thisAttr.GetEntityState((int)swAttributeEntityState_e.swIsEntityHidden) &&
+                    !thisAttr.GetEntityState((int)swAttributeEntityState_e.swIsEntityInvalid)
                     )
                 {
                     return thisAttr;
