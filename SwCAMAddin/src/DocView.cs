@@ -22,7 +22,7 @@ namespace PRIRALIA.SwCAMAddin
         DocumentEventHandler parent;
 
         private Mouse _mouse;
-        IntPtr _whd;
+        IntPtr _viewHwnd;
         private Pen _pen = new Pen(Color.Black);
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace PRIRALIA.SwCAMAddin
             iSwApp = userAddin.SwApp;
             parent = doc;
             _mouse = mView.GetMouse();
-            _whd = (System.IntPtr)mView.GetViewHWnd();
+            _viewHwnd = (System.IntPtr)mView.GetViewHWnd();
             mView.XorHighlight = true;
 
         }//end Constructor
@@ -84,11 +84,11 @@ namespace PRIRALIA.SwCAMAddin
         {
             if (parent.SelectedToolBody != null)
             {
-                Body2 tmpb = parent.SelectedToolBody.Copy() as Body2;
+                Body2 bodyCopy = parent.SelectedToolBody.Copy() as Body2;
 
                 parent.SelectedToolBody.DisableDisplay = true;
                 parent.SelectedToolBody = null;
-                parent.SelectedToolBody = tmpb;
+                parent.SelectedToolBody = bodyCopy;
                 bool b = parent.SelectedToolBody.ApplyTransform(MathXform);
                 PartDoc pdt = (PartDoc)iSwApp.ActiveDoc;
                 ModelDoc2 mdc = (ModelDoc2)pdt;
@@ -123,7 +123,7 @@ namespace PRIRALIA.SwCAMAddin
                     MathUtility mu = iSwApp.GetMathUtility() as MathUtility;
                     MathPoint pt = mu.CreatePoint(new double[] { X, Y, 0 }) as MathPoint;
                     MathPoint pre_pt = mu.CreatePoint(new double[] { _prePoint.X, _prePoint.Y, 0 }) as MathPoint;
-                    pt = ScreenToWord(pt);
+                    pt = ScreenToWorld(pt);
                     MathTransform mathXform = parent.AssignTool.DynamicGetToolBodyTransform(pt);
                     parent.UpdateToolBody(mathXform, false);
                     _prePoint = new Point(X, Y);
@@ -148,7 +148,7 @@ namespace PRIRALIA.SwCAMAddin
         /// The view transform maps model space to view space, and its inverse maps back. The result
         /// follows the current zoom, pan and rotation.
         /// </summary>
-        private MathPoint ScreenToWord(MathPoint scrPoint)
+        private MathPoint ScreenToWorld(MathPoint scrPoint)
         {
             MathTransform vt = mView.Transform as MathTransform;
             vt = vt.Inverse() as MathTransform;
@@ -163,7 +163,7 @@ namespace PRIRALIA.SwCAMAddin
         private void MyDrawReversibleRectangle(Point p1, Point p2)
         {
             System.Drawing.Rectangle r = new System.Drawing.Rectangle();
-            Control rootCtrl = Control.FromHandle(_whd);
+            Control rootCtrl = Control.FromHandle(_viewHwnd);
             if (rootCtrl != null)
             {
                 p1 = rootCtrl.PointToScreen(p1);

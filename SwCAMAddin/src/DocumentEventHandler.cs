@@ -242,13 +242,13 @@ namespace PRIRALIA.SwCAMAddin
             {
                 if (_toolBodyOrigin != null)
                 {
-                    Body2 tmpb = _toolBodyOrigin.Copy() as Body2;
+                    Body2 bodyCopy = _toolBodyOrigin.Copy() as Body2;
                     if (SelectedToolBody != null)
                     {
                         SelectedToolBody.DisableDisplay = true;
                         SelectedToolBody = null;
                     }
-                    SelectedToolBody = tmpb;
+                    SelectedToolBody = bodyCopy;
                 }
             }
 
@@ -276,13 +276,13 @@ namespace PRIRALIA.SwCAMAddin
                 // Requires an active view, because mView is used at once.
                 ModelView mView = document.ActiveView as ModelView;
                 mView.EnableGraphicsUpdate = false;
-                Body2 tmpb = _toolBodyOrigin.Copy() as Body2;
+                Body2 bodyCopy = _toolBodyOrigin.Copy() as Body2;
                 if (SelectedToolBody != null)
                 {
                     SelectedToolBody.DisableDisplay = true;
                     SelectedToolBody = null;
                 }
-                SelectedToolBody = tmpb;
+                SelectedToolBody = bodyCopy;
                 GC.Collect();
                 bool bXform = SelectedToolBody.ApplyTransform(MathXform);
                 AssignTool.DisplayToolBody(SelectedToolBody, false);
@@ -303,11 +303,11 @@ namespace PRIRALIA.SwCAMAddin
             {
                 ModelView mView = document.ActiveView as ModelView;
                 mView.EnableGraphicsUpdate = false;
-                Body2 tmpb = _toolBodyOrigin.Copy() as Body2;
+                Body2 bodyCopy = _toolBodyOrigin.Copy() as Body2;
                 GC.Collect();
-                bool bXform = tmpb.ApplyTransform(MathXform);
-                AssignTool.SaveToolBody(tmpb);
-                AssignTool.DisplayToolBody(tmpb, false);
+                bool bXform = bodyCopy.ApplyTransform(MathXform);
+                AssignTool.SaveToolBody(bodyCopy);
+                AssignTool.DisplayToolBody(bodyCopy, false);
                 mView.EnableGraphicsUpdate = true;
                 document.GraphicsRedraw2();
             }
