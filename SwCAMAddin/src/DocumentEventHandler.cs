@@ -43,7 +43,7 @@ namespace PRIRALIA.SwCAMAddin
         public Body2 _toolBodyOrigin = null;   //被選工藝模板 原始 Body
         private MathTransform _mathXform = null;
 
-        private int _displayToolName = 3;
+        private int _displayToolName = (int)swDisplayName.swDisplayNameNone;
 
         public bool IsAssignToolOn = false;
 
