@@ -77,7 +77,7 @@ namespace PRIRALIA.SwCAMAddin
         private List<string> ftNamesList = new List<string>();
         private string _invFilePath = null;
 
-        private bool IsToolInventorOn = false;
+        private bool IsToolInventoryOn = false;
 
         #endregion
 
@@ -684,7 +684,7 @@ namespace PRIRALIA.SwCAMAddin
                     swModelVM.ActivateControlTab("Tool Inventory"); //Just activate
 
                     docEventHandler.ToolInventory = toolInventory;
-                    IsToolInventorOn = true;
+                    IsToolInventoryOn = true;
 
                     docEventHandler.IsAssignToolOn = true;
                     docEventHandler.IsAssignTool = true;
@@ -881,20 +881,20 @@ namespace PRIRALIA.SwCAMAddin
                 System.IO.Directory.CreateDirectory(sDDJTempPath);
 
 
-                string temp = sDDJTempPath + filename;
+                string tempBasePath = sDDJTempPath + filename;
                 string filepath = String.Empty;
 
                 // 1.Convert to FENVILIN *.prt, *.bmf, *.iga
                 TRANSFADDINLib.TransClass tsFC = new TRANSFADDINLib.TransClass();
-                filepath = temp + ".prt";
+                filepath = tempBasePath + ".prt";
                 tsFC.SaveAsPRT_CALLBACK(filepath);
-                filepath = temp + ".iga";
+                filepath = tempBasePath + ".iga";
                 tsFC.SaveAsIGA_CALLBACK(filepath);
-                filepath = temp + ".bmf";
+                filepath = tempBasePath + ".bmf";
                 tsFC.SaveAsBMF_CALLBACK(filepath);
 
                 // 2.Writing *.prt path
-                WriteExportPath(temp);
+                WriteExportPath(tempBasePath);
 
                 // 3.Get PartInfo(Width, Height, Thickness) and Write 
                 string partName = default(string);
@@ -907,7 +907,7 @@ namespace PRIRALIA.SwCAMAddin
                 // This takes the text after the last backslash, which is the file name without
                 // extension. For example, "C:\Temp\SDDJTempFile\Bracket" gives "Bracket". It
                 // replaces the name returned by GetPartInfo_CALLBACK.
-                partName = temp.Substring(temp.LastIndexOf('\\') + 1, temp.Length - temp.LastIndexOf('\\') - 1);
+                partName = tempBasePath.Substring(tempBasePath.LastIndexOf('\\') + 1, tempBasePath.Length - tempBasePath.LastIndexOf('\\') - 1);
                 GeneratePartInf(partName, x_size, y_size, thickness);//write path of created prt file
 
 
