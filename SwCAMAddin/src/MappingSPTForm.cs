@@ -38,7 +38,7 @@ namespace PRIRALIA.SwCAMAddin
         private List<string> m_FToolNameAllList = new List<string>();
 
         private List<string> m_FilterSWFlist = new List<string>();
-        private string _sptFileFoder = null;
+        private string _sptFileFolder = null;
         private System.ComponentModel.IContainer components = null;
 
         public MappingSPTForm()
@@ -163,9 +163,9 @@ namespace PRIRALIA.SwCAMAddin
                             {
                                 if (sptNode.InnerText == m_SPToolNameList[f])
                                 {
-                                    // _sptFileFoder is joined to the name without a separator, so
+                                    // _sptFileFolder is joined to the name without a separator, so
                                     // the folder value must already end with one.
-                                    string sptFile = _sptFileFoder + sptNode.InnerText + ".spt";
+                                    string sptFile = _sptFileFolder + sptNode.InnerText + ".spt";
                                     if (File.Exists(sptFile))
                                         bFindSPT = true;
                                     break;
@@ -251,7 +251,7 @@ namespace PRIRALIA.SwCAMAddin
         {
             // The tool folder has to be read before ReadXml, because ReadXml tests .spt files
             // against it.
-            _sptFileFoder = WindowsAPI.GetFabriWinFolder("MSF_DEFAULT_SPECIAL_TOOL_PATH");
+            _sptFileFolder = WindowsAPI.GetFabriWinFolder("MSF_DEFAULT_SPECIAL_TOOL_PATH");
 
             // ReadXml must run before BindData, which fills the grid from m_listMapData. It also
             // computes _sptMappingXml, which WriteXml later saves to.
@@ -314,7 +314,7 @@ namespace PRIRALIA.SwCAMAddin
         {
 
             int rowOrder = dataGridView1.HitTest(e.X, e.Y).RowIndex;
-            int colunmOrder = dataGridView1.HitTest(e.X, e.Y).ColumnIndex;
+            int columnOrder = dataGridView1.HitTest(e.X, e.Y).ColumnIndex;
 
             if (e.Button == MouseButtons.Right)
             {
@@ -322,7 +322,7 @@ namespace PRIRALIA.SwCAMAddin
                 {
                     // The menu appears only on a row header, with column -1. Clicking there makes
                     // that row current, which is the row Delete removes.
-                    if (rowOrder >= 0 && colunmOrder == -1)
+                    if (rowOrder >= 0 && columnOrder == -1)
                     {
                         dataGridView1.CurrentCell = dataGridView1[0, rowOrder];
                         if (deleteToolStripMenuItem.Enabled == false)
@@ -350,11 +350,11 @@ namespace PRIRALIA.SwCAMAddin
         private void dataGridView1_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             int rowOrder = dataGridView1.HitTest(e.X, e.Y).RowIndex;
-            int colunmOrder = dataGridView1.HitTest(e.X, e.Y).ColumnIndex;
+            int columnOrder = dataGridView1.HitTest(e.X, e.Y).ColumnIndex;
 
             if (e.Button == MouseButtons.Left)
             {
-                if (rowOrder >= 0 && colunmOrder >= 0)
+                if (rowOrder >= 0 && columnOrder >= 0)
                 {
                     if (dataGridView1.CurrentCell.ColumnIndex == 0)
                     {
@@ -412,7 +412,7 @@ namespace PRIRALIA.SwCAMAddin
 
         private bool ValidateMappingSPT()
         {
-            List<string> SWF_temp = new List<string>();
+            List<string> swfNames = new List<string>();
             m_FilterSWFlist.Clear();
 
             // Only rows with both cells non-null count toward validation. Half-filled rows are
@@ -422,19 +422,19 @@ namespace PRIRALIA.SwCAMAddin
                 if (dataGridView1[0, n].Value != null && dataGridView1[1, n].Value != null)
                 {
                     string swfname = dataGridView1[0, n].Value.ToString();
-                    SWF_temp.Add(swfname);
+                    swfNames.Add(swfname);
                 }
 
             }
-            if (SWF_temp.Count > 0)
+            if (swfNames.Count > 0)
             {
                 //检测是否有重复（针对相同的源特征匹配不同的特征库特征）
-                for (int i = 0; i < SWF_temp.Count; i++)
+                for (int i = 0; i < swfNames.Count; i++)
                 {
-                    string name1 = SWF_temp[i];
-                    for (int j = i + 1; j < SWF_temp.Count; j++)
+                    string name1 = swfNames[i];
+                    for (int j = i + 1; j < swfNames.Count; j++)
                     {
-                        string name2 = SWF_temp[j];
+                        string name2 = swfNames[j];
                         if (name1 == name2)
                         {
                             m_FilterSWFlist.Add(name1);
@@ -452,46 +452,46 @@ namespace PRIRALIA.SwCAMAddin
 
             }
 
-            if (SWF_temp.Count > 0)
+            if (swfNames.Count > 0)
             {
-                for (int i = 0; i < SWF_temp.Count; i++)
+                for (int i = 0; i < swfNames.Count; i++)
                 {
-                    string str1 = SWF_temp[i];
-                    for (int j = i + 1; j < SWF_temp.Count; j++)
+                    string name1 = swfNames[i];
+                    for (int j = i + 1; j < swfNames.Count; j++)
                     {
-                        string str2 = SWF_temp[j];
+                        string name2 = swfNames[j];
                         // Pairs where one name is a prefix of the other are checked for an
                         // all-digit remainder. "Louver" and "Louver2" leave "2", so they are
                         // rejected. "Louver" and "LouverA" leave "A", so they are allowed. Feature
                         // instances take numeric suffixes, which makes the first pair ambiguous
                         // under the StartsWith lookup.
-                        if (str1.IndexOf(str2) == 0 || str2.IndexOf(str1) == 0)
+                        if (name1.IndexOf(name2) == 0 || name2.IndexOf(name1) == 0)
                         {
                             // Equal names were already handled by the duplicate pass above, so
                             // they are skipped here.
-                            if (str1 == str2)
+                            if (name1 == name2)
                                 continue;
 
                             int nBeginPos, nEndPos;
-                            string strMax;
-                            if (str1.Length > str2.Length)
+                            string longerName;
+                            if (name1.Length > name2.Length)
                             {
-                                nBeginPos = str2.Length;
-                                nEndPos = str1.Length;
-                                strMax = str1;
+                                nBeginPos = name2.Length;
+                                nEndPos = name1.Length;
+                                longerName = name1;
                             }
                             else
                             {
-                                nBeginPos = str1.Length;
-                                nEndPos = str2.Length;
-                                strMax = str2;
+                                nBeginPos = name1.Length;
+                                nEndPos = name2.Length;
+                                longerName = name2;
                             }
                             bool bIsError = false;
                             // The loop runs over the extra characters of the longer name. With
                             // "Ab" and "Ab12" it checks positions 2 and 3, which hold "1" and "2".
                             for (int k = nBeginPos; k < nEndPos; k++)
                             {
-                                if (strMax[k] < '0' || strMax[k] > '9')
+                                if (longerName[k] < '0' || longerName[k] > '9')
                                 {
                                     bIsError = true;
                                     break;
@@ -499,8 +499,8 @@ namespace PRIRALIA.SwCAMAddin
                             }
                             if (bIsError == false)
                             {
-                                m_FilterSWFlist.Add(str2);
-                                string strError = "Please do not name the forming tool,like: \"" + str1 + "\" and  \"" + str2 + "\"";
+                                m_FilterSWFlist.Add(name2);
+                                string strError = "Please do not name the forming tool,like: \"" + name1 + "\" and  \"" + name2 + "\"";
                                 MessageBox.Show(strError);
                                 return false;
                             }
@@ -514,7 +514,7 @@ namespace PRIRALIA.SwCAMAddin
 
         }
 
-        private void MappingSPTForm_FormClosed(object sender, System.ComponentModel.CancelEventArgs e)
+        private void MappingSPTForm_FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             MapData mapData;
             // A failed validation cancels the close, so the dialog stays open and nothing is
@@ -546,7 +546,7 @@ namespace PRIRALIA.SwCAMAddin
                             // 有effective 的資料將存至xml
                             if (mapData.strSWF.Length > 0 && mapData.strSPT.Length > 0)
                             {
-                                string sptFile = _sptFileFoder + mapData.strSPT + ".spt";
+                                string sptFile = _sptFileFolder + mapData.strSPT + ".spt";
                                 if (File.Exists(sptFile))
                                 {
                                     m_listMapData.Add(mapData);
@@ -679,7 +679,7 @@ namespace PRIRALIA.SwCAMAddin
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Design Library Feature Tool Assignment configuration";
             this.Load += new System.EventHandler(this.MappingSPTForm_Load);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MappingSPTForm_FormClosed);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MappingSPTForm_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.contextMenuStrip1.ResumeLayout(false);
             this.ResumeLayout(false);
