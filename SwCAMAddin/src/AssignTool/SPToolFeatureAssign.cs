@@ -1000,26 +1000,26 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             swLengthUnit_e units = (swLengthUnit_e)_document.LengthUnit;
             // Units other than mm, inch and metre get the same ratio as inches.
-            double regl = 0.000039370078740157485;
+            double ratio = 0.000039370078740157485;
             switch (units)
             {
                 case swLengthUnit_e.swMM:
                     {
-                        regl = 0.001;
+                        ratio = 0.001;
                         break;
                     }
                 case swLengthUnit_e.swINCHES:
                     {
-                        regl = 0.000039370078740157485;
+                        ratio = 0.000039370078740157485;
                         break;
                     }
                 case swLengthUnit_e.swMETER:
                     {
-                        regl = 1.0;
+                        ratio = 1.0;
                         break;
                     }
             }
-            return regl;
+            return ratio;
         }
         //获取板材的厚度
         private double GetThicknessOfSheetMetal()
@@ -1085,12 +1085,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
             double[] sketchPos = sketchPoint.ArrayData as double[];
             Surface sur = selFace.GetSurface() as Surface;
-            double[] clostPoint = sur.GetClosestPointOn(sketchPos[0], sketchPos[1], sketchPos[2]) as double[];
+            double[] closestPoint = sur.GetClosestPointOn(sketchPos[0], sketchPos[1], sketchPos[2]) as double[];
             // When the punch point lies on the face (within 0.001 on each axis), the normal is
             // reversed so the tool points away from the material.
-            if ((Math.Abs(sketchPos[0] - clostPoint[0]) <= 0.001) &&
-                (Math.Abs(sketchPos[1] - clostPoint[1]) <= 0.001) &&
-                (Math.Abs(sketchPos[2] - clostPoint[2]) <= 0.001)
+            if ((Math.Abs(sketchPos[0] - closestPoint[0]) <= 0.001) &&
+                (Math.Abs(sketchPos[1] - closestPoint[1]) <= 0.001) &&
+                (Math.Abs(sketchPos[2] - closestPoint[2]) <= 0.001)
                 )
             {
                 norm[0] = -norm[0];
@@ -1103,7 +1103,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
             return mathTransform;
         }
-        private List<double[]> GetPointsFromFeature(Feature feature, Face2 selFace, string featType, ref List<SketchPoint> list_sketchPt, ref bool SeletcRight)
+        private List<double[]> GetPointsFromFeature(Feature feature, Face2 selFace, string featType, ref List<SketchPoint> list_sketchPt, ref bool SelectRight)
         {
             // 获取创建切刀的加工点
             List<MathPoint> points = new List<MathPoint>();
@@ -1112,7 +1112,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
             // list_sketchPt receives the sketch points in the same order as the returned
             // coordinates. Callers pair them by index.
-            points = GetPointsAndFormSketch(feature, featType, ref list_sketchPt, ref SeletcRight);
+            points = GetPointsAndFormSketch(feature, featType, ref list_sketchPt, ref SelectRight);
             foreach (MathPoint p in points)
             {
                 double[] coord = p.ArrayData as double[];
@@ -1147,13 +1147,13 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             return sketch;
         }
         //从成形特征中获取草图
-        private List<MathPoint> GetPointsAndFormSketch(Feature feature, string featType, ref List<SketchPoint> list_sketchPt, ref bool SeletcRight)
+        private List<MathPoint> GetPointsAndFormSketch(Feature feature, string featType, ref List<SketchPoint> list_sketchPt, ref bool SelectRight)
         {
             string subfeatType;
             Feature swSubFeat = feature.GetFirstSubFeature() as Feature;
             ISketch sketch = null;
             List<MathPoint> points = new List<MathPoint>();
-            bool flag = false;
+            bool accepted = false;
             int numOfPoint = 0;
             bool isOnCurve = false;
             string newName;
@@ -1171,7 +1171,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     {
                         newName = swSubFeat.Name;
 
-                        flag = true;
+                        accepted = true;
                         ++numOfPoint;
                         break;
                     }
@@ -1193,7 +1193,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     {
                         newName = swSubFeat.Name;
 
-                        flag = true;
+                        accepted = true;
                         break;
                     }
                 }
@@ -1206,11 +1206,11 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 {
                     if (numOfPoint < 2)
                     {
-                        flag = false;
+                        accepted = false;
                     }
                     else
                     {
-                        flag = true;
+                        accepted = true;
                     }
                 }
             }
@@ -1235,7 +1235,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
                 list_sketchPt.Add(skpnt);
             }
-            SeletcRight = flag;
+            SelectRight = accepted;
             return points;
         }
         private double[] GetNormal(Feature feature, Face2 selFace)
@@ -1439,12 +1439,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         private MathTransform MatchToolToFace(Face2 selFace, MathPoint selPoint)
         {
             Feature feature = selFace.GetFeature() as Feature;
-            Face2 selloFace = GetLocatedFace(feature);
+            Face2 locatedFace = GetLocatedFace(feature);
             // A face on a hole or forming feature is aligned through the feature's located face.
             // Other faces use their own normal at the picked point.
-            if (selloFace != null)
+            if (locatedFace != null)
             {
-                return MatchToolToFeature(feature, selloFace, feature.GetTypeName2());
+                return MatchToolToFeature(feature, locatedFace, feature.GetTypeName2());
             }
             double[] norm = selFace.Normal as double[];
             MathTransform t = GetRotateTrans(norm);
@@ -1512,7 +1512,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             {
                 // The next note is taken before this one may be deleted.
                 next = anno.GetNext3();
-                bool flag = false;
+                bool isToolNote = false;
                 string annoName = anno.GetName();
                 int annoType = anno.GetType();
                 if (annoType == (int)swAnnotationType_e.swNote)
@@ -1522,12 +1522,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         // Matches on the stored note name, which can carry a ".auto" extension.
                         if (annoName == _assignedNote[name].sptNote)
                         {
-                            flag = true;
+                            isToolNote = true;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (isToolNote)
                 {
 
                     anno.Select3(false, null);
@@ -1637,20 +1637,20 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 for (SolidWorks.Interop.sldworks.Annotation anno = (SolidWorks.Interop.sldworks.Annotation)_document.GetFirstAnnotation2();
                          anno != null; anno = anno.GetNext3())
                 {
-                    bool flag = false;
+                    bool nameMatches = false;
                     string annoName = anno.GetName();
                     annoType = anno.GetType();
                     if (annoType == (int)swAnnotationType_e.swNote)
                     {
                         if (annoName == text)
-                            flag = true;
+                            nameMatches = true;
                         else
                         {
                             annoName = System.IO.Path.GetFileNameWithoutExtension(annoName);
                             if (annoName == text)
-                                flag = true;
+                                nameMatches = true;
                         }
-                        if (flag)
+                        if (nameMatches)
                         {
                             Note swNote = (Note)anno.GetSpecificAnnotation();
 
@@ -1748,7 +1748,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             // True when the part has no flat-pattern feature. Otherwise it follows the suppression
             // result of the last one found.
-            bool flag = true;
+            bool solidUnfold = true;
             for (IFeature pFeat = _document.FirstFeature() as IFeature; pFeat != null; pFeat = pFeat.GetNextFeature() as IFeature)
             {
 
@@ -1758,12 +1758,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     string suppressionState = "flatpattern";
                     bool isUnfold = pFeat.IIsSuppressed2((int)swInConfigurationOpts_e.swThisConfiguration, (int)swInConfigurationOpts_e.swThisConfiguration, ref suppressionState);
                     if (isUnfold)
-                        flag = true;
+                        solidUnfold = true;
                     else
-                        flag = false;
+                        solidUnfold = false;
                 }
             }
-            return flag;
+            return solidUnfold;
         }
         //创建批注
         public void CreateAnnotation(string lable, SelectionMgr swSelMgr, IFace2 face, string nameIn)
@@ -1898,17 +1898,17 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 else
                     swNote.ReadOnly = false;
             }
-            bool isOriReaNme = swNote.SetName(nameIn);
+            bool isNamed = swNote.SetName(nameIn);
             int counter = 0;
             string reName = nameIn;
             // Keeps nameIn, the name the attribute stores, when SetName takes it. Otherwise tries
             // "name(1)", "name(2)" and so on until SetName accepts the name; '@' is replaced by '_'.
-            while (!isOriReaNme)
+            while (!isNamed)
             {
                 ++counter;
                 reName = nameIn + "(" + counter.ToString() + ")";
                 reName = reName.Replace('@', '_');
-                isOriReaNme = swNote.SetName(reName);
+                isNamed = swNote.SetName(reName);
             }
             swAnn = (Annotation)swNote.GetAnnotation();
             leadVal = swAnn.SetLeader3((int)swLeaderStyle_e.swSTRAIGHT, 0, true, true, false, false);
@@ -1927,7 +1927,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
             Array facesArr = feature.GetFaces() as Array;
             int faceCount = feature.GetFaceCount();
-            double maxArear = 0;
+            double maxArea = 0;
             double area = 0.0;
             Face2 selFace = facesArr.GetValue(0) as Face2;
             // Faces with a zero normal are skipped. If every face is skipped, the first face is
@@ -1941,9 +1941,9 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     continue;
                 }
                 area = item.GetArea();
-                if (area > maxArear)
+                if (area > maxArea)
                 {
-                    maxArear = area;
+                    maxArea = area;
                     selFace = item;
                 }
             }
@@ -2573,12 +2573,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             attrDef.AddParameter("spNote", (int)swParamType_e.swParamTypeInteger, 1, 0);
             isReDefine = attrDef.Register();
 
-            Entity zz = (Entity)selFace;
+            Entity entity = (Entity)selFace;
             int index = 0;
             // Looks at instance indices 0–299 and takes the first found.
             while (index < 300)
             {
-                thisAttr = zz.FindAttribute(attrDef, index) as Attribute;
+                thisAttr = entity.FindAttribute(attrDef, index) as Attribute;
                 if (thisAttr != null) break;
                 index++;
             }
@@ -2637,10 +2637,10 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                             //list_pos是选择打刀工具的位置
                             List<double[]> list_pos = new List<double[]>();
                             List<SketchPoint> list_sketchPt = new List<SketchPoint>();
-                            bool SeletcRight = false;
-                            list_pos = GetPointsFromFeature(selfeat, selFace, type, ref list_sketchPt, ref SeletcRight);
+                            bool SelectRight = false;
+                            list_pos = GetPointsFromFeature(selfeat, selFace, type, ref list_sketchPt, ref SelectRight);
                             CreatAttribute(selfeat, selFace, selMgr, toolName, toolShape,
-                            matchstr, isExt, list_pos, list_sketchPt, SeletcRight);
+                            matchstr, isExt, list_pos, list_sketchPt, SelectRight);
                         }
                         if ((!AllwaysDisplay) && (targetAttrName != null) && (targetAttrShape != null))
                         {
@@ -2738,7 +2738,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
         }
         private void CreatAttribute(Feature selfeat, Face2 selFace, SelectionMgr selMgr, string toolName, string toolShape,
-                                    string ext, bool isExt, List<double[]> list_pos, List<SketchPoint> list_sketchPt, bool SeletcRight)
+                                    string ext, bool isExt, List<double[]> list_pos, List<SketchPoint> list_sketchPt, bool SelectRight)
         {
             AttributeDef attrDef = null;
             Attribute thisAttr = null;
@@ -2795,7 +2795,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
                 // Without a confirmed sketch placement, one note is put at the selection point.
                 // Otherwise each sketch point gets its own note.
-                if (!SeletcRight)
+                if (!SelectRight)
                 {
                     double[] pntInSheet = selMgr.GetSelectionPoint2(1, -1) as double[];
                     CreateAnnotation2(toolName, selMgr, selFace, camattrName, pntInSheet);
@@ -2921,7 +2921,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 int annoType = anno.GetType();
                 if (annoType == (int)swAnnotationType_e.swNote)
                 {
-                    bool flag = false;
+                    bool isToolNote = false;
                     Note swNote;
                     if ((annoName.IndexOf(".auto") > 0) || (annoName.IndexOf(".tmp") > 0))
                     {
@@ -2938,7 +2938,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     {
                         if (annoName == name)
                         {
-                            flag = true;
+                            isToolNote = true;
                             break;
                         }
                         else
@@ -2948,12 +2948,12 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                             string annoName2 = System.IO.Path.GetFileNameWithoutExtension(annoName);
                             if (annoName2 == name)
                             {
-                                flag = true;
+                                isToolNote = true;
                                 break;
                             }
                         }
                     }
-                    if (flag)
+                    if (isToolNote)
                     {
                         anno.Visible = _displayToolName;
                     }
