@@ -128,7 +128,7 @@ namespace PRIRALIA.SwCAMAddin
                     parent.UpdateToolBody(mathXform, false);
                     _prePoint = new Point(X, Y);
                     _befDyFace = parent.AssignTool.DymSelFace;
-                    parent.AssignTool.HightLight = false;
+                    parent.AssignTool.Highlight = false;
                 }
             }
             catch (Exception)

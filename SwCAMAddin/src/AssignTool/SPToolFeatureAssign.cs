@@ -60,7 +60,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         /// </summary>
         private Dictionary<string, SolidWorks.Interop.sldworks.Body2> _assignedTools = new Dictionary<string, Body2>();
         private Face2 _dymSelFace=null;
-        private bool _hightLight = false;
+        private bool _highlight = false;
         private int _displayToolName = (int)PRIRALIA.DataModel.DataStructure.DisplayName.DisplayName_Race;
         private List<Attribute> _deleteAttsShz = new List<Attribute>();
 
@@ -102,15 +102,15 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         #endregion
         #region Properties
 
-        public bool HightLight
+        public bool Highlight
         {
             get
             {
-                return _hightLight;
+                return _highlight;
             }
             set
             {
-                _hightLight = value;
+                _highlight = value;
             }
         }
         public Face2 DymSelFace
@@ -137,7 +137,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
         #region Method
         //标记要删除的批注和名称属性
-        private void MarkDeleteNoteAndAttr1(string camname)
+        private void MarkDeleteNoteAndAttr(string camname)
         {
             Annotation swAnno;
             int annoType;
@@ -289,7 +289,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             SelectionMgr selMgr = _document.ISelectionManager;
             int selType = selMgr.GetSelectedObjectType3(-1, -1);
-            _hightLight = false;
+            _highlight = false;
             Annotation specNote;
             switch ((swSelectType_e)selType)
             {
@@ -428,7 +428,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                                 Feature selfeat = selMgr.GetSelectedObject6(i, -1) as Feature;
                                 if (selfeat != null)
                                 {
-                                    HightlLightSelectTool(selfeat.Name);
+                                    HighlightSelectTool(selfeat.Name);
                                 }
                                 break;
                             }
@@ -618,7 +618,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
             return tempTool;
         }
-        public void HightlLightSelectTool(string toolName)
+        public void HighlightSelectTool(string toolName)
         {
             Body2 tool;
             if (_assignedTools.TryGetValue(toolName, out tool) && tool != null)
@@ -1343,7 +1343,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                         pos = pnt1;
                         MathPoint syspntStart = mathUtility.CreatePoint(pnt1) as MathPoint;
                         syspntStart = syspntStart.MultiplyTransform(transform) as MathPoint;
-                        syspntStart = ConvterToFlatPattern(sketch, syspntStart);
+                        syspntStart = ConvertToFlatPattern(sketch, syspntStart);
                         return syspntStart;
                     }
                 }
@@ -1368,13 +1368,13 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             pos = new double[3] { pntList[6], pntList[7], pntList[8] };
             MathPoint syspnt = mathUtility.CreatePoint(pos) as MathPoint;
             syspnt = syspnt.MultiplyTransform(transform) as MathPoint;
-            syspnt = ConvterToFlatPattern(sketch, syspnt);
+            syspnt = ConvertToFlatPattern(sketch, syspnt);
             return syspnt;
         }
         /// <summary>
         /// Returns the point unchanged; the flat-pattern mapping is not applied.
         /// </summary>
-        private MathPoint ConvterToFlatPattern(ISketch sketch, MathPoint oriPoint)
+        private MathPoint ConvertToFlatPattern(ISketch sketch, MathPoint oriPoint)
         {
             return oriPoint;
         }
