@@ -535,7 +535,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         // 创建刀具实体
         public Body2 CreateToolBody(TShape toolShape)
         {
-            Modeler swModel = _iSwApp.GetModeler() as Modeler;
+            Modeler swModeler = _iSwApp.GetModeler() as Modeler;
             List<Curve> trimedCurve = new List<Curve>();
             int loopIndex = 0;
             for (int k = 0; k < toolShape.Shapes.Count; k++)
@@ -562,7 +562,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     {//两个点离得太近则繼續
                         continue;
                     }
-                    Curve lineCurve = CreatLine(swModel, line._startX, line._startY, line._endX, line._endY);
+                    Curve lineCurve = CreatLine(swModeler, line._startX, line._startY, line._endX, line._endY);
                     if (lineCurve == null)
                     {
                         break;
@@ -572,13 +572,13 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 if (circle != null)
                 {
                     // A full circle starts and ends at the same point.
-                    trimedCurve.Add(CreateArc(swModel, circle._centerX + circle._radius, circle._centerY, circle._centerX + circle._radius,
+                    trimedCurve.Add(CreateArc(swModeler, circle._centerX + circle._radius, circle._centerY, circle._centerX + circle._radius,
                         circle._centerY, circle._centerX, circle._centerY, circle._radius, true));
                 }
                 if (arc != null)
                 {
                     // A negative sweep means clockwise.
-                    Curve arcCurve = CreateArc(swModel, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
+                    Curve arcCurve = CreateArc(swModeler, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
                         arc._centerX, arc._centerY, arc._radius, arc._sweepAngle >= 0);
                     if (arcCurve == null)
                     {
@@ -599,7 +599,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 double[] ys = { minY * 1.2, minY * 1.2, maxY * 1.2, maxY * 1.2 };
                 for (int i = 0; i < 4; i++)
                 {
-                    Curve groupCircleLine = CreatLine(swModel, xs[i], ys[i], xs[(i + 1) % 4], ys[(i + 1) % 4]);
+                    Curve groupCircleLine = CreatLine(swModeler, xs[i], ys[i], xs[(i + 1) % 4], ys[(i + 1) % 4]);
                     if (groupCircleLine == null)
                     {
                         return null;
@@ -610,11 +610,11 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
             // If the outline gives no sheet, the default box-and-circle tool replaces it, so a body
             // is still produced. The sheet itself is the tool body.
-            Surface planeSur = swModel.CreatePlanarSurface2((Object)new double[3] { 0, 0, 0 }, (Object)new double[3] { 0, 0, 1 }, (Object)new double[3] { 1, 0, 0 }) as Surface;
+            Surface planeSur = swModeler.CreatePlanarSurface2((Object)new double[3] { 0, 0, 0 }, (Object)new double[3] { 0, 0, 1 }, (Object)new double[3] { 1, 0, 0 }) as Surface;
             Body2 tempTool = planeSur.CreateTrimmedSheet4((object)trimedCurve.ToArray(), true) as Body2;
             if (tempTool == null)
             {
-                tempTool = CreateDefaultTool(swModel, toolShape, trimedCurve);
+                tempTool = CreateDefaultTool(swModeler, toolShape, trimedCurve);
             }
             return tempTool;
         }
@@ -701,19 +701,19 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 for (int j = 0; j < edgecount; ++j)
                 {
                     Edge edge = edgeArray.GetValue(j) as Edge;
-                    Array skSur = edge.GetTwoAdjacentFaces2() as Array;
-                    Feature skfeat = null;
-                    Face2 skSurface = null;
-                    if (skSur != null && skSur.Length > 1)
+                    Array adjFaces = edge.GetTwoAdjacentFaces2() as Array;
+                    Feature adjFeat = null;
+                    Face2 adjFace = null;
+                    if (adjFaces != null && adjFaces.Length > 1)
                     {
-                        for (int k = 0; k < skSur.Length; ++k)
+                        for (int k = 0; k < adjFaces.Length; ++k)
                         {
-                            skSurface = skSur.GetValue(k) as Face2;
-                            skfeat = skSurface.GetFeature() as Feature;
-                            string assembletype = skfeat.GetTypeName2();
-                            if (assembletype != "FormToolInstance")
+                            adjFace = adjFaces.GetValue(k) as Face2;
+                            adjFeat = adjFace.GetFeature() as Feature;
+                            string adjFeatType = adjFeat.GetTypeName2();
+                            if (adjFeatType != "FormToolInstance")
                             {
-                                norm = skSurface.Normal as double[];
+                                norm = adjFace.Normal as double[];
                                 // An edge qualifies when the neighbouring non-forming face has a
                                 // normal with any component above 0.001. Later qualifying edges
                                 // overwrite earlier ones.
@@ -769,9 +769,9 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 _deleteAnns.Clear();
             }
         }
-        private Body2 CreateDefaultTool(Modeler swModel, TShape toolShape, List<Curve> trimedCurve)
+        private Body2 CreateDefaultTool(Modeler swModeler, TShape toolShape, List<Curve> trimedCurve)
         {
-            Surface planeSur = swModel.CreatePlanarSurface2((Object)new double[3] { 0, 0, 0 }, (Object)new double[3] { 0, 0, 1 }, (Object)new double[3] { 1, 0, 0 }) as Surface;
+            Surface planeSur = swModeler.CreatePlanarSurface2((Object)new double[3] { 0, 0, 0 }, (Object)new double[3] { 0, 0, 1 }, (Object)new double[3] { 1, 0, 0 }) as Surface;
             // trimedCurve is cleared and refilled, so the caller sees exactly the curves used for
             // the sheet.
             trimedCurve.Clear();
@@ -786,19 +786,19 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             // diagonal is √500 ≈ 22.36 and the radius is ≈ 13.42.
             double radius = 1.2*Math.Sqrt((endx - startx) * (endx - startx) + (endy - starty) * (endy - starty)) / 2;
             // Creat default shape
-            Curve lineCurve = CreatLine(swModel, startx, starty, endx, starty);
+            Curve lineCurve = CreatLine(swModeler, startx, starty, endx, starty);
             if (lineCurve==null) return null;
             trimedCurve.Add(lineCurve);
-            lineCurve = CreatLine(swModel, endx, starty, endx, endy);
+            lineCurve = CreatLine(swModeler, endx, starty, endx, endy);
             if (lineCurve == null) return null;
             trimedCurve.Add(lineCurve);
-            lineCurve = CreatLine(swModel, endx, endy, startx, endy);
+            lineCurve = CreatLine(swModeler, endx, endy, startx, endy);
             if (lineCurve == null) return null;
             trimedCurve.Add(lineCurve);
-            lineCurve = CreatLine(swModel, startx, endy, startx, starty);
+            lineCurve = CreatLine(swModeler, startx, endy, startx, starty);
             if (lineCurve == null) return null;
             trimedCurve.Add(lineCurve);
-            Curve arcCurve = CreateArc(swModel, ceny + radius, cenx, ceny + radius, cenx, ceny, cenx, radius, true);
+            Curve arcCurve = CreateArc(swModeler, ceny + radius, cenx, ceny + radius, cenx, ceny, cenx, radius, true);
             // The null entry separates the rectangle loop from the arc loop in the curve list
             // passed to CreateTrimmedSheet4.
             trimedCurve.Add(null);
@@ -807,15 +807,15 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             return planeSur.CreateTrimmedSheet4((object)trimedCurve.ToArray(), true) as Body2;
         }
 
-        private Curve CreateArc(Modeler swModel, double startX, double startY, double endX, double endY, double centerX, double centerY,
+        private Curve CreateArc(Modeler swModeler, double startX, double startY, double endX, double endY, double centerX, double centerY,
             double radius, bool ccw)
         {
-            Curve lineCurve = null;
+            Curve arcCurve = null;
             // The sense of the arc is chosen by the axis sign: +Z for counter-clockwise, -Z for
             // clockwise.
             if (ccw)
             {
-                lineCurve = swModel.CreateArc((object)new double[3] { centerX, centerY, 0.0 }, (object)new double[3]
+                arcCurve = swModeler.CreateArc((object)new double[3] { centerX, centerY, 0.0 }, (object)new double[3]
                                                                                                         {
                                                                                                             0.0, 0.0, 1.0
                                                                                                         }, radius,
@@ -826,22 +826,22 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
             else
             {
-                lineCurve = swModel.CreateArc((object)new double[3] { centerX, centerY, 0.0 }, (object)new double[3] { 0.0, 0.0, -1.0 }, radius,
+                arcCurve = swModeler.CreateArc((object)new double[3] { centerX, centerY, 0.0 }, (object)new double[3] { 0.0, 0.0, -1.0 }, radius,
                                               (Object)new double[]
                                                         {startX, startY, 0.0},
                                               (Object)new double[]
                                                         {endX, endY, 0.0}) as Curve;
             }
-            if (lineCurve==null) return null;
+            if (arcCurve==null) return null;
             // Trims the full circle down to the start and end points given.
-            lineCurve = lineCurve.CreateTrimmedCurve2(startX, startY, 0.0, endX, endY, 0.0);
-            return lineCurve;
+            arcCurve = arcCurve.CreateTrimmedCurve2(startX, startY, 0.0, endX, endY, 0.0);
+            return arcCurve;
         }
-        private Curve CreatLine(Modeler swModel, double startX, double startY, double endX, double endY)
+        private Curve CreatLine(Modeler swModeler, double startX, double startY, double endX, double endY)
         {
             // Start and end must differ. A zero length gives a NaN direction.
             double dist = (Math.Sqrt((endX - startX) * (endX - startX) + (endY - startY) * (endY - startY)));
-            Curve lineCurve = swModel.CreateLine((Object)new double[3] { startX, startY, 0.0 },
+            Curve lineCurve = swModeler.CreateLine((Object)new double[3] { startX, startY, 0.0 },
                 (object)new double[3] { (endX - startX) / dist, (endY - startY) / dist, 0.0 }) as Curve;
             if (lineCurve == null) return null;
             lineCurve = lineCurve.CreateTrimmedCurve2(startX, startY, 0.0, endX, endY, 0.0);
@@ -868,10 +868,10 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
 
                     if ((type == "FormToolInstance") || (type == "HoleWzd"))
                     {
-                        Parameter targetAttrName = this.GetFCPFCAMAttributeSPName(feat, "SPToolShape");
-                        if (targetAttrName != null)
+                        Parameter targetAttrShape = this.GetFCPFCAMAttributeSPName(feat, "SPToolShape");
+                        if (targetAttrShape != null)
                         {
-                            string shapeValue = targetAttrName.GetStringValue();
+                            string shapeValue = targetAttrShape.GetStringValue();
                             if ((shapeValue != null) && (shapeValue != ""))
                             {
                                 string name = GetPRIRALIAAttributeName(feat);
@@ -1995,20 +1995,20 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 {
                     Edge edge = edgeArray.GetValue(j) as Edge;
                     //检测该边缘是否是折弯的公共边缘， 如果是测试另一个曲面是否为孔或者成形曲面
-                    Array skSur = edge.GetTwoAdjacentFaces2() as Array;
-                    Feature skfeat = null;
-                    Face2 skSurface = null;
-                    if (skSur != null && skSur.Length > 1)
+                    Array adjFaces = edge.GetTwoAdjacentFaces2() as Array;
+                    Feature adjFeat = null;
+                    Face2 adjFace = null;
+                    if (adjFaces != null && adjFaces.Length > 1)
                     {
-                        for (int k = 0; k < skSur.Length; ++k)
+                        for (int k = 0; k < adjFaces.Length; ++k)
                         {
 
-                            skSurface = skSur.GetValue(k) as Face2;
-                            skfeat = skSurface.GetFeature() as Feature;
-                            string assembletype = skfeat.GetTypeName2();
-                            if ((assembletype != "FormToolInstance") && (assembletype != "HoleWzd"))
+                            adjFace = adjFaces.GetValue(k) as Face2;
+                            adjFeat = adjFace.GetFeature() as Feature;
+                            string adjFeatType = adjFeat.GetTypeName2();
+                            if ((adjFeatType != "FormToolInstance") && (adjFeatType != "HoleWzd"))
                             {
-                                return skSurface;
+                                return adjFace;
                             }
                         }
 
@@ -2044,20 +2044,20 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 {
                     Edge edge = edgeArray.GetValue(j) as Edge;
                     //检测该边缘是否是折弯的公共边缘， 如果是测试另一个曲面是否为孔或者成形曲面
-                    Array skSur = edge.GetTwoAdjacentFaces2() as Array;
-                    Feature skfeat = null;
-                    Face2 skSurface = null;
-                    if (skSur != null && skSur.Length > 1)
+                    Array adjFaces = edge.GetTwoAdjacentFaces2() as Array;
+                    Feature adjFeat = null;
+                    Face2 adjFace = null;
+                    if (adjFaces != null && adjFaces.Length > 1)
                     {
-                        for (int k = 0; k < skSur.Length; ++k)
+                        for (int k = 0; k < adjFaces.Length; ++k)
                         {
 
-                            skSurface = skSur.GetValue(k) as Face2;
-                            skfeat = skSurface.GetFeature() as Feature;
-                            string assembletype = skfeat.GetTypeName2();
-                            if ((assembletype != "FormToolInstance") && (assembletype != "HoleWzd"))
+                            adjFace = adjFaces.GetValue(k) as Face2;
+                            adjFeat = adjFace.GetFeature() as Feature;
+                            string adjFeatType = adjFeat.GetTypeName2();
+                            if ((adjFeatType != "FormToolInstance") && (adjFeatType != "HoleWzd"))
                             {
-                                faces.Add(skSurface);
+                                faces.Add(adjFace);
                             }
                         }
 
@@ -2336,25 +2336,25 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             int status = 0;
             if (face != null)
             {
-                Array facesArr = face.GetEdges() as Array;
-                int faceCount = facesArr.Length;
-                for (int j = 0; j < faceCount; j++)
+                Array edgeArray = face.GetEdges() as Array;
+                int edgeCount = edgeArray.Length;
+                for (int j = 0; j < edgeCount; j++)
                 {
-                    Edge edge = facesArr.GetValue(j) as Edge;
-                    Array skSur = edge.GetTwoAdjacentFaces2() as Array;
-                    Feature skfeat = null;
-                    Face2 skSurface = null;
-                    if (skSur != null && skSur.Length > 1)
+                    Edge edge = edgeArray.GetValue(j) as Edge;
+                    Array adjFaces = edge.GetTwoAdjacentFaces2() as Array;
+                    Feature adjFeat = null;
+                    Face2 adjFace = null;
+                    if (adjFaces != null && adjFaces.Length > 1)
                     {
-                        for (int k = 0; k < skSur.Length; ++k)
+                        for (int k = 0; k < adjFaces.Length; ++k)
                         {
 
-                            skSurface = skSur.GetValue(k) as Face2;
-                            skfeat = skSurface.GetFeature() as Feature;
-                            string assembletype = skfeat.GetTypeName2();
-                            if ((assembletype == "FormToolInstance") || (assembletype == "HoleWzd"))
+                            adjFace = adjFaces.GetValue(k) as Face2;
+                            adjFeat = adjFace.GetFeature() as Feature;
+                            string adjFeatType = adjFeat.GetTypeName2();
+                            if ((adjFeatType == "FormToolInstance") || (adjFeatType == "HoleWzd"))
                             {
-                                list_faces.Add(skSurface);
+                                list_faces.Add(adjFace);
                             }
                         }
 
