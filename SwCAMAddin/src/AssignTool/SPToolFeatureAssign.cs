@@ -1268,8 +1268,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
         {
             IMathUtility mathUtility = _iSwApp.GetMathUtility() as IMathUtility;
             IMathPoint oriPoint = mathUtility.CreatePoint(new double[] { 0, 0, 0 }) as IMathPoint;
-            MathTransform mathTransform = null;
-            MathTransform mathTransform2 = null;
+            MathTransform zTurnTransform = null;
+            MathTransform rotateTransform = null;
             // Normal ≈ (0,0,-1): the bisector is undefined, so X is used as the axis and an extra
             // 180° turn about Z is applied.
             if (norm[2] + 1 < 1e-5)
@@ -1278,11 +1278,11 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 norm[1] = 0;
                 norm[2] = 0;
                 IMathVector zAxis = mathUtility.CreateVector(new double[] { 0, 0, 1 }) as IMathVector;
-                mathTransform = mathUtility.CreateTransformRotateAxis(oriPoint, zAxis, Math.PI) as MathTransform;
+                zTurnTransform = mathUtility.CreateTransformRotateAxis(oriPoint, zAxis, Math.PI) as MathTransform;
             }
             else if (norm[2] - 1 > -1e-5)
             {
-                mathTransform2 = GetToolBodyTransform();
+                rotateTransform = GetToolBodyTransform();
             }
             else
             {
@@ -1292,14 +1292,14 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
             }
             IMathVector axis = mathUtility.CreateVector(norm) as IMathVector;
             axis = axis.Normalise();
-            if (mathTransform2 == null)
-                mathTransform2 = mathUtility.CreateTransformRotateAxis(oriPoint, axis, Math.PI) as MathTransform;
-            if (mathTransform != null)
+            if (rotateTransform == null)
+                rotateTransform = mathUtility.CreateTransformRotateAxis(oriPoint, axis, Math.PI) as MathTransform;
+            if (zTurnTransform != null)
             {
-                mathTransform2 = mathTransform2.Multiply(mathTransform) as MathTransform;
+                rotateTransform = rotateTransform.Multiply(zTurnTransform) as MathTransform;
             }
 
-            return mathTransform2;
+            return rotateTransform;
         }
         //根据坐标系计算变换矩阵
         private MathTransform GetRotateTrans(SCoordinate loc)
@@ -2791,7 +2791,7 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                 }
                 attr_SPToolNote.SetStringValue2(camattrName, (int)swInConfigurationOpts_e.swAllConfiguration, "");
                 attr_SPToolCount.SetDoubleValue2(count, (int)swInConfigurationOpts_e.swAllConfiguration, "");
-                int count2 = 0;
+                int pointIndex = 0;
 
                 // Without a confirmed sketch placement, one note is put at the selection point.
                 // Otherwise each sketch point gets its own note.
@@ -2805,8 +2805,8 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     SketchPoint skpnt;
                     foreach (double[] pntInSheet in list_pos)
                     {
-                        skpnt = list_sketchPt[count2];
-                        ++count2;
+                        skpnt = list_sketchPt[pointIndex];
+                        ++pointIndex;
                         // Each sketch point is selected before its note is made, so the note's
                         // leader can attach to it.
                         skpnt.Select4(false, null);
