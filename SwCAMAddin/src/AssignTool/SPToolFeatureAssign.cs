@@ -1398,14 +1398,14 @@ namespace PRIRALIA.SwCAMAddin.AssignTool
                     int edgeCount = loop.GetEdgeCount();
                     for (int k = 0; k < edgeCount; k++)
                     {
-                        Edge Edge = (Edge)vEdgeArray.GetValue(k);
-                        Curve vCurve = Edge.GetCurve() as Curve;
+                        Edge edge = (Edge)vEdgeArray.GetValue(k);
+                        Curve vCurve = edge.GetCurve() as Curve;
                         // Uses the first straight edge of the outer loop as the X direction and
                         // the face normal as Z.
                         if (vCurve.IsLine() == true)
                         {
-                            Vertex vStartVtx = (Vertex)Edge.GetStartVertex();
-                            Vertex vEndVtx = (Vertex)Edge.GetEndVertex();
+                            Vertex vStartVtx = (Vertex)edge.GetStartVertex();
+                            Vertex vEndVtx = (Vertex)edge.GetEndVertex();
                             loc = SCoordinate.CreateSCoordinate(face.Normal as double[], vStartVtx.GetPoint() as double[], vEndVtx.GetPoint() as double[]);
                             break;
                         }
