@@ -90,7 +90,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		Point _leftDown = null;
 		Face _dymSelFace = null;
-		private bool _hightLight = false;
+		private bool _highlight = false;
 		private bool _isFlatMode = false;
 		/// <summary>
 		/// Set as a side effect by GetPunchPoints(list, ref angle), and read later by
@@ -220,15 +220,15 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			}
 		}
 
-		public bool HightLight
+		public bool Highlight
 		{
 			get
 			{
-				return _hightLight;
+				return _highlight;
 			}
 			set
 			{
-				_hightLight = value;
+				_highlight = value;
 			}
 		}
 
