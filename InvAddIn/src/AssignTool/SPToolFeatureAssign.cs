@@ -918,7 +918,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			PartDocument document = _document as PartDocument;
 			double thickness = GetThicknessOfSheetMetal();
 
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
 			PartComponentDefinition partDef = document.ComponentDefinition;
 			PlanarSketch oSketch = partDef.Sketches.Add(partDef.WorkPlanes[3], false);
 			SketchPoint startPoint = null, prePoint = null;
@@ -966,7 +966,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					}
 					else
 					{
-						sketchLine = CreatLine(swModel, oSketch, line._startX, line._startY, line._endX, line._endY, ref prePoint);
+						sketchLine = CreatLine(transGeometry, oSketch, line._startX, line._startY, line._endX, line._endY, ref prePoint);
 					}
 					if (sketchLine == null)
 					{
@@ -984,7 +984,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				if (circle != null)
 				{
 					SketchEntity circleEntity = oSketch.SketchCircles.
-							AddByCenterRadius(swModel.CreatePoint2d(circle._centerX, circle._centerY), circle._radius) as SketchEntity;
+							AddByCenterRadius(transGeometry.CreatePoint2d(circle._centerX, circle._centerY), circle._radius) as SketchEntity;
 					list.Add(circleEntity);
 				}
 
@@ -1003,18 +1003,18 @@ namespace PRIRALIA.InvAddIn.AssignTool
 							// lie on the arc. In that case the arc is drawn from its own
 							// coordinates.
 							sketchArc = oSketch.SketchArcs.AddByCenterStartEndPoint(
-									swModel.CreatePoint2d(arc._centerX, arc._centerY),
+									transGeometry.CreatePoint2d(arc._centerX, arc._centerY),
 									prePoint, startPoint, cCW);
 						}
 						catch (Exception e)
 						{
-							sketchArc = CreateArc(swModel, oSketch, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
+							sketchArc = CreateArc(transGeometry, oSketch, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
 										arc._centerX, arc._centerY, arc._radius, cCW);
 						}
 					}
 					else
 					{
-						sketchArc = CreateArc(swModel, oSketch, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
+						sketchArc = CreateArc(transGeometry, oSketch, arc.StartX, arc.StartY, arc.EndX, arc.EndY,
 													arc._centerX, arc._centerY, arc._radius, cCW, ref prePoint);
 					}
 					if (sketchArc == null)
@@ -1053,7 +1053,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				SketchPoint circleStartPoint = null;
 				SketchPoint groupStartPoint = null;
 
-				SketchLine groupCircleLine = CreatLine(swModel, oSketch, minX, minY, maxX, minY, ref circleStartPoint);
+				SketchLine groupCircleLine = CreatLine(transGeometry, oSketch, minX, minY, maxX, minY, ref circleStartPoint);
 				{
 					if (groupCircleLine == null)
 					{
@@ -1062,14 +1062,14 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					groupStartPoint = groupCircleLine.StartSketchPoint;
 					list.Add(groupCircleLine as SketchEntity);
 
-					groupCircleLine = CreatLine(swModel, oSketch, maxX, minY, maxX, maxY, ref circleStartPoint);
+					groupCircleLine = CreatLine(transGeometry, oSketch, maxX, minY, maxX, maxY, ref circleStartPoint);
 					if (groupCircleLine == null)
 					{
 						return null;
 					}
 					list.Add(groupCircleLine as SketchEntity);
 
-					groupCircleLine = CreatLine(swModel, oSketch, maxX, maxY, minX, maxY, ref circleStartPoint);
+					groupCircleLine = CreatLine(transGeometry, oSketch, maxX, maxY, minX, maxY, ref circleStartPoint);
 					if (groupCircleLine == null)
 					{
 						return null;
@@ -1100,7 +1100,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				{
 					oSketch.Delete();
 					oSketch = partDef.Sketches.Add(partDef.WorkPlanes[3], false);
-					CreateDefaultTool(swModel, oSketch, toolShape);
+					CreateDefaultTool(transGeometry, oSketch, toolShape);
 					profile = oSketch.Profiles.AddForSolid(true, null, null);
 				}
 				ExtrudeFeature exFeature = document.ComponentDefinition.Features.ExtrudeFeatures
@@ -1128,15 +1128,15 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		// 求刀具实体到点的转换矩阵
 		public Matrix GetToolBodyTransform()
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			return swModel.CreateMatrix();
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			return transGeometry.CreateMatrix();
 		}
 
 		public Matrix GetToolBodyTransform(Point wPoint)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Matrix newMatrix = swModel.CreateMatrix();
-			newMatrix.SetTranslation(swModel.CreateVector(wPoint.X, wPoint.Y, wPoint.Z), false);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Matrix newMatrix = transGeometry.CreateMatrix();
+			newMatrix.SetTranslation(transGeometry.CreateVector(wPoint.X, wPoint.Y, wPoint.Z), false);
 			return newMatrix;
 		}
 
@@ -1490,7 +1490,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		#region 刀具实体的创建及处理
 
 		//创建默认的刀具实体
-		private void CreateDefaultTool(TransientGeometry swModel, PlanarSketch oSketch, TShape toolShape)
+		private void CreateDefaultTool(TransientGeometry transGeometry, PlanarSketch oSketch, TShape toolShape)
 		{
 			double minX, minY, maxX, maxY;
 			toolShape.GetAxisAlignedBox(out minX, out minY, out maxX, out maxY);
@@ -1499,18 +1499,18 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			double radius = 1.2 * Math.Sqrt((maxX - minX) * (maxX - minX) + (maxY - minY) * (maxY - minY)) / 2;
 			SketchPoint startPoint = null;
 			SketchPoint prePoint = null;
-			SketchLine sketchLine = CreatLine(swModel, oSketch, minX, minY, maxX, minY, ref startPoint);
+			SketchLine sketchLine = CreatLine(transGeometry, oSketch, minX, minY, maxX, minY, ref startPoint);
 			if (sketchLine == null)
 			{
 				return;
 			}
 			prePoint = sketchLine.StartSketchPoint;
-			sketchLine = CreatLine(swModel, oSketch, maxX, minY, maxX, maxY, ref startPoint);
+			sketchLine = CreatLine(transGeometry, oSketch, maxX, minY, maxX, maxY, ref startPoint);
 			if (sketchLine == null)
 			{
 				return;
 			}
-			sketchLine = CreatLine(swModel, oSketch, maxX, maxY, minX, maxY, ref startPoint);
+			sketchLine = CreatLine(transGeometry, oSketch, maxX, maxY, minX, maxY, ref startPoint);
 			if (sketchLine == null)
 			{
 				return;
@@ -1521,18 +1521,18 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				return;
 			}
 			oSketch.SketchCircles.
-				 AddByCenterRadius(swModel.CreatePoint2d(middleX, middleY), radius);
+				 AddByCenterRadius(transGeometry.CreatePoint2d(middleX, middleY), radius);
 		}
 
 		//创建圆弧,可能会创建失败
-		private SketchArc CreateArc(TransientGeometry swModel,
+		private SketchArc CreateArc(TransientGeometry transGeometry,
 			 PlanarSketch oSketch, double startX, double startY, double endX,
 			 double endY, double centerX, double centerY, double radius, bool ccw)
 		{
 			return oSketch.SketchArcs.AddByCenterStartEndPoint(
-						swModel.CreatePoint2d(centerX, centerY),
-						 swModel.CreatePoint2d(startX, startY),
-						swModel.CreatePoint2d(endX, endY), ccw);
+						transGeometry.CreatePoint2d(centerX, centerY),
+						 transGeometry.CreatePoint2d(startX, startY),
+						transGeometry.CreatePoint2d(endX, endY), ccw);
 		}
 
 		/// <summary>
@@ -1540,7 +1540,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// the arc is drawn from its own start point. prePoint is advanced to the end that the next
 		/// element continues from.
 		/// </summary>
-		private SketchArc CreateArc(TransientGeometry swModel, PlanarSketch oSketch,
+		private SketchArc CreateArc(TransientGeometry transGeometry, PlanarSketch oSketch,
 		double startX, double startY, double endX, double endY, double centerX,
 		double centerY, double radius, bool ccw, ref SketchPoint prePoint)
 		{
@@ -1548,25 +1548,25 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			if (prePoint == null)
 			{
 				sketchArc = oSketch.SketchArcs.AddByCenterStartEndPoint(
-						swModel.CreatePoint2d(centerX, centerY),
-						swModel.CreatePoint2d(startX, startY),
-						swModel.CreatePoint2d(endX, endY), ccw);
+						transGeometry.CreatePoint2d(centerX, centerY),
+						transGeometry.CreatePoint2d(startX, startY),
+						transGeometry.CreatePoint2d(endX, endY), ccw);
 			}
 			else
 			{
 				try
 				{
 					sketchArc = oSketch.SketchArcs.AddByCenterStartEndPoint(
-						swModel.CreatePoint2d(centerX, centerY),
+						transGeometry.CreatePoint2d(centerX, centerY),
 						prePoint,
-						swModel.CreatePoint2d(endX, endY), ccw);
+						transGeometry.CreatePoint2d(endX, endY), ccw);
 				}
 				catch (Exception e)
 				{
 					sketchArc = oSketch.SketchArcs.AddByCenterStartEndPoint(
-						 swModel.CreatePoint2d(centerX, centerY),
-						 swModel.CreatePoint2d(startX, startY),
-						 swModel.CreatePoint2d(endX, endY), ccw);
+						 transGeometry.CreatePoint2d(centerX, centerY),
+						 transGeometry.CreatePoint2d(startX, startY),
+						 transGeometry.CreatePoint2d(endX, endY), ccw);
 				}
 			}
 
@@ -1584,7 +1584,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		}
 
 		//创建线,可能会创建失败
-		private SketchLine CreatLine(TransientGeometry swModel, PlanarSketch oSketch,
+		private SketchLine CreatLine(TransientGeometry transGeometry, PlanarSketch oSketch,
 			 double startX, double startY, double endX, double endY, ref SketchPoint prePoint)
 		{
 			SketchLine sketchLine;
@@ -1592,14 +1592,14 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			if (prePoint == null)
 			{
 				sketchLine = oSketch.SketchLines.AddByTwoPoints(
-						swModel.CreatePoint2d(startX, startY),
-						swModel.CreatePoint2d(endX, endY));
+						transGeometry.CreatePoint2d(startX, startY),
+						transGeometry.CreatePoint2d(endX, endY));
 			}
 			else
 			{
 				sketchLine = oSketch.SketchLines.AddByTwoPoints(
 						prePoint,
-						swModel.CreatePoint2d(endX, endY));
+						transGeometry.CreatePoint2d(endX, endY));
 			}
 
 			if (sketchLine != null)
@@ -1991,7 +1991,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		private List<Point> GetPunchPoints(PartFeature feature, out double angle, string featType, bool atFlat)
 		{
 			angle = 0;
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
 			List<Point> pointList = new List<Point>();
 			ObjectCollection pCollection = null;
 			ObjectTypeEnum type = feature.Type;
@@ -2039,7 +2039,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				{
 					Matrix newMatrix = parentSketch.SketchToModelTransform;
 					Point oPoint =
-						swModel.CreatePoint(centerPoint.Geometry.X, centerPoint.Geometry.Y, 0);
+						transGeometry.CreatePoint(centerPoint.Geometry.X, centerPoint.Geometry.Y, 0);
 					oPoint.TransformBy(newMatrix);
 					oPoint = ConvertToFlatPattern(parentSketch, oPoint);
 					pointList.Add(oPoint);
@@ -2120,8 +2120,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		//获取旋转矩阵
 		private Matrix GetRotateTrans(double[] norm)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Point basePoint = swModel.CreatePoint(0, 0, 0);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Point basePoint = transGeometry.CreatePoint(0, 0, 0);
 			Matrix pXform = null;
 			Matrix pXform1 = null;
 			// Z + norm is zero when norm points down. That case is handled as a half turn about X
@@ -2131,8 +2131,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				norm[0] = 1;
 				norm[1] = 0;
 				norm[2] = 0;
-				Vector xAxis = swModel.CreateVector(0, 0, 1);
-				Matrix xMatrix = swModel.CreateMatrix();
+				Vector xAxis = transGeometry.CreateVector(0, 0, 1);
+				Matrix xMatrix = transGeometry.CreateMatrix();
 				xMatrix.SetToRotation(Math.PI, xAxis, basePoint);
 				pXform = xMatrix;
 			}
@@ -2144,11 +2144,11 @@ namespace PRIRALIA.InvAddIn.AssignTool
 			{
 				norm[2] += 1;
 			}
-			Vector axis = swModel.CreateVector(norm[0], norm[1], norm[2]);
+			Vector axis = transGeometry.CreateVector(norm[0], norm[1], norm[2]);
 			axis.Normalize();
 			if (pXform1 == null)
 			{
-				pXform1 = swModel.CreateMatrix();
+				pXform1 = transGeometry.CreateMatrix();
 				pXform1.SetToRotation(Math.PI, axis, basePoint);
 			}
 			if (pXform != null)
@@ -2160,8 +2160,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetRotateTrans(double[] norm, bool atFlat)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Matrix xMatrix = swModel.CreateMatrix();
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Matrix xMatrix = transGeometry.CreateMatrix();
 			// Folded placements are always flipped and oriented to the normal. Flat placements are
 			// only flipped, and only for an upward punch.
 			if (!atFlat)//Main drawing
@@ -2212,12 +2212,12 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		/// </summary>
 		private Matrix FlipTool()
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Point basePoint = swModel.CreatePoint(0, 0, 0);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Point basePoint = transGeometry.CreatePoint(0, 0, 0);
 			Matrix pXform = null;
-			pXform = GetTransformFromPoint(swModel.CreatePoint(0, 0, -GetThicknessOfSheetMetal()));
-			Vector xAxis = swModel.CreateVector(0, 1, 0);
-			Matrix xMatrix = swModel.CreateMatrix();
+			pXform = GetTransformFromPoint(transGeometry.CreatePoint(0, 0, -GetThicknessOfSheetMetal()));
+			Vector xAxis = transGeometry.CreateVector(0, 1, 0);
+			Matrix xMatrix = transGeometry.CreateMatrix();
 			xMatrix.SetToRotation(Math.PI, xAxis, basePoint);
 			pXform.TransformBy(xMatrix);
 			return pXform;
@@ -2225,22 +2225,22 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetRotateTrans(double angle, double[] norm)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Point basePoint = swModel.CreatePoint(0, 0, 0);
-			Matrix xMatrix = swModel.CreateMatrix();
-			xMatrix.SetToRotation(angle, swModel.CreateVector(norm[0], norm[1], norm[2]), basePoint);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Point basePoint = transGeometry.CreatePoint(0, 0, 0);
+			Matrix xMatrix = transGeometry.CreateMatrix();
+			xMatrix.SetToRotation(angle, transGeometry.CreateVector(norm[0], norm[1], norm[2]), basePoint);
 			return xMatrix;
 		}
 
 		//欧拉角
 		private Matrix GetRotateTrans(SCoordinate loc)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Matrix xMatrix = swModel.CreateMatrix();
-			Point orgKCS = swModel.CreatePoint(0, 0, 0);
-			Vector xkcs = swModel.CreateVector(loc.xAxis[0], loc.xAxis[1], loc.xAxis[2]);
-			Vector ykcs = swModel.CreateVector(loc.yAxis[0], loc.yAxis[1], loc.yAxis[2]);
-			Vector zkcs = swModel.CreateVector(loc.zAxis[0], loc.zAxis[1], loc.zAxis[2]);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Matrix xMatrix = transGeometry.CreateMatrix();
+			Point orgKCS = transGeometry.CreatePoint(0, 0, 0);
+			Vector xkcs = transGeometry.CreateVector(loc.xAxis[0], loc.xAxis[1], loc.xAxis[2]);
+			Vector ykcs = transGeometry.CreateVector(loc.yAxis[0], loc.yAxis[1], loc.yAxis[2]);
+			Vector zkcs = transGeometry.CreateVector(loc.zAxis[0], loc.zAxis[1], loc.zAxis[2]);
 			xMatrix.SetCoordinateSystem(orgKCS, xkcs, ykcs, zkcs);
 			return xMatrix;
 		}
@@ -2248,9 +2248,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		// 获取冲切工具的矩阵
 		private Point GetPunchPoint(PlanarSketch sketch, out double[] pos)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
 			Matrix newMatrix = sketch.SketchToModelTransform;
-			Point point = swModel.CreatePoint(0, 0, 0);
+			Point point = transGeometry.CreatePoint(0, 0, 0);
 			pos = new double[3];
 			if (sketch == null)
 			{
@@ -2265,7 +2265,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					// Sketch point collections are 1-based: the sketch's second point is taken, or its
 					// only point.
 					int index = Math.Min(2, sketchPoints.Count);
-					point = swModel.CreatePoint(sketchPoints[index].Geometry.X, sketchPoints[index].Geometry.Y, 0);
+					point = transGeometry.CreatePoint(sketchPoints[index].Geometry.X, sketchPoints[index].Geometry.Y, 0);
 				}
 			}
 			else
@@ -2275,7 +2275,7 @@ namespace PRIRALIA.InvAddIn.AssignTool
 					// If there are several centerlines, the start of the last one is used.
 					if (sketLine.Centerline == true)
 					{
-						point = swModel.CreatePoint(sketLine.StartSketchPoint.Geometry.X,
+						point = transGeometry.CreatePoint(sketLine.StartSketchPoint.Geometry.X,
 								 sketLine.StartSketchPoint.Geometry.Y, 0);
 					}
 				}
@@ -2333,9 +2333,9 @@ namespace PRIRALIA.InvAddIn.AssignTool
 
 		private Matrix GetTransformFromPoint(Point wPoint)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Matrix newMatrix = swModel.CreateMatrix();
-			Vector vector = swModel.CreateVector(wPoint.X, wPoint.Y, wPoint.Z);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Matrix newMatrix = transGeometry.CreateMatrix();
+			Vector vector = transGeometry.CreateVector(wPoint.X, wPoint.Y, wPoint.Z);
 			newMatrix.SetTranslation(vector, false);
 
 			return newMatrix;
@@ -2853,28 +2853,28 @@ namespace PRIRALIA.InvAddIn.AssignTool
 				}
 				else
 				{
-					TransientGeometry swModel = _inventorApplication.TransientGeometry;
-					Vector orgVector = swModel.CreateVector(pEllipse.Center.X, pEllipse.Center.Y, pEllipse.Center.Z);
-					Vector minVector = swModel.CreateVector(-pEllipse.MajorAxisVector.Y * pEllipse.MinorMajorRatio,
+					TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+					Vector orgVector = transGeometry.CreateVector(pEllipse.Center.X, pEllipse.Center.Y, pEllipse.Center.Z);
+					Vector minVector = transGeometry.CreateVector(-pEllipse.MajorAxisVector.Y * pEllipse.MinorMajorRatio,
 						pEllipse.MajorAxisVector.X * pEllipse.MinorMajorRatio, pEllipse.MajorAxisVector.Z * pEllipse.MinorMajorRatio);
-					Vector smajorVector = swModel.CreateVector(orgVector.X + pEllipse.MajorAxisVector.X, orgVector.Y + pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
-					Vector sminVector = swModel.CreateVector(smajorVector.X + minVector.X, smajorVector.Y + minVector.Y, smajorVector.Z + minVector.Z);
-					Vector mminVector = swModel.CreateVector(orgVector.X + minVector.X, orgVector.Y + minVector.Y, orgVector.Z + minVector.Z);
-					Vector mnminVector = swModel.CreateVector(mminVector.X - pEllipse.MajorAxisVector.X, mminVector.Y - pEllipse.MajorAxisVector.Y, mminVector.Z + pEllipse.MajorAxisVector.Z);
-					Vector mntVector = swModel.CreateVector(orgVector.X - pEllipse.MajorAxisVector.X, orgVector.Y - pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
-					Vector tminVector = swModel.CreateVector(mntVector.X - minVector.X, mntVector.Y - minVector.Y, mntVector.Z - minVector.Z);
-					Vector tsminVector = swModel.CreateVector(tminVector.X + pEllipse.MajorAxisVector.X, tminVector.Y + pEllipse.MajorAxisVector.Y, tminVector.Z + pEllipse.MajorAxisVector.Z);
-					Vector smnminVector = swModel.CreateVector(smajorVector.X - minVector.X, smajorVector.Y - minVector.Y, smajorVector.Z + minVector.Z);
+					Vector smajorVector = transGeometry.CreateVector(orgVector.X + pEllipse.MajorAxisVector.X, orgVector.Y + pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
+					Vector sminVector = transGeometry.CreateVector(smajorVector.X + minVector.X, smajorVector.Y + minVector.Y, smajorVector.Z + minVector.Z);
+					Vector mminVector = transGeometry.CreateVector(orgVector.X + minVector.X, orgVector.Y + minVector.Y, orgVector.Z + minVector.Z);
+					Vector mnminVector = transGeometry.CreateVector(mminVector.X - pEllipse.MajorAxisVector.X, mminVector.Y - pEllipse.MajorAxisVector.Y, mminVector.Z + pEllipse.MajorAxisVector.Z);
+					Vector mntVector = transGeometry.CreateVector(orgVector.X - pEllipse.MajorAxisVector.X, orgVector.Y - pEllipse.MajorAxisVector.Y, orgVector.Z + pEllipse.MajorAxisVector.Z);
+					Vector tminVector = transGeometry.CreateVector(mntVector.X - minVector.X, mntVector.Y - minVector.Y, mntVector.Z - minVector.Z);
+					Vector tsminVector = transGeometry.CreateVector(tminVector.X + pEllipse.MajorAxisVector.X, tminVector.Y + pEllipse.MajorAxisVector.Y, tminVector.Z + pEllipse.MajorAxisVector.Z);
+					Vector smnminVector = transGeometry.CreateVector(smajorVector.X - minVector.X, smajorVector.Y - minVector.Y, smajorVector.Z + minVector.Z);
 					// The ellipse is written as four quadratic pieces, each starting where the
 					// previous one ends.
-					CreateEllipseNurbs(parentNode, swModel.CreatePoint(smajorVector.X, smajorVector.Y, smajorVector.Z),
-						swModel.CreatePoint(sminVector.X, sminVector.Y, sminVector.Z), swModel.CreatePoint(mminVector.X, mminVector.Y, mminVector.Z));
-					CreateEllipseNurbs(parentNode, swModel.CreatePoint(mminVector.X, mminVector.Y, mminVector.Z),
-						swModel.CreatePoint(mnminVector.X, mnminVector.Y, mnminVector.Z), swModel.CreatePoint(mntVector.X, mntVector.Y, mntVector.Z));
-					CreateEllipseNurbs(parentNode, swModel.CreatePoint(mntVector.X, mntVector.Y, mntVector.Z),
-						swModel.CreatePoint(tminVector.X, tminVector.Y, tminVector.Z), swModel.CreatePoint(tsminVector.X, tsminVector.Y, tsminVector.Z));
-					CreateEllipseNurbs(parentNode, swModel.CreatePoint(tsminVector.X, tsminVector.Y, tsminVector.Z),
-						swModel.CreatePoint(smnminVector.X, smnminVector.Y, smnminVector.Z), swModel.CreatePoint(smajorVector.X, smajorVector.Y, smajorVector.Z));
+					CreateEllipseNurbs(parentNode, transGeometry.CreatePoint(smajorVector.X, smajorVector.Y, smajorVector.Z),
+						transGeometry.CreatePoint(sminVector.X, sminVector.Y, sminVector.Z), transGeometry.CreatePoint(mminVector.X, mminVector.Y, mminVector.Z));
+					CreateEllipseNurbs(parentNode, transGeometry.CreatePoint(mminVector.X, mminVector.Y, mminVector.Z),
+						transGeometry.CreatePoint(mnminVector.X, mnminVector.Y, mnminVector.Z), transGeometry.CreatePoint(mntVector.X, mntVector.Y, mntVector.Z));
+					CreateEllipseNurbs(parentNode, transGeometry.CreatePoint(mntVector.X, mntVector.Y, mntVector.Z),
+						transGeometry.CreatePoint(tminVector.X, tminVector.Y, tminVector.Z), transGeometry.CreatePoint(tsminVector.X, tsminVector.Y, tsminVector.Z));
+					CreateEllipseNurbs(parentNode, transGeometry.CreatePoint(tsminVector.X, tsminVector.Y, tsminVector.Z),
+						transGeometry.CreatePoint(smnminVector.X, smnminVector.Y, smnminVector.Z), transGeometry.CreatePoint(smajorVector.X, smajorVector.Y, smajorVector.Z));
 				}
 			}
 		}
@@ -2913,8 +2913,8 @@ namespace PRIRALIA.InvAddIn.AssignTool
 		//得到角度
 		public double GetAngle(Vector vector)
 		{
-			TransientGeometry swModel = _inventorApplication.TransientGeometry;
-			Vector vAngle = swModel.CreateVector(1, 0, 0);
+			TransientGeometry transGeometry = _inventorApplication.TransientGeometry;
+			Vector vAngle = transGeometry.CreateVector(1, 0, 0);
 			return vector.AngleTo(vAngle);
 		}
 
