@@ -231,16 +231,16 @@ namespace PRIRALIA.DataModel.DataStructure
 
             //brother Information
             info.BrotherNum = Convert.ToInt32(node.Attributes["BrotherNum"].Value);
-            string barotherID = node.Attributes["BrotherIDs"].Value;
-            if (barotherID != "")
+            string brotherIDList = node.Attributes["BrotherIDs"].Value;
+            if (brotherIDList != "")
             {
-              string[] barotherIDs = barotherID.Split(',');
-              ArrayList barothers = new ArrayList();
-              for (int i = 0; i < barotherIDs.Length; i++)
+              string[] brotherIDs = brotherIDList.Split(',');
+              ArrayList brothers = new ArrayList();
+              for (int i = 0; i < brotherIDs.Length; i++)
               {
-                barothers.Add(barotherIDs[i]);
+                brothers.Add(brotherIDs[i]);
               }
-              info.BrotherIDs = barothers;
+              info.BrotherIDs = brothers;
             }
 
             //Shape information
@@ -415,9 +415,9 @@ namespace PRIRALIA.DataModel.DataStructure
       }
 
       // The name index is rebuilt before the groups are repaired, so it can still include tools
-      // that DeleteInVaildTool later changes.
+      // that DeleteInvalidTool later changes.
       this.GenerateToolNameList();
-      this.DeleteInVaildTool();
+      this.DeleteInvalidTool();
     }
 
     public void ImportCsv(string csvFile)
@@ -670,7 +670,7 @@ namespace PRIRALIA.DataModel.DataStructure
         }
 
         this.GenerateToolNameList();
-        this.DeleteInVaildTool();
+        this.DeleteInvalidTool();
       }
       catch (Exception ex)
       {
@@ -1435,9 +1435,9 @@ namespace PRIRALIA.DataModel.DataStructure
     /// and RealID set to the head. Brothers that do not exist are counted down and removed from the
     /// list. Tools whose counts do not match become standalone.
     /// </summary>
-    public void DeleteInVaildTool()
+    public void DeleteInvalidTool()
     {
-      List<int> InVaildTool = new List<int>();
+      List<int> invalidTools = new List<int>();
 
       foreach (int id in _toolStock.Keys)
       {
@@ -1457,7 +1457,7 @@ namespace PRIRALIA.DataModel.DataStructure
           if (ainfo.BrotherNum == -1 && ainfo.BrotherIDs.Count == 0 && _toolStock.ContainsKey(ainfo.RealID))
             continue;
           else
-            InVaildTool.Add(ainfo.ID);
+            invalidTools.Add(ainfo.ID);
         }
         else
         {
@@ -1489,7 +1489,7 @@ namespace PRIRALIA.DataModel.DataStructure
 
       // Runs after the scan because changing the entries inside the key loop would affect later
       // checks in the same pass.
-      foreach (int id in InVaildTool)
+      foreach (int id in invalidTools)
       {
         ToolInformation ainfo = _toolStock[id];
         ainfo.BrotherNum = 1;
