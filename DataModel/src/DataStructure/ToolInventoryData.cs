@@ -118,16 +118,16 @@ namespace PRIRALIA.DataModel.DataStructure
 
       if (_fromFile)
       {
-        string[] char19 = { "!", "@", "#", "$", "%", "^", "&", "*", "(", ")", "{", "}", "[", "]", "<", ">", ",", "/", "?", "~", "`", "_" };
-        for (int i = 0; i < char19.Length; i++)
-          sName = sName.Replace(char19[i], "");
+        string[] invalidChars = { "!", "@", "#", "$", "%", "^", "&", "*", "(", ")", "{", "}", "[", "]", "<", ">", ",", "/", "?", "~", "`", "_" };
+        for (int i = 0; i < invalidChars.Length; i++)
+          sName = sName.Replace(invalidChars[i], "");
       }
       else
       {
-        string[] char19 = { " ", "!", "@", "#", "$", "%", "^", "&", "*", "(", ")", "{", "}", "[", "]", "<", ">", ",", ".", "/", "?", "~", "`", "_" };
+        string[] invalidChars = { " ", "!", "@", "#", "$", "%", "^", "&", "*", "(", ")", "{", "}", "[", "]", "<", ">", ",", ".", "/", "?", "~", "`", "_" };
 
-        for (int i = 0; i < char19.Length; i++)
-          sName = sName.Replace(char19[i], "");
+        for (int i = 0; i < invalidChars.Length; i++)
+          sName = sName.Replace(invalidChars[i], "");
 
         UtilityFunction.CheckStringHasHalfCode(ref sName);
         CheckStringValid(ref sName);
@@ -392,14 +392,14 @@ namespace PRIRALIA.DataModel.DataStructure
               info.Marking.CharWidth = UtilityFunction.ToDouble(markingNode.Attributes["CharWidth"].Value);
               info.Marking.CharHeight = UtilityFunction.ToDouble(markingNode.Attributes["CharHeight"].Value);
 
-              foreach (XmlNode node2 in markingNode.ChildNodes)
+              foreach (XmlNode itemNode in markingNode.ChildNodes)
               {
                 MarkingItem item = new MarkingItem();
-                item.ID = Convert.ToInt32(node2.Attributes["ID"].Value);
-                item.Angle = UtilityFunction.ToDouble(node2.Attributes["Angle"].Value);
-                item.OffsetX = UtilityFunction.ToDouble(node2.Attributes["OffsetX"].Value);
-                item.OffsetY = UtilityFunction.ToDouble(node2.Attributes["OffsetY"].Value);
-                item.Char = node2.Attributes["Char"].Value;
+                item.ID = Convert.ToInt32(itemNode.Attributes["ID"].Value);
+                item.Angle = UtilityFunction.ToDouble(itemNode.Attributes["Angle"].Value);
+                item.OffsetX = UtilityFunction.ToDouble(itemNode.Attributes["OffsetX"].Value);
+                item.OffsetY = UtilityFunction.ToDouble(itemNode.Attributes["OffsetY"].Value);
+                item.Char = itemNode.Attributes["Char"].Value;
 
                 info.Marking.MarkingItems.Add(item.ID, item);
               }
@@ -694,7 +694,7 @@ namespace PRIRALIA.DataModel.DataStructure
     public void ImportInvOld(string invFile)
     {
       Hashtable nameList = new Hashtable();
-      string info1 = "";
+      string description = "";
 
 
       int iCount = 0;
@@ -752,7 +752,7 @@ namespace PRIRALIA.DataModel.DataStructure
               info.X = iDimX * _inch;
 
             // The name text is in the display unit. With an Inch display, X = 25.4 mm prints as 1.
-            info1 = (info.X * _disInch).TrimValue(5);
+            description = (info.X * _disInch).TrimValue(5);
           }
 
           if (iDimY > 0)
@@ -767,12 +767,12 @@ namespace PRIRALIA.DataModel.DataStructure
             else
               info.Y = iDimY * _inch;
 
-            info1 = info1 + " X " + (info.Y * _disInch).TrimValue(5);
+            description = description + " X " + (info.Y * _disInch).TrimValue(5);
           }
           if (iDimZ > 0)
           {
             info.R = iDimZ * _inch;
-            info1 = info1 + " X " + (info.R * _disInch).TrimValue(5);
+            description = description + " X " + (info.R * _disInch).TrimValue(5);
           }
 
           // These shapes keep no corner radius, even when a Z dimension was read.
@@ -943,19 +943,19 @@ namespace PRIRALIA.DataModel.DataStructure
           }
           #endregion
 
-          info1 = info.Shape + " " + info1.Trim();
+          description = info.Shape + " " + description.Trim();
 
           // Tools with the same description get numbered suffixes: "RO 1" becomes "RO 1-1", "RO
           // 1-2" and so on.
-          if (nameList.Contains(info1))
+          if (nameList.Contains(description))
           {
-            nameList[info1] = (int)nameList[info1] + 1;
-            info.Name = info1 + "-" + nameList[info1].ToString();
+            nameList[description] = (int)nameList[description] + 1;
+            info.Name = description + "-" + nameList[description].ToString();
           }
           else
           {
-            nameList.Add(info1, 1);
-            info.Name = info1 + "-" + "1";
+            nameList.Add(description, 1);
+            info.Name = description + "-" + "1";
           }
 
           if (info.Shape == "TR")
@@ -988,7 +988,7 @@ namespace PRIRALIA.DataModel.DataStructure
     public void ImportInv(string invFile)
     {
       Hashtable nameList = new Hashtable();
-      string info1 = "";
+      string description = "";
 
       int iCount = 0;
       LoadOldToolInventoryForCount(invFile, ref iCount);
@@ -1040,7 +1040,7 @@ namespace PRIRALIA.DataModel.DataStructure
             else
               info.X = iDimX * _inch;
 
-            info1 = (info.X * _disInch).TrimValue(5);
+            description = (info.X * _disInch).TrimValue(5);
           }
 
           if (iDimY > 0)
@@ -1055,12 +1055,12 @@ namespace PRIRALIA.DataModel.DataStructure
             else
               info.Y = iDimY * _inch;
 
-            info1 = info1 + " X " + (info.Y * _disInch).TrimValue(5);
+            description = description + " X " + (info.Y * _disInch).TrimValue(5);
           }
           if (iDimZ > 0)
           {
             info.R = iDimZ * _inch;
-            info1 = info1 + " X " + (info.R * _disInch).TrimValue(5);
+            description = description + " X " + (info.R * _disInch).TrimValue(5);
           }
 
           if (info.Shape == "DD" || info.Shape == "OB" || info.Shape == "TR")
@@ -1227,28 +1227,28 @@ namespace PRIRALIA.DataModel.DataStructure
         }
         #endregion
 
-        // Special tools are named only by their shape code. info1 may still hold text from the
-        // previous tool, which is why the shape-only name is set here.
+        // Special tools are named only by their shape code. The description may still hold text
+        // from the previous tool, which is why the shape-only name is set here.
         if (info.Shape.Substring(0, 2) != "SP")
         {
-          info1 = info.Shape + " " + info1.Trim();
+          description = info.Shape + " " + description.Trim();
         }
         else
         {
-          info1 = info.Shape;
+          description = info.Shape;
         }
 
         // Tools with the same description get numbered suffixes -1, -2 and so on, as in
         // ImportInvOld.
-        if (nameList.Contains(info1))
+        if (nameList.Contains(description))
         {
-          nameList[info1] = (int)nameList[info1] + 1;
-          info.Name = info1 + "-" + nameList[info1].ToString();
+          nameList[description] = (int)nameList[description] + 1;
+          info.Name = description + "-" + nameList[description].ToString();
         }
         else
         {
-          nameList.Add(info1, 1);
-          info.Name = info1 + "-" + "1";
+          nameList.Add(description, 1);
+          info.Name = description + "-" + "1";
         }
 
         if (info.Shape == "TR")
