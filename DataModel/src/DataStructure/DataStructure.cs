@@ -74,12 +74,12 @@ namespace PRIRALIA.DataModel.DataStructure
         /// <returns></returns>
         public bool HasClearance()
         {
-            foreach (object obj in this._Clearances)
+            foreach (object clearance in this._Clearances)
             {
                 // An entry counts as an added clearance only if it is non-null, non-empty and not
                 // the exact text "0" or "100". The check compares text, so "0.0" still counts as
                 // set.
-                if (obj != null && obj.ToString() != "" && obj.ToString() != "0" && obj.ToString() != "100")
+                if (clearance != null && clearance.ToString() != "" && clearance.ToString() != "0" && clearance.ToString() != "100")
                 {
                     return true;
                 }

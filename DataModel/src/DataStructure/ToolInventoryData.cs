@@ -1481,8 +1481,7 @@ namespace PRIRALIA.DataModel.DataStructure
           // enumerated. The entries found missing are removed as they are stored.
           foreach (object ID in deletList)
           {
-            object obj = ID;
-            ainfo.BrotherIDs.Remove(obj);
+            ainfo.BrotherIDs.Remove(ID);
           }
         }
       }
