@@ -804,8 +804,8 @@ namespace PRIRALIA.DataModel.DataStructure
 
                 if (this.rectangle.Is90)
                 {
-                    XmlElement Angle45 = Doc.CreateElement("Is90");
-                    RectangleElem.AppendChild(Angle45);
+                    XmlElement Angle90 = Doc.CreateElement("Is90");
+                    RectangleElem.AppendChild(Angle90);
                 }
 
                 Elem.AppendChild(RectangleElem);
@@ -821,8 +821,8 @@ namespace PRIRALIA.DataModel.DataStructure
 
                 if (this.obround.Is90)
                 {
-                    XmlElement Angle45 = Doc.CreateElement("Is90");
-                    ObroundElem.AppendChild(Angle45);
+                    XmlElement Angle90 = Doc.CreateElement("Is90");
+                    ObroundElem.AppendChild(Angle90);
                 }
 
                 Elem.AppendChild(ObroundElem);
