@@ -265,12 +265,12 @@ namespace PRIRALIA.DataModel.DataStructure
         /// </summary>
         public bool IsAITool()
         {
-            bool h = false;
+            bool isAITool = false;
 
             if (this.shape == "KI")
-                h = true;
+                isAITool = true;
 
-            return h;
+            return isAITool;
         }
 
         /// <summary>
@@ -279,12 +279,12 @@ namespace PRIRALIA.DataModel.DataStructure
         /// </summary>
         public bool IsForming()
         {
-            bool t = false;
+            bool isForming = false;
 
             if (this.shape == "BR" || this.shape == "TP" || this.shape == "CP" || this.shape == "SE" || this.shape == "KI")
-                t = true;
+                isForming = true;
 
-            return t;
+            return isForming;
         }
 
 
@@ -834,8 +834,8 @@ namespace PRIRALIA.DataModel.DataStructure
         {
             // Truncates, so any difference below 0.0001 counts as equal: a gap of 0.00009 gives 0,
             // a gap of 0.0001 gives 1.
-            int tmp = (int)(System.Math.Abs(a - b) * 10000);
-            if (tmp == 0)
+            int diff = (int)(System.Math.Abs(a - b) * 10000);
+            if (diff == 0)
             {
                 return true;//same
             }
