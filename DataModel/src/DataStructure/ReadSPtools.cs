@@ -278,36 +278,36 @@ namespace PRIRALIA.DataModel.DataStructure
                         switch (nDieCount)
                         {
                             case 1:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
                                 break;
                             case 2:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
                                 break;
                             case 3:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
                                 break;
                             case 4:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d4.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d4.ToString().Trim()) * dInch);
                                 break;
                             case 5:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d4.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d5.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d4.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d5.ToString().Trim()) * dInch);
                                 break;
                         }
                         // The tool name is the file name with the last four characters removed and
                         // any remaining dots turned into underscores, so "a.b.spt" becomes "a_b".
                         ti.Name = strSPtools[i].Split('\\', '/')[strSPtools[i].Split('\\', '/').Length - 1];
                         ti.Name = ti.Name.Substring(0, ti.Name.Length - 4);
-                        ti.Name = ti.Name.ToString().Replace(".", "_");
+                        ti.Name = ti.Name.Replace(".", "_");
                         ti.SPXml = sp;
                         // IDs count up from the inventory's current maximum, one for each tool
                         // added.
@@ -521,29 +521,29 @@ namespace PRIRALIA.DataModel.DataStructure
                         switch (nDieCount)
                         {
                             case 1:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
                                 break;
                             case 2:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
                                 break;
                             case 3:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
                                 break;
                             case 4:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d4.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d4.ToString().Trim()) * dInch);
                                 break;
                             case 5:
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d1.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d2.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d3.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d4.ToString().Trim()) * dInch));
-                                ti.AssignSequence.Clearances.Add((double)(double.Parse(d5.ToString().Trim()) * dInch));
+                                ti.AssignSequence.Clearances.Add(double.Parse(d1.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d2.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d3.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d4.ToString().Trim()) * dInch);
+                                ti.AssignSequence.Clearances.Add(double.Parse(d5.ToString().Trim()) * dInch);
                                 break;
                         }
                     }

@@ -851,7 +851,7 @@ namespace PRIRALIA.DataModel.DataStructure
         /// </summary>
         public bool BeSameTool(ToolInformation tInfo)
         {
-            if ((object)this == (object)tInfo)
+            if (this == tInfo)
             {
                 return true;
             }
@@ -935,7 +935,7 @@ namespace PRIRALIA.DataModel.DataStructure
         /// </summary>
         public bool BeSameTool2(ToolInformation tInfo)
         {
-            if ((object)this == (object)tInfo)
+            if (this == tInfo)
             {
                 return true;
             }

@@ -291,7 +291,7 @@ namespace PRIRALIA.DataModel.DataStructure
                             // hx is the diagonal length, so it is the distance from the first
                             // corner to the opposite corner. For example, sides 3 and 4 give hx =
                             // 5.
-                            hx = Math.Sqrt((double)(this.CGeometry[0] * this.CGeometry[0] + this.CGeometry[1] * this.CGeometry[1]));
+                            hx = Math.Sqrt(this.CGeometry[0] * this.CGeometry[0] + this.CGeometry[1] * this.CGeometry[1]);
 
                             x1 = 0.0;
                             y1 = 0.0;
@@ -484,7 +484,7 @@ namespace PRIRALIA.DataModel.DataStructure
                             // The ellipse is approximated by line segments rather than arcs.
                             // interP sets the step: 60 steps of 2PI/60, that is 6 degrees each.
                             int interP = 60;
-                            double tt = 2.0 * Math.PI / (double)interP;
+                            double tt = 2.0 * Math.PI / interP;
 
                             double centX = this.CGeometry.m_fOriginX * this.dinch;
                             double centY = this.CGeometry.m_fOriginY * this.dinch;
@@ -660,7 +660,7 @@ namespace PRIRALIA.DataModel.DataStructure
                             // hx14 is half the diagonal, so the four corners sit around the centre
                             // at (m_fOriginX, m_fOriginY). For example, a 6 by 8 rectangle gives
                             // hx14 = 5.
-                            double hx14 = Math.Sqrt((double)(this.CGeometry[0] * this.CGeometry[0] + this.CGeometry[1] * this.CGeometry[1])) / 2.0;
+                            double hx14 = Math.Sqrt(this.CGeometry[0] * this.CGeometry[0] + this.CGeometry[1] * this.CGeometry[1]) / 2.0;
 
                             // The corner offsets are relative to the centre, so GetAngle returns
                             // each corner's direction, one in each quadrant.
