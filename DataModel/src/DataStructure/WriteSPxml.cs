@@ -347,21 +347,21 @@ namespace PRIRALIA.DataModel.DataStructure
 
                             break;
                         case 6:
-                            double MajorAsix = this.CGeometry[0] * this.dinch;
+                            double MajorAxis = this.CGeometry[0] * this.dinch;
                             double MinorAxis = this.CGeometry[1] * this.dinch;
                             double Rotation = this.CGeometry[2];
 
                             // The obround is two straight sides joined by half circles of radius
-                            // MinorAxis/2. The straight part is MajorAsix - MinorAxis long. For
+                            // MinorAxis/2. The straight part is MajorAxis - MinorAxis long. For
                             // example, 10 by 4 gives sides 6 long, with end centres 3 each side of
                             // the origin.
-                            double x11 = this.CGeometry.m_fOriginX * this.dInch - (MajorAsix / 2.0 - MinorAxis / 2.0);
+                            double x11 = this.CGeometry.m_fOriginX * this.dInch - (MajorAxis / 2.0 - MinorAxis / 2.0);
                             double y11 = this.CGeometry.m_fOriginY * this.dInch + MinorAxis / 2.0;
-                            double x22 = this.CGeometry.m_fOriginX * this.dInch + (MajorAsix / 2.0 - MinorAxis / 2.0);
+                            double x22 = this.CGeometry.m_fOriginX * this.dInch + (MajorAxis / 2.0 - MinorAxis / 2.0);
                             double y22 = this.CGeometry.m_fOriginY * this.dInch + MinorAxis / 2.0;
-                            double x33 = this.CGeometry.m_fOriginX * this.dInch - (MajorAsix / 2.0 - MinorAxis / 2.0);
+                            double x33 = this.CGeometry.m_fOriginX * this.dInch - (MajorAxis / 2.0 - MinorAxis / 2.0);
                             double y33 = this.CGeometry.m_fOriginY * this.dInch - MinorAxis / 2.0;
-                            double x44 = this.CGeometry.m_fOriginX * this.dInch + (MajorAsix / 2.0 - MinorAxis / 2.0);
+                            double x44 = this.CGeometry.m_fOriginX * this.dInch + (MajorAxis / 2.0 - MinorAxis / 2.0);
                             double y44 = this.CGeometry.m_fOriginY * this.dInch - MinorAxis / 2.0;
 
                             // The rotation is applied about (0,0) of the scaled coordinates, not
@@ -392,21 +392,21 @@ namespace PRIRALIA.DataModel.DataStructure
 
                             break;
                         case 15:
-                            double MajorAsix15 = this.CGeometry[0] * this.dinch;
+                            double MajorAxis15 = this.CGeometry[0] * this.dinch;
                             double MinorAxis15 = this.CGeometry[1] * this.dinch;
                             double Rotation15 = this.CGeometry[2];
 
-                            // ta15 is the angle whose sine is MinorAxis15/MajorAsix15. The ratio
+                            // ta15 is the angle whose sine is MinorAxis15/MajorAxis15. The ratio
                             // must stay within [-1, 1], or Asin returns NaN and every coordinate
                             // written becomes NaN.
-                            double ta15 = Math.Asin(MinorAxis15 / MajorAsix15);
+                            double ta15 = Math.Asin(MinorAxis15 / MajorAxis15);
 
-                            // The chord ends are MajorAsix15*cos(ta15) either side of the centre
+                            // The chord ends are MajorAxis15*cos(ta15) either side of the centre
                             // and MinorAxis15 below it, so they lie on the circle of radius
-                            // MajorAsix15.
-                            double x111 = this.CGeometry.m_fOriginX * this.dInch - MajorAsix15 * Math.Cos(ta15);
+                            // MajorAxis15.
+                            double x111 = this.CGeometry.m_fOriginX * this.dInch - MajorAxis15 * Math.Cos(ta15);
                             double y111 = this.CGeometry.m_fOriginY * this.dInch - MinorAxis15;
-                            double x222 = this.CGeometry.m_fOriginX * this.dInch + MajorAsix15 * Math.Cos(ta15);
+                            double x222 = this.CGeometry.m_fOriginX * this.dInch + MajorAxis15 * Math.Cos(ta15);
                             double y222 = this.CGeometry.m_fOriginY * this.dInch - MinorAxis15;
 
                             double X115 = ((x111) * Math.Cos((Rotation15)) - (y111) * Math.Sin((Rotation15)));
@@ -421,28 +421,28 @@ namespace PRIRALIA.DataModel.DataStructure
                             // 4PI/3.
                             double cx15 = this.CGeometry.m_fOriginX * this.dInch;
                             double cy15 = this.CGeometry.m_fOriginY * this.dInch;
-                            CreateArc(ShapeNode, cx15 * Math.Cos((Rotation15)) - (cy15) * Math.Sin((Rotation15)), cx15 * Math.Sin((Rotation15)) + (cy15) * Math.Cos((Rotation15)), MajorAsix15, -ta15 + Rotation15, Math.PI + Rotation15 + ta15, Math.PI + 2 * ta15);
+                            CreateArc(ShapeNode, cx15 * Math.Cos((Rotation15)) - (cy15) * Math.Sin((Rotation15)), cx15 * Math.Sin((Rotation15)) + (cy15) * Math.Cos((Rotation15)), MajorAxis15, -ta15 + Rotation15, Math.PI + Rotation15 + ta15, Math.PI + 2 * ta15);
 
                             break;
                         case 16:
-                            double MajorAsix16 = this.CGeometry[0] * this.dinch;
+                            double MajorAxis16 = this.CGeometry[0] * this.dinch;
                             double MinorAxis16 = this.CGeometry[1] * this.dinch;
                             double Rotation16 = this.CGeometry[2];
 
                             // ta16 is the angle whose cosine is the flat's distance divided by the
                             // radius. That ratio must stay within [-1, 1], or Acos returns NaN.
-                            double ta16 = Math.Acos(this.CGeometry[1] * this.dinch / MajorAsix16);
+                            double ta16 = Math.Acos(this.CGeometry[1] * this.dinch / MajorAxis16);
 
                             // The two flats are chords at +MinorAxis16 and -MinorAxis16 from the
-                            // centre. Their ends sit MajorAsix16*sin(ta16) either side.
-                            double x1111 = this.CGeometry.m_fOriginX * this.dInch - MajorAsix16 * Math.Sin(ta16);
+                            // centre. Their ends sit MajorAxis16*sin(ta16) either side.
+                            double x1111 = this.CGeometry.m_fOriginX * this.dInch - MajorAxis16 * Math.Sin(ta16);
                             double y1111 = this.CGeometry.m_fOriginY * this.dInch + this.CGeometry[1] * this.dinch;
-                            double x2222 = this.CGeometry.m_fOriginX * this.dInch + MajorAsix16 * Math.Sin(ta16);
+                            double x2222 = this.CGeometry.m_fOriginX * this.dInch + MajorAxis16 * Math.Sin(ta16);
                             double y2222 = this.CGeometry.m_fOriginY * this.dInch + this.CGeometry[1] * this.dinch;
 
-                            double x3333 = this.CGeometry.m_fOriginX * this.dInch - MajorAsix16 * Math.Sin(ta16);
+                            double x3333 = this.CGeometry.m_fOriginX * this.dInch - MajorAxis16 * Math.Sin(ta16);
                             double y3333 = this.CGeometry.m_fOriginY * this.dInch - this.CGeometry[1] * this.dinch;
-                            double x4444 = this.CGeometry.m_fOriginX * this.dInch + MajorAsix16 * Math.Sin(ta16);
+                            double x4444 = this.CGeometry.m_fOriginX * this.dInch + MajorAxis16 * Math.Sin(ta16);
                             double y4444 = this.CGeometry.m_fOriginY * this.dInch - this.CGeometry[1] * this.dinch;
 
                             double X116 = ((x1111) * Math.Cos((Rotation16)) - (y1111) * Math.Sin((Rotation16)));
@@ -469,13 +469,13 @@ namespace PRIRALIA.DataModel.DataStructure
                             double cy16 = this.CGeometry.m_fOriginY * this.dInch;
                             double X16 = cx16 * Math.Cos((Rotation16)) - (cy16) * Math.Sin((Rotation16));
                             double Y16 = cx16 * Math.Sin((Rotation16)) + (cy16) * Math.Cos((Rotation16));
-                            CreateArc(ShapeNode, X16, Y16, MajorAsix16, angle1D, angle2D, angle3D);
+                            CreateArc(ShapeNode, X16, Y16, MajorAxis16, angle1D, angle2D, angle3D);
 
                             angle1D = Math.PI * 3 / 2 + ta16 + Rotation16;
                             angle2D = Math.PI / 2 - ta16 + Rotation16;
                             angle3D = Math.PI - ta16 * 2;
 
-                            CreateArc(ShapeNode, X16, Y16, MajorAsix16, angle1D, angle2D, angle3D);
+                            CreateArc(ShapeNode, X16, Y16, MajorAxis16, angle1D, angle2D, angle3D);
                             break;
                         case 25:
                             double MajorRadius = this.CGeometry[0] * this.dinch;
