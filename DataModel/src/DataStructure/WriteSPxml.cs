@@ -181,13 +181,13 @@ namespace PRIRALIA.DataModel.DataStructure
             XmlNode ShapeNode = null;
             foreach (XmlNode Toolnode in ToolList)
             {
-                XmlElement tmpToolelement;
-                tmpToolelement = (XmlElement)Toolnode;
+                XmlElement toolElement;
+                toolElement = (XmlElement)Toolnode;
                 // Only the first Tool with a matching ID is changed, because of the break at the
                 // end of this block.
-                if (tmpToolelement.GetAttribute("ToolID") == ToolID.ToString())
+                if (toolElement.GetAttribute("ToolID") == ToolID.ToString())
                 {
-                    ShapeNode = tmpToolelement.SelectSingleNode("Shape");
+                    ShapeNode = toolElement.SelectSingleNode("Shape");
                     XmlElement elem_everyedge;
                     elem_everyedge = xdoc.CreateElement("EveryEdge");
                     elem_everyedge.SetAttribute("EdgeID", EdgeID.ToString());
@@ -635,15 +635,15 @@ namespace PRIRALIA.DataModel.DataStructure
                         case 2:
                             double RADIUS = this.CGeometry[0] * this.dInch;
                             double StartAngle = this.CGeometry[1];
-                            // Despite its name, Endangle is used as the sweep. The end angle is
-                            // StartAngle + Endangle.
-                            double Endangle = this.CGeometry[2];
+                            // SweepAngle is the slot's sweep; the end angle is StartAngle +
+                            // SweepAngle.
+                            double SweepAngle = this.CGeometry[2];
                             double SLOTR2 = this.CGeometry[3] * this.dInch;
 
                             // The curved slot is bounded by two concentric arcs, RADIUS + SLOTR2/2
                             // and RADIUS - SLOTR2/2, so [3] is the slot's full width.
-                            CreateArc(ShapeNode, CGeometry.m_fOriginX * this.dInch, CGeometry.m_fOriginY * this.dInch, RADIUS + SLOTR2 / 2.0, StartAngle, StartAngle + Endangle, Endangle);
-                            CreateArc(ShapeNode, CGeometry.m_fOriginX * this.dInch, CGeometry.m_fOriginY * this.dInch, RADIUS - SLOTR2 / 2.0, StartAngle, StartAngle + Endangle, Endangle);
+                            CreateArc(ShapeNode, CGeometry.m_fOriginX * this.dInch, CGeometry.m_fOriginY * this.dInch, RADIUS + SLOTR2 / 2.0, StartAngle, StartAngle + SweepAngle, SweepAngle);
+                            CreateArc(ShapeNode, CGeometry.m_fOriginX * this.dInch, CGeometry.m_fOriginY * this.dInch, RADIUS - SLOTR2 / 2.0, StartAngle, StartAngle + SweepAngle, SweepAngle);
 
                             double centX2 = this.CGeometry.m_fOriginX * this.dInch + RADIUS * Math.Cos(StartAngle);
                             double centY2 = this.CGeometry.m_fOriginY * this.dInch + RADIUS * Math.Sin(StartAngle);
@@ -652,9 +652,9 @@ namespace PRIRALIA.DataModel.DataStructure
                             // SLOTR2/2.
                             CreateArc(ShapeNode, centX2, centY2, SLOTR2 / 2.0, Math.PI + StartAngle, Math.PI * 2 + StartAngle, Math.PI);
 
-                            centX2 = this.CGeometry.m_fOriginX * this.dInch + RADIUS * Math.Cos(StartAngle + Endangle);
-                            centY2 = this.CGeometry.m_fOriginY * this.dInch + RADIUS * Math.Sin(StartAngle + Endangle);
-                            CreateArc(ShapeNode, centX2, centY2, SLOTR2 / 2.0, StartAngle + Endangle, Math.PI + StartAngle + Endangle, Math.PI);
+                            centX2 = this.CGeometry.m_fOriginX * this.dInch + RADIUS * Math.Cos(StartAngle + SweepAngle);
+                            centY2 = this.CGeometry.m_fOriginY * this.dInch + RADIUS * Math.Sin(StartAngle + SweepAngle);
+                            CreateArc(ShapeNode, centX2, centY2, SLOTR2 / 2.0, StartAngle + SweepAngle, Math.PI + StartAngle + SweepAngle, Math.PI);
                             break;
                         case 14:
                             // hx14 is half the diagonal, so the four corners sit around the centre
