@@ -105,8 +105,8 @@ namespace PRIRALIA.DataModel.DataStructure
             for (int i = 0; i <= strSPtools.Length - 1; i++)
             {
                 // A fresh XML target is created for each file before the native reader is called.
-                WriteSPxml write = new WriteSPxml(1);
-                write.CreatNewXML();
+                WriteSPxml inventoryWriter = new WriteSPxml(1);
+                inventoryWriter.CreatNewXML();
                 shapObj = new CGeometryClass();
                 openSucess = 0;
                 stationSize = 0;
@@ -157,8 +157,8 @@ namespace PRIRALIA.DataModel.DataStructure
                             s);
                     if (openSucess > 0)
                     {
-                        WriteSPxml write1 = new WriteSPxml(1, i);
-                        write1.AppendTool();
+                        WriteSPxml toolWriter = new WriteSPxml(1, i);
+                        toolWriter.AppendTool();
 
                         CGeometryClass lastObj = new CGeometryClass();
                         // Shapes must be read in index order, because each one is written together
@@ -192,10 +192,10 @@ namespace PRIRALIA.DataModel.DataStructure
                             shapObj[2] = parm2;
                             shapObj[3] = parm3;
 
-                            WriteSPxml shape = new WriteSPxml(shapObj, 1, i, j, dInch);
+                            WriteSPxml shapeWriter = new WriteSPxml(shapObj, 1, i, j, dInch);
                             // Each call returns XML text for one shape, and only the text from the
                             // last shape is kept as the tool's SPXml.
-                            sp = shape.AppendToolShap(lastObj);
+                            sp = shapeWriter.AppendToolShap(lastObj);
                         }
 
                         shapObj.StationSize = stationSize;
@@ -361,8 +361,8 @@ namespace PRIRALIA.DataModel.DataStructure
                 // sp is cleared for each file so that a file with no shapes does not take the
                 // previous file's XML.
                 sp = "";
-                WriteSPxml write = new WriteSPxml(1);
-                write.CreatNewXML();
+                WriteSPxml inventoryWriter = new WriteSPxml(1);
+                inventoryWriter.CreatNewXML();
                 shapObj = new CGeometryClass();
                 openSucess = 0;
                 stationSize = 0;
@@ -414,8 +414,8 @@ namespace PRIRALIA.DataModel.DataStructure
                     ToolInformation ti = toolStock.ToolStock[key];
                     if (openSucess > 0)
                     {
-                        WriteSPxml write1 = new WriteSPxml(1, key);
-                        write1.AppendTool();
+                        WriteSPxml toolWriter = new WriteSPxml(1, key);
+                        toolWriter.AppendTool();
 
                         CGeometryClass lastObj = new CGeometryClass();
                         for (int j = 0; j <= openSucess - 1; j++)
@@ -446,8 +446,8 @@ namespace PRIRALIA.DataModel.DataStructure
                             shapObj[2] = parm2;
                             shapObj[3] = parm3;
                             //写xml
-                            WriteSPxml shape = new WriteSPxml(shapObj, 1, key, j, dInch);
-                            sp = shape.AppendToolShap(lastObj);
+                            WriteSPxml shapeWriter = new WriteSPxml(shapObj, 1, key, j, dInch);
+                            sp = shapeWriter.AppendToolShap(lastObj);
                         }
 
                         shapObj.StationSize = stationSize;
