@@ -115,9 +115,7 @@ namespace PRIRALIA.DataModel.DataStructure
 
             // Only the Shape element's markup is returned; the element is never attached to the
             // document.
-            String strXml = shape.OuterXml;
-
-            return strXml;
+            return shape.OuterXml;
         }
 
       

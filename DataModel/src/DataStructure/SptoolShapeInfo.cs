@@ -192,11 +192,10 @@ namespace PRIRALIA.DataModel.DataStructure
         /// including for unknown or skipped codes. Indexer values [0..2] are shape parameters in
         /// inches; angles in [1], [2] are passed through unscaled.
         /// </summary>
-        public bool GetSptoolShapeInfo(CGeometryClass pSI)
+        public bool GetSptoolShapeInfo(CGeometryClass pSptoolInfo)
         {
             // Inches to millimetres.
             double collaParam = 25.4;
-            CGeometryClass pSptoolInfo = pSI;
             OneSptoolShapeInfo info = new OneSptoolShapeInfo();//成员
             int nShapeType = pSptoolInfo.m_cType;
             // Codes that GetEdgeType does not map are skipped here.
