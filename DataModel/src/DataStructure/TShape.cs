@@ -520,9 +520,9 @@ namespace PRIRALIA.DataModel.DataStructure {
                         break;
                     }
 
-                    ShapeElement ss = _shapeList[refIndex];
+                    ShapeElement candidate = _shapeList[refIndex];
                     _shapeList.RemoveAt(refIndex);
-                    _shapeList.Add(ss);
+                    _shapeList.Add(candidate);
                 } while (true);
             }
         }
