@@ -195,7 +195,7 @@ namespace PRIRALIA.DataModel.DataStructure
         public bool GetSptoolShapeInfo(CGeometryClass pSptoolInfo)
         {
             // Inches to millimetres.
-            double collaParam = 25.4;
+            double inchToMm = 25.4;
             OneSptoolShapeInfo info = new OneSptoolShapeInfo();//成员
             int nShapeType = pSptoolInfo.m_cType;
             // Codes that GetEdgeType does not map are skipped here.
@@ -209,15 +209,15 @@ namespace PRIRALIA.DataModel.DataStructure
             switch (pSptoolInfo.m_cType)
             {
                 case 17:						// FORM_TOOL_PIN 针形模具
-                    info.StartX = pSptoolInfo.m_fOriginX * collaParam;
-                    info.StartY = pSptoolInfo.m_fOriginY * collaParam;
+                    info.StartX = pSptoolInfo.m_fOriginX * inchToMm;
+                    info.StartY = pSptoolInfo.m_fOriginY * inchToMm;
                     info.type = "point";
                     list_SptoolShapeInfo.Add(info);
                     break;
                 case 1:						// FORM_TOOL_CIRCLE圆形
-                    info.CenterX = pSptoolInfo.m_fOriginX * collaParam;
-                    info.CenterY = pSptoolInfo.m_fOriginY * collaParam;
-                    info.Radius = pSptoolInfo[0] * collaParam; //*半径
+                    info.CenterX = pSptoolInfo.m_fOriginX * inchToMm;
+                    info.CenterY = pSptoolInfo.m_fOriginY * inchToMm;
+                    info.Radius = pSptoolInfo[0] * inchToMm; //*半径
                     info.type = "circle";
                     list_SptoolShapeInfo.Add(info);
                     break;
@@ -228,18 +228,18 @@ namespace PRIRALIA.DataModel.DataStructure
 
                 case 4:                        // FORM_TOOL_LINEAR线性
 
-                    info.StartX = pSptoolInfo.m_fOriginX * collaParam;
-                    info.StartY = pSptoolInfo.m_fOriginY * collaParam;
-                    info.EndX = (pSptoolInfo.m_fOriginX + pSptoolInfo[0]) * collaParam;
-                    info.EndY = (pSptoolInfo.m_fOriginY + pSptoolInfo[1]) * collaParam;
+                    info.StartX = pSptoolInfo.m_fOriginX * inchToMm;
+                    info.StartY = pSptoolInfo.m_fOriginY * inchToMm;
+                    info.EndX = (pSptoolInfo.m_fOriginX + pSptoolInfo[0]) * inchToMm;
+                    info.EndY = (pSptoolInfo.m_fOriginY + pSptoolInfo[1]) * inchToMm;
                     info.type = "line";
                     list_SptoolShapeInfo.Add(info);
                     break;
 
                 case 5:							// FORM_TOOL_ARC  弧
-                    info.CenterX = pSptoolInfo.m_fOriginX * collaParam;
-                    info.CenterY = pSptoolInfo.m_fOriginY * collaParam;
-                    info.Radius = pSptoolInfo[0] * collaParam;
+                    info.CenterX = pSptoolInfo.m_fOriginX * inchToMm;
+                    info.CenterY = pSptoolInfo.m_fOriginY * inchToMm;
+                    info.Radius = pSptoolInfo[0] * inchToMm;
                     info.StartAng = pSptoolInfo[1];
                     info.SweepAng = pSptoolInfo[2];
                     // End angle is start plus sweep; a negative sweep gives an end angle below the
@@ -268,16 +268,16 @@ namespace PRIRALIA.DataModel.DataStructure
                     double a1 = GetAngle(s2x, s2y);
                     double a2 = GetAngle(e1x, e1y);
                     double a3 = GetAngle(e2x, e2y);
-                    s1x = pSptoolInfo.m_fOriginX * collaParam;
-                    s1y = pSptoolInfo.m_fOriginY * collaParam;
+                    s1x = pSptoolInfo.m_fOriginX * inchToMm;
+                    s1y = pSptoolInfo.m_fOriginY * inchToMm;
                     // Abs keeps lengths positive; the corner's own angle already carries the sign,
                     // so a negative width still points the right way.
-                    s2x = (pSptoolInfo.m_fOriginX + Math.Abs(pSptoolInfo[1]) * Math.Cos(a1 + pSptoolInfo[2])) * collaParam;
-                    s2y = (pSptoolInfo.m_fOriginY + Math.Abs(pSptoolInfo[1]) * Math.Sin(a1 + pSptoolInfo[2])) * collaParam;
-                    e1x = (pSptoolInfo.m_fOriginX + rectdiff * Math.Cos(a2 + pSptoolInfo[2])) * collaParam;
-                    e1y = (pSptoolInfo.m_fOriginY + rectdiff * Math.Sin(a2 + pSptoolInfo[2])) * collaParam;
-                    eX = (pSptoolInfo.m_fOriginX + Math.Abs(pSptoolInfo[0]) * Math.Cos(a3 + pSptoolInfo[2])) * collaParam;
-                    eY = (pSptoolInfo.m_fOriginY + Math.Abs(pSptoolInfo[0]) * Math.Sin(a3 + pSptoolInfo[2])) * collaParam;
+                    s2x = (pSptoolInfo.m_fOriginX + Math.Abs(pSptoolInfo[1]) * Math.Cos(a1 + pSptoolInfo[2])) * inchToMm;
+                    s2y = (pSptoolInfo.m_fOriginY + Math.Abs(pSptoolInfo[1]) * Math.Sin(a1 + pSptoolInfo[2])) * inchToMm;
+                    e1x = (pSptoolInfo.m_fOriginX + rectdiff * Math.Cos(a2 + pSptoolInfo[2])) * inchToMm;
+                    e1y = (pSptoolInfo.m_fOriginY + rectdiff * Math.Sin(a2 + pSptoolInfo[2])) * inchToMm;
+                    eX = (pSptoolInfo.m_fOriginX + Math.Abs(pSptoolInfo[0]) * Math.Cos(a3 + pSptoolInfo[2])) * inchToMm;
+                    eY = (pSptoolInfo.m_fOriginY + Math.Abs(pSptoolInfo[0]) * Math.Sin(a3 + pSptoolInfo[2])) * inchToMm;
                     // Four lines in order origin, height corner, far corner, width corner, closing
                     // the loop.
                     list_SptoolShapeInfo.Add(this.CreatLine(s1x, s1y, s2x, s2y));
@@ -306,14 +306,14 @@ namespace PRIRALIA.DataModel.DataStructure
                     double ao4 = GetAngle(e2x, eY);
                     // Each corner is rebuilt from its angle plus rotation [2] at the half-diagonal
                     // distance, rotating the rectangle about its centre.
-                    s1x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao1 + pSptoolInfo[2]))) * collaParam;
-                    s1y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao1 + pSptoolInfo[2]))) * collaParam;
-                    s2x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao3 + pSptoolInfo[2]))) * collaParam;
-                    s2y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao3 + pSptoolInfo[2]))) * collaParam;
-                    e1x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao2 + pSptoolInfo[2]))) * collaParam;
-                    e1y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao2 + pSptoolInfo[2]))) * collaParam;
-                    e2x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao4 + pSptoolInfo[2]))) * collaParam;
-                    eY = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao4 + pSptoolInfo[2]))) * collaParam;
+                    s1x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao1 + pSptoolInfo[2]))) * inchToMm;
+                    s1y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao1 + pSptoolInfo[2]))) * inchToMm;
+                    s2x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao3 + pSptoolInfo[2]))) * inchToMm;
+                    s2y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao3 + pSptoolInfo[2]))) * inchToMm;
+                    e1x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao2 + pSptoolInfo[2]))) * inchToMm;
+                    e1y = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao2 + pSptoolInfo[2]))) * inchToMm;
+                    e2x = (pSptoolInfo.m_fOriginX + (rectdiff2 * Math.Cos(ao4 + pSptoolInfo[2]))) * inchToMm;
+                    eY = (pSptoolInfo.m_fOriginY + (rectdiff2 * Math.Sin(ao4 + pSptoolInfo[2]))) * inchToMm;
                     // Lines run bottom-left, bottom-right, top-right, top-left and back, closing
                     // the outline.
                     list_SptoolShapeInfo.Add(this.CreatLine(s1x, s1y, s2x, s2y));
