@@ -779,13 +779,13 @@ namespace PRIRALIA.DataModel.DataStructure
           if (info.Shape == "DD" || info.Shape == "OB" || info.Shape == "TR")
             info.R = 0;
 
-          double tempvalue;
+          double toolSize;
           // A float always parses here, so the range is always taken from GetRange on the size
           // converted to mm.
-          if (double.TryParse(iToolSize.ToString().Trim(), out tempvalue))
+          if (double.TryParse(iToolSize.ToString().Trim(), out toolSize))
           {
             info.Range = this.GetRange(Convert.ToString(iToolSize * _inch));
-            info.Size = tempvalue * _inch;
+            info.Size = toolSize * _inch;
           }
           else
             info.Range = iToolSize.ToString().Trim();
@@ -1068,11 +1068,11 @@ namespace PRIRALIA.DataModel.DataStructure
         }
 
         // The range is also needed for special tools
-        double tempvalue;
-        if (double.TryParse(iToolSize.ToString().Trim(), out tempvalue))
+        double toolSize;
+        if (double.TryParse(iToolSize.ToString().Trim(), out toolSize))
         {
           info.Range = this.GetRange(Convert.ToString(iToolSize * _inch));
-          info.Size = tempvalue * _inch;
+          info.Size = toolSize * _inch;
         }
         else
           info.Range = iToolSize.ToString().Trim();
